@@ -1,0 +1,6 @@
+namespace FakeServer {
+  /// <summary>
+  /// The handler gets the base message type and must cast to reach the concrete message.
+  /// </summary>
+  public delegate void ServerMsgHandleEvent(C2SMessageBase ms);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Base type for anything saved through GameArchiveManager as JSON.
+/// </summary>
+public abstract class GameArchiveDataBase
+{
+    
+}

@@ -1,0 +1,9 @@
+using DefaultNamespace;
+
+/// <summary>
+/// Common base type for the play components; it has no members.
+/// </summary>
+public abstract class PlayComponent_Base
+{
+    
+}

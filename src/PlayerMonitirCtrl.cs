@@ -1,0 +1,2 @@
+public class PlayerMonitirCtrl : SingletonInstance<PlayerMonitirCtrl> {
+}

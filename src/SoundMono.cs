@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Mono接口
+/// </summary>
+public class SoundMono : MonoBehaviour {
+    
+}
