@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using UnityEngine.Events;
 using FakeClient;
-using static C2SWatchAd;
+using static FakeServer.C2SWatchAd;
 
 /// <summary>
 /// 广告逻辑控制器

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using InGame;
-using ModelPool;
 using UnityEngine;
 using UnityEngine.UI;
 using SuperConfig;

@@ -295,3 +295,27 @@ public class BooksModel : SingletonInstance<BooksModel>
 
     #endregion
 }
+
+/// <summary>
+/// State of a glove in the books, from GetGloveState.
+/// </summary>
+public enum GloveState
+{
+    Unknow,
+    Find,
+    Unlock,
+    Using
+}
+
+/// <summary>
+/// Codes of CanUpgradeMarble: 1 ok, 0 marble not unlocked, -1 full level, -2 not enough marbles,
+/// -3 not enough coins (-999, module locked, has no member).
+/// </summary>
+public enum MarbleUpgardeCheckResult
+{
+    MarbleIndex_Error = 0,
+    MaxLevel = -1,
+    UpgradeLevelOverPlayer = -2,
+    energyNotEnough = -3,
+    Success = 1
+}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DefaultNamespace;
 
 /// <summary>
 /// Session model for one level: level index, state, control HP, points, hit count and the current

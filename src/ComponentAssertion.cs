@@ -12,7 +12,7 @@ public static class ComponentAssertion
     /// Clears every existing listener first, so repeated calls never stack handlers; a null action
     /// leaves the button with no listener at all.
     /// </summary>
-    public static void ResetBtnEventAndSound(Button btn, System.Action action)
+    public static void ResetBtnEventAndSound(this Button btn, System.Action action)
     {
         if (btn == null || btn.gameObject == null)
         {
@@ -53,7 +53,7 @@ public static class ComponentAssertion
     /// Set the active state of a game object
     /// </summary>
     /// <param name="obj">GameObject to change</param>
-    public static void SetGameObjectActive(GameObject obj, bool value)
+    public static void SetGameObjectActive(this GameObject obj, bool value)
     {
         // Skips SetActive when the state already matches, so no redundant enable or disable
         // happens.
@@ -65,7 +65,7 @@ public static class ComponentAssertion
         obj.SetActive(value);
     }
 
-    public static void SetGameObjectActive(Transform obj, bool value)
+    public static void SetGameObjectActive(this Transform obj, bool value)
     {
         if (obj == null)
         {
@@ -79,7 +79,7 @@ public static class ComponentAssertion
     /// Set the active state of a game object
     /// </summary>
     /// <param name="mono">mono whose game object to change</param>
-    public static void SetGameObjectActive(MonoBehaviour mono, bool value)
+    public static void SetGameObjectActive(this MonoBehaviour mono, bool value)
     {
         if (mono == null || mono.gameObject == null)
         {
@@ -109,7 +109,7 @@ public static class ComponentAssertion
     /// </summary>
     /// <param name="text">text component</param>
     /// <param name="content">content</param>
-    public static void SetText(Text text, string content)
+    public static void SetText(this Text text, string content)
     {
         if (text == null || text.gameObject == null)
         {
@@ -132,7 +132,7 @@ public static class ComponentAssertion
         text.SetText(content);
     }
     
-    public static void SetText(TextMeshPro text, string content)
+    public static void SetText(this TextMeshPro text, string content)
     {
         if (text == null || text.gameObject == null)
         {
@@ -153,7 +153,7 @@ public static class ComponentAssertion
     /// No null check: a null origin throws. Parents first, then zeroes local position and rotation
     /// and sets unit scale, so the values are relative to the new parent.
     /// </summary>
-    public static void ResetTransform(Transform origin, Transform parent)
+    public static void ResetTransform(this Transform origin, Transform parent)
     {
         origin.SetParent(parent);
         origin.localPosition = Vector3.zero;
@@ -205,7 +205,7 @@ public static class ComponentAssertion
     /// Any failure while loading, including a missing resource, is caught and logged as a warning
     /// instead of thrown.
     /// </summary>
-    public static void SetImg(Image img, string name, bool fixedSize = false)
+    public static void SetImg(this Image img, string name, bool fixedSize = false)
     {
         if (img == null || string.IsNullOrEmpty(name))
         {

@@ -254,7 +254,7 @@ public class ExtraLevelMapWindow : UIWindowBase
         var cfg = SuperConfig.ConfigDataBase<CFG_RegionLevels>.Get(levelId);
         // CreateGamePlay must run first, since the switch reads CurrGamePlayType and the level
         // data it sets up.
-        SingletonInstance<GamePlayCenter>.GetInstance().CreateGamePlay(CurrZoneMapData.id, levelId, (GamePlayType)cfg.mode);
+        SingletonInstance<GamePlayCenter>.GetInstance().CreateGamePlay(CurrZoneMapData.id, levelId, (GamePlayType)cfg.mode, true);
         switch (SingletonInstance<GamePlayCenter>.GetInstance().CurrGamePlayType)
         {
             case GamePlayType.PVE:

@@ -2,7 +2,6 @@ using FakeServer;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Skywalker;
 
 /// <summary>
 /// 额外赚钱关卡相关模型

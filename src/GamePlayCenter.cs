@@ -486,7 +486,7 @@ public class GamePlayCenter : SingletonInstance<GamePlayCenter>
     /// <summary>
     /// 创建游戏
     /// </summary>
-    public void CreateGamePlay(int zoneId, int levelId, GamePlayType type, bool isExtra)
+    public void CreateGamePlay(int zoneId, int levelId, GamePlayType type, bool isExtra = false)
     {
         ZoneId = zoneId;
         CreateGamePlay(levelId, type, isExtra);

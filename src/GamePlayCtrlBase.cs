@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Common.DataCenter;
-using SimpleNetCore.Data;
 
 public class GamePlayCtrlBase
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerData_Books;
 
 /// <summary>
 /// Shared model for the two-player modes. It holds one self player and one other player, indexed by

@@ -26,7 +26,7 @@ public class GameUnitCtrl : MonoBehaviour
         }
     }
 
-    public void SetOnDestroy(Action<int> action, bool isAdd)
+    public void SetOnDestroy(Action<int> action, bool isAdd = true)
     {
         if (action == null)
         {

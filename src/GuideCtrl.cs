@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FakeClient;
-using SimpleNet;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +9,11 @@ using UnityEngine.UI;
 /// </summary>
 public class GuideCtrl : SingletonInstance<GuideCtrl>
 {
+    // 跳跃小游戏引导步骤Id
+    public const int Guide_20001 = 20001;
+    public const int Guide_20002 = 20002;
+    public const int Guide_20003 = 20003;
+
     public override void OnInstance()
     {
         base.OnInstance();

@@ -301,7 +301,7 @@ public class JumpGameOverWindow : UIWindowBase
             ieRewardProgressEffect = RewardProgressEffect(targetValues, endValues, rewardId);
             // StartCoroutine cannot run on an inactive object. If the coroutine is not started,
             // the buttons are not shown.
-            if (gameObject.isActiveAndEnabled)
+            if (isActiveAndEnabled)
             {
                 StartCoroutine(ieRewardProgressEffect);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerData_Books;
 
 /// <summary>
 /// State for the jump mode. SelfPlayer and OtherPlayer assume exactly slots 0 and 1.

@@ -1,6 +1,3 @@
-using Framework.Asset;
-using Framework.Core;
-using Framework.UI;
 using LitJson;
 using MoreMountains.NiceVibrations;
 using SuperConfig;

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using INTERFACE_DECORATE;
-using INTERFACE_OBSTACLE;
-using INTERFACE_UNIT;
-using CUSTOM_UNIT;
-using CONSTANT;
 
 /// <summary>
 /// 关卡编辑模型

@@ -127,7 +127,7 @@ public class NPCHawkerCtrl : SingletonInstance<NPCHawkerCtrl>
         SingletonInstance<AdCtrl>.GetInstance().WatchAd(WatchAdType.PlayFruitGame, null);
     }
 
-    public void Send_PlayFruitGame(bool isAd)
+    public void Send_PlayFruitGame(bool isAd = false)
     {
         // The ad path skips the coin check since the ad stands in for the price.
         if (isAd == false)

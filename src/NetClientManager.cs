@@ -1,6 +1,5 @@
 using LitJson;
 using SimpleNetCore;
-using SimpleTCP;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

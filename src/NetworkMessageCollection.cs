@@ -40,6 +40,9 @@ public enum LoginPlatform
     /// 苹果ID登录
     /// </summary>
     AppleIDActivityLogin = 402,
+    AccountLogin = 105,
+    Tourist = 106,
+    WeiXin = 107,
 
 }
 

@@ -1,3 +1,4 @@
+using SimpleNetCore;
 using UnityEngine;
 /// <summary>
 /// 网络模块

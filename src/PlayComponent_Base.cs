@@ -1,5 +1,3 @@
-using DefaultNamespace;
-
 /// <summary>
 /// Common base type for the play components; it has no members.
 /// </summary>

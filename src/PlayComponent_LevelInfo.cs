@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DefaultNamespace;
 
 /// <summary>
 /// Per-level turn data: round counter, whose turn it is, and which marbles are moving.
@@ -77,7 +76,7 @@ public class PlayComponent_LevelInfo : PlayComponent_Base
         }
     }
 
-    public void ChangePlayerRoundIndex(int value, bool isSet)
+    public void ChangePlayerRoundIndex(int value, bool isSet = false)
     {
         if (isSet)
         {

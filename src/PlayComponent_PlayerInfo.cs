@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerData_Books;
 
 /// <summary>
 /// Per-player marble state for one match: marbles in join order, the selected index and the killer
@@ -357,7 +356,7 @@ public class PlayComponent_PlayerInfo : PlayComponent_Base
         SetSelectMarbleIndex(res,false);
     }
 
-    public void SetMarbleRoundDoneByIndex(int index, bool value)
+    public void SetMarbleRoundDoneByIndex(int index, bool value = true)
     {
         if (index >= 0 && index < TotalMarbles.Count)
         {

@@ -153,7 +153,7 @@ public class PlayerInputMgr : SingletonInstance<PlayerInputMgr>
 	/// </summary>
 	/// <param name="action"></param>
 	/// <param name="isAdd"></param>
-	public void SetMouseAxisAction (System.Action action, bool isAdd)
+	public void SetMouseAxisAction (System.Action action, bool isAdd = true)
 	{
 		if (action == null)
 			return;
@@ -167,7 +167,7 @@ public class PlayerInputMgr : SingletonInstance<PlayerInputMgr>
 	/// Same add/remove rules as the keyboard version, keyed by Unity mouse button index (0 left, 1
 	/// right, 2 middle).
 	/// </summary>
-	public void SetMouseButtonAction (int key, MouseButtonInputType type, System.Action action, bool isAdd)
+	public void SetMouseButtonAction (int key, MouseButtonInputType type, System.Action action, bool isAdd = true)
 	{
 		if (action == null)
 			return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PlayerData_Books;
 
 /// <summary>
 /// State for the preview mode. The self player's first marble is treated as the controlled one.

@@ -29,6 +29,11 @@ public class SingletonInstance<T> : SingletonBase where T : SingletonBase, new()
         return instance;
     }
 
+    /// <summary>
+    /// Property form of GetInstance.
+    /// </summary>
+    public static T Instance => GetInstance();
+
 }
 
 public abstract class SingletonBase

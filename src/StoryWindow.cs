@@ -88,7 +88,7 @@ public class StoryWindow : UIWindowBase {
                 // mirrored portrait.
                 GetGameObject("tranNpcName").transform.localScale = new Vector3(-1, 1, 1);
 
-                SuperConfig.ConfigData.CFG_NPC npcData = SuperConfig.ConfigDataBase<SuperConfig.ConfigData.CFG_NPC>.Get(currStoryData.WhoSide);
+                CFG_NPC npcData = SuperConfig.ConfigDataBase<CFG_NPC>.Get(currStoryData.WhoSide);
                 ComponentAssertion.SetImg(GetImage("imgNPC"), npcData.bodyImg, true);
                 ComponentAssertion.SetText(GetText("txtNpcName"), npcData.name);
             } else if (currStoryData.WhoSide == -1) {
@@ -103,7 +103,7 @@ public class StoryWindow : UIWindowBase {
                 GetGameObject("tranNPC").transform.localScale = Vector3.one;
                 GetGameObject("tranNpcName").transform.localScale = Vector3.one;
 
-                SuperConfig.ConfigData.CFG_NPC npcData = SuperConfig.ConfigDataBase<SuperConfig.ConfigData.CFG_NPC>.Get(9999);    //主角：9999
+                CFG_NPC npcData = SuperConfig.ConfigDataBase<CFG_NPC>.Get(9999);    //主角：9999
                 ComponentAssertion.SetImg(GetImage("imgNPC"), npcData.bodyImg, true);
                 ComponentAssertion.SetText(GetText("txtNpcName"), npcData.name);
             }

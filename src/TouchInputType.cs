@@ -7,3 +7,23 @@ public enum TouchInputType
     Touching,
     TouchEnd,
 }
+
+/// <summary>
+/// Mouse button events PlayerInputMgr.SetMouseButtonAction can listen to.
+/// </summary>
+public enum MouseButtonInputType
+{
+    ButtonDown,
+    ButtonUp,
+    GetButton
+}
+
+/// <summary>
+/// Key events PlayerInputMgr.SetKeyboardAction can listen to.
+/// </summary>
+public enum KeyboardInputType
+{
+    KeyDown,
+    KeyUp,
+    GetKey
+}

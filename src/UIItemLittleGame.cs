@@ -36,7 +36,7 @@ public class UIItemLittleGame : MonoBehaviour
     public void SetVideo(CFG_LittleGameSetting data)
     {
         //设置视频
-        VideoPlayerDetail item = SingletonInstance<PeripheralCenter>.GetInstance().GetVideo(data.id);
+        PeripheralCenter.LittleGameResources item = SingletonInstance<PeripheralCenter>.GetInstance().GetVideo(data.id);
         imgVideo.texture = item.rt;
         videoIcon.clip = item.vc;
         videoIcon.targetTexture = item.rt;

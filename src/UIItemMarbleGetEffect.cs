@@ -15,7 +15,7 @@ public class UIItemMarbleGetEffect : MonoBehaviour
     private int waitFrame = 3; //飞行间隔帧
     private float flySpeed = 0.25f;
 
-    public void Init(int marbleId, Vector3 beginPos, Vector3 tarPos, int count)
+    public void Init(int marbleId, Vector3 beginPos, Vector3 tarPos, int count = 1)
     {
         // Limited to the pooled icons; for example, count 8 with 5 items shows 5.
         maxCount = count < items.Count ? count : items.Count;

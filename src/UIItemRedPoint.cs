@@ -9,7 +9,7 @@ public class UIItemRedPoint : MonoBehaviour
     /// <summary>
     /// Hidden badges skip the rest; when isNum is set, num is shown instead of the dot image.
     /// </summary>
-    public void SetNotice(bool isShow, int num, bool isNum)
+    public void SetNotice(bool isShow, int num = 0, bool isNum = false)
     {
         ComponentAssertion.SetGameObjectActive(gameObject, isShow);
         if (!isShow) return;

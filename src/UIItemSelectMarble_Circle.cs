@@ -66,7 +66,7 @@ public class UIItemSelectMarble_Circle : MonoBehaviour
     /// 设置弹珠状态
     /// </summary>
     /// <param name="state"></param>
-    public void SetMarbleState(MarbleState state, bool isDone)
+    public void SetMarbleState(MarbleState state, bool isDone = false)
     {
         // Only Normal and Active keep tranInfo visible; Out and Die hide it, and any other state
         // changes nothing.

@@ -124,7 +124,7 @@ public class UITools
     static Dictionary<int, IEnumerator> popEffectUI = new Dictionary<int, IEnumerator>();
     static Dictionary<int, IEnumerator> numChange = new Dictionary<int, IEnumerator>();
 
-    public static void PopUIVIew_Open(Transform tran, System.Action onEnd, bool haveMask = true)
+    public static void PopUIVIew_Open(Transform tran, System.Action onEnd = null, bool haveMask = true)
     {
         var insId = tran.GetInstanceID();
 

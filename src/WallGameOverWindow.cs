@@ -329,7 +329,7 @@ public class WallGameOverWindow : UIWindowBase {
         // When the next level is ad-gated, only the ad is requested here, and moving on is left to
         // AdCtrl.
         if (SingletonInstance<GamePlayCenter>.GetInstance().NextNeedAd_Wall()) {
-            var _p = new SuperConfig.ServerData.C2SWatchAd.C2SWatchAd_Para();
+            var _p = new C2SWatchAd.C2SWatchAd_Para();
             _p.intParas.Add((int)WatchAdType.LittleGame_NextLevel);
             SingletonInstance<AdCtrl>.GetInstance().WatchAd(WatchAdType.LittleGame_NextLevel, _p);
         } else {
@@ -344,7 +344,7 @@ public class WallGameOverWindow : UIWindowBase {
         }
 
         // The ad parameters carry play type, zone and region, in that order.
-        var _p = new SuperConfig.ServerData.C2SWatchAd.C2SWatchAd_Para();
+        var _p = new C2SWatchAd.C2SWatchAd_Para();
         _p.intParas.Add((int)myUIData.playType);
         _p.intParas.Add(myUIData.zoneId);
         _p.intParas.Add(myUIData.regionId);

@@ -26,3 +26,21 @@ public enum WatchAdType
     Energy_AdRecovery=19,//入口看广告 回复 20点能量
     Marble_AdUpgrade=20, //入口升级
 }
+
+/// <summary>
+/// Back-round ad parameter. AdCtrl reads the ad's first int parameter as a GamePlayType, so the
+/// circle window's BackRound is (int)GamePlayType.Circle (the wall window sends 6, Wall).
+/// </summary>
+public enum WatchAdPara
+{
+    BackRound = 4
+}
+
+/// <summary>
+/// Next-level ad parameter of the jump result page. AdCtrl reads the ad's first int parameter as a
+/// GamePlayType, so it is (int)GamePlayType.Jump.
+/// </summary>
+public enum PageType
+{
+    进入下一关 = 2
+}

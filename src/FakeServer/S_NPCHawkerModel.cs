@@ -1,4 +1,3 @@
-using SuperDataModel;
 using UnityEngine;
 
 namespace FakeServer

@@ -1,6 +1,3 @@
-using SuperDataModel;
-using SuperNet;
-
 namespace FakeServer
 {
     /// <summary>

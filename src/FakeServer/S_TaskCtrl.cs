@@ -44,7 +44,7 @@ namespace FakeServer
                     isUpdate = true;
                 }
 
-                if (SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.KillQualityMarble)
+                if (SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.KillMarbleByQuality)
                 {
                     // Only marbles whose quality is at least the task's first parameter count; for
                     // qualities 1, 3, 4 and threshold 3 the count is 2.
@@ -74,7 +74,7 @@ namespace FakeServer
                     isUpdate = true;
                 }
 
-                if (SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.KillQualityMarble)
+                if (SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.KillMarbleByQuality)
                 {
                     var count = 0;
                     for (int i = 0; i < marbles.Count; i++)
@@ -104,13 +104,13 @@ namespace FakeServer
         {
             // count is added as given, with no check on its sign or size.
             bool isUpdate = false;
-            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.HoleRewardUnit)
+            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.RewardUnit)
             {
                 SingletonInstance<S_TaskModel>.GetInstance().UpdateConstTask(count, false);
                 isUpdate = true;
             }
 
-            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.HoleRewardUnit)
+            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.RewardUnit)
             {
                 SingletonInstance<S_TaskModel>.GetInstance().UpdateMainTask(count, false);
                 isUpdate = true;
@@ -126,13 +126,13 @@ namespace FakeServer
         public void WinLevel()
         {
             bool isUpdate = false;
-            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.WinLevel)
+            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.constTask.taskId).taskType == (int)TaskDataType.Win)
             {
                 SingletonInstance<S_TaskModel>.GetInstance().UpdateConstTask(1, false);
                 isUpdate = true;
             }
 
-            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.WinLevel)
+            if (SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask != null && SuperConfig.ConfigDataBase<CFG_Task>.Get(SingletonInstance<S_TaskModel>.GetInstance().LocalData.mainTask.taskId).taskType == (int)TaskDataType.Win)
             {
                 SingletonInstance<S_TaskModel>.GetInstance().UpdateMainTask(1, false);
                 isUpdate = true;

@@ -1,5 +1,4 @@
 using GlobalDefine;
-using SuperDataModel;
 using System;
 
 namespace FakeServer

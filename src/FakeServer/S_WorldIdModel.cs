@@ -1,5 +1,3 @@
-using SuperDataModel;
-
 namespace FakeServer
 {
     /// <summary>

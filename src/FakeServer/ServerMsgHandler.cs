@@ -4,11 +4,6 @@ using UnityEngine;
 namespace FakeServer
 {
     /// <summary>
-    /// Signature shared by every [MessageHandler] method; RegisterMessageHandler builds delegates
-    /// of this type.
-    /// </summary>
-    delegate void ServerMsgHandleEvent(C2SMessageBase msg);
-    /// <summary>
     /// Routes client requests to the S_* controllers and forwards their replies to the client. The
     /// GetMsg_* methods are found by reflection, and the SendMsg_* methods are typed wrappers
     /// around SendMsg.

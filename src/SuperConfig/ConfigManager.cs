@@ -242,9 +242,9 @@ namespace SuperConfig
                 #endregion
                 #region 创建
 
-                // Every config type needs a public constructor taking two parameters, an id and a
-                // key; First throws if there is none.
-                ConstructorInfo con = definition.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
+                // Every config type needs a constructor (public or not) taking two parameters, an
+                // id and a key; First throws if there is none.
+                ConstructorInfo con = definition.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                     .First(info => info.GetParameters().Length == 2);
                 ConfigDataBase configBase = con.Invoke(new object[]
                 {

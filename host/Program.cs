@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: registers the scenes, loads the first one and runs frames; standard input stands in
+/// for the touch screen and the display.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--debug")
+            {
+                Scenes.debugMod = true;
+            }
+            else if (args[i] == "--data" && i + 1 < args.Length)
+            {
+                Application.persistentDataPath = args[++i];
+            }
+        }
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.First);
+        EngineLoop.Frame();
+
+        string line;
+        while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                continue;
+            }
+            Console.WriteLine("> " + line);
+            if (line == "quit")
+            {
+                break;
+            }
+            Console.Write(Commands.Run(line));
+        }
+        return 0;
+    }
+}
+
+/// <summary>
+/// The host's commands: wait, click, type, drag, screen. Each answers with the text it prints.
+/// </summary>
+public static class Commands
+{
+    public static string Run(string line)
+    {
+        string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "wait":
+                EngineLoop.Run(Number(parts[1]));
+                return "";
+            case "click":
+                return Click(parts[1]);
+            case "type":
+                string[] typed = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                return Type(typed[1], typed.Length > 2 ? typed[2] : "");
+            case "drag":
+                Drag(new Vector3(Number(parts[1]), Number(parts[2])), new Vector3(Number(parts[3]), Number(parts[4])));
+                return "";
+            case "screen":
+                return Screen();
+            default:
+                return "unknown command: " + parts[0] + "\n";
+        }
+    }
+
+    /// <summary>
+    /// Presses the active, interactable Button named NAME (or whose path ends with NAME) in the
+    /// open windows, the newest window first.
+    /// </summary>
+    public static string Click(string name)
+    {
+        Button button = Find<Button>(name, b => b.interactable);
+        if (button == null)
+        {
+            return "no button " + name + "\n";
+        }
+        button.onClick.Invoke();
+        EngineLoop.Frame();
+        return "";
+    }
+
+    public static string Type(string name, string text)
+    {
+        InputField field = Find<InputField>(name, f => f.interactable);
+        if (field == null)
+        {
+            return "no input field " + name + "\n";
+        }
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+        EngineLoop.Frame();
+        return "";
+    }
+
+    /// <summary>
+    /// A finger down at the first screen point, moved to the second over a few frames, lifted.
+    /// </summary>
+    public static void Drag(Vector3 from, Vector3 to)
+    {
+        const int steps = 10;
+        Input.SetMouse(from, true);
+        EngineLoop.Frame();
+        for (int i = 1; i <= steps; i++)
+        {
+            Input.SetMouse(Vector3.Lerp(from, to, (float)i / steps), true);
+            EngineLoop.Frame();
+        }
+        Input.SetMouse(to, false);
+        EngineLoop.Frame();
+    }
+
+    /// <summary>
+    /// Each open window with its active texts and its active, interactable buttons.
+    /// </summary>
+    public static string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (UIWindowBase window in UIManager.GetOpenWindows())
+        {
+            sb.AppendLine("[" + window.GetType().Name + "]");
+            foreach (Text text in window.GetComponentsInChildren<Text>())
+            {
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
+                {
+                    sb.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+                }
+            }
+            List<string> buttons = window.GetComponentsInChildren<Button>()
+                .Where(b => b.isActiveAndEnabled && b.interactable).Select(b => b.name).ToList();
+            if (buttons.Count > 0)
+            {
+                sb.AppendLine("  buttons: " + string.Join(" ", buttons));
+            }
+        }
+        return sb.ToString();
+    }
+
+    static T Find<T>(string name, Func<T, bool> usable) where T : Selectable
+    {
+        List<UIWindowBase> windows = UIManager.GetOpenWindows();
+        for (int i = windows.Count - 1; i >= 0; i--)
+        {
+            foreach (T item in windows[i].GetComponentsInChildren<T>())
+            {
+                if (item.isActiveAndEnabled && usable(item) && (item.name == name || Path(item.transform, windows[i].transform).EndsWith("/" + name)))
+                {
+                    return item;
+                }
+            }
+        }
+        return null;
+    }
+
+    static string Path(Transform item, Transform root)
+    {
+        string path = item.name;
+        for (Transform t = item.parent; t != null && t != root; t = t.parent)
+        {
+            path = t.name + "/" + path;
+        }
+        return "/" + path;
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+}

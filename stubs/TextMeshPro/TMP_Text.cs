@@ -1,0 +1,32 @@
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): the text held, not drawn.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        [SerializeField]
+        internal string m_text = "";
+        [SerializeField]
+        internal float m_fontSize = 36f;
+
+        public virtual string text
+        {
+            get { return m_text; }
+            set { m_text = value ?? ""; }
+        }
+
+        public float fontSize
+        {
+            get { return m_fontSize; }
+            set { m_fontSize = value; }
+        }
+
+        public void SetText(string text)
+        {
+            this.text = text;
+        }
+    }
+}

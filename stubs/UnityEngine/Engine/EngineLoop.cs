@@ -1,0 +1,201 @@
+// Stand-in for Unity's player loop (Unity engine): the host/test hook that runs frames deterministically.
+using System;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// One Frame(): scene operations that are due and finished async operations; Start for new
+    /// scripts; fixed steps (FixedUpdate, physics, AfterFixedStep, WaitForFixedUpdate); Start again;
+    /// Update; coroutines; LateUpdate; due Invoke calls; tweens; deferred Destroy; WaitForEndOfFrame;
+    /// deferred Destroy again.
+    /// </summary>
+    public static class EngineLoop
+    {
+        private static bool s_InFrame;
+
+        /// <summary>
+        /// Seconds of game time per frame (unscaled); default 1/60.
+        /// </summary>
+        public static float FrameTime { get; set; } = 1f / 60f;
+
+        /// <summary>
+        /// Every exception thrown by game code in a callback, coroutine or event that the engine
+        /// ran (already logged with Debug.LogException).
+        /// </summary>
+        public static event Action<Exception> OnException;
+
+        /// <summary>
+        /// Raised after each fixed step, after FixedUpdate and the 2D physics step.
+        /// </summary>
+        public static event Action AfterFixedStep;
+
+        /// <summary>
+        /// The tween libraries' update (after LateUpdate and Invoke).
+        /// </summary>
+        internal static event Action TweenPhase;
+
+        /// <summary>
+        /// Extra state to clear in Reset (libraries outside the engine).
+        /// </summary>
+        internal static event Action ResetHooks;
+
+        public static bool IsInFrame
+        {
+            get { return s_InFrame; }
+        }
+
+        public static void Frame()
+        {
+            if (s_InFrame)
+            {
+                throw new InvalidOperationException("EngineLoop.Frame cannot run inside a frame.");
+            }
+            s_InFrame = true;
+            try
+            {
+                Time.BeginFrame(FrameTime);
+                Input.BeginFrame();
+                SceneManager.ProcessOperations();
+                AsyncScheduler.Tick();
+                Lifecycle.RunStarts();
+                RunFixedSteps();
+                Lifecycle.RunStarts();
+                Lifecycle.RunPhase(Lifecycle.Phase.Update);
+                CoroutineRunner.ResumeAfterUpdate();
+                Lifecycle.RunPhase(Lifecycle.Phase.LateUpdate);
+                InvokeScheduler.RunDue();
+                RaiseSafely(TweenPhase);
+                Lifecycle.ProcessDestroyQueue();
+                CoroutineRunner.ResumeKind(Coroutine.WaitKind.EndOfFrame);
+                Lifecycle.ProcessDestroyQueue();
+                Lifecycle.Compact();
+            }
+            finally
+            {
+                s_InFrame = false;
+            }
+        }
+
+        private static void RunFixedSteps()
+        {
+            double fixedDelta = Time.fixedDeltaTime;
+            while (Time.s_FixedTime + fixedDelta <= Time.s_Time + 1e-7)
+            {
+                Time.s_FixedTime += fixedDelta;
+                Time.s_InFixedStep = true;
+                try
+                {
+                    Lifecycle.RunPhase(Lifecycle.Phase.FixedUpdate);
+                    Physics2DWorld.Step((float)fixedDelta);
+                    RaiseSafely(AfterFixedStep);
+                    CoroutineRunner.ResumeKind(Coroutine.WaitKind.FixedUpdate);
+                }
+                finally
+                {
+                    Time.s_InFixedStep = false;
+                }
+            }
+        }
+
+        private static void RaiseSafely(Action handlers)
+        {
+            if (handlers == null)
+            {
+                return;
+            }
+            foreach (Action handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler();
+                }
+                catch (Exception e)
+                {
+                    ReportException(e);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs frames for that much game time (at FrameTime each, at least one for a positive time).
+        /// </summary>
+        public static void Run(float seconds)
+        {
+            int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-4);
+            for (int i = 0; i < frames; i++)
+            {
+                Frame();
+            }
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Frame();
+            }
+        }
+
+        /// <summary>
+        /// Drops every object (no messages), scenes, time, input, coroutines, Invoke calls, tweens,
+        /// PlayerPrefs memory and resource caches. Scene registrations stay.
+        /// </summary>
+        public static void Reset()
+        {
+            Lifecycle.ResetAll();
+            CoroutineRunner.Reset();
+            InvokeScheduler.Reset();
+            AsyncScheduler.Reset();
+            SceneManager.ResetScenes();
+            Time.ResetTime();
+            Input.ResetInput();
+            Screen.ResetScreen();
+            PlayerPrefs.ResetMemory();
+            SystemInfo.ResetCache();
+            Resources.ResetCaches();
+            Random.ResetState();
+            Application.ResetState();
+            Camera.ResetCameras();
+            EventSystem.ResetCurrent();
+            Physics2DWorld.Reset();
+            RaiseSafely(ResetHooks);
+            s_InFrame = false;
+        }
+
+        /// <summary>
+        /// The host's window gaining or losing focus: OnApplicationFocus(bool) to live scripts.
+        /// </summary>
+        public static void SendApplicationFocus(bool hasFocus)
+        {
+            Lifecycle.Broadcast("OnApplicationFocus", hasFocus);
+        }
+
+        public static void SendApplicationPause(bool pauseStatus)
+        {
+            Lifecycle.Broadcast("OnApplicationPause", pauseStatus);
+        }
+
+        internal static void ReportException(Exception e)
+        {
+            Debug.LogException(e);
+            Action<Exception> handlers = OnException;
+            if (handlers == null)
+            {
+                return;
+            }
+            foreach (Action<Exception> handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler(e);
+                }
+                catch (Exception inner)
+                {
+                    Debug.LogException(inner);
+                }
+            }
+        }
+    }
+}

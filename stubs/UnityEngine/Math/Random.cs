@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine.Random (Unity engine): System.Random inside, fixed seed until InitState.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        /// <summary>
+        /// The seed used at start and after EngineLoop.Reset, so runs repeat exactly.
+        /// </summary>
+        internal const int DefaultSeed = 20190417;
+
+        private static System.Random s_Rng = new System.Random(DefaultSeed);
+
+        public static void InitState(int seed)
+        {
+            s_Rng = new System.Random(seed);
+        }
+
+        /// <summary>
+        /// Integer in [min, max): max is exclusive; equal bounds give min.
+        /// </summary>
+        public static int Range(int min, int max)
+        {
+            if (min == max)
+            {
+                return min;
+            }
+            if (min < max)
+            {
+                return min + (int)(s_Rng.NextDouble() * ((long)max - min));
+            }
+            return max + 1 + (int)(s_Rng.NextDouble() * ((long)min - max));
+        }
+
+        /// <summary>
+        /// Float in [min, max], both ends inclusive.
+        /// </summary>
+        public static float Range(float min, float max)
+        {
+            double t = s_Rng.Next(0, 0x1000001) / (double)0x1000000;
+            return (float)(min + (max - min) * t);
+        }
+
+        public static float value
+        {
+            get { return Range(0f, 1f); }
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    float x = Range(-1f, 1f);
+                    float y = Range(-1f, 1f);
+                    if (x * x + y * y <= 1f)
+                    {
+                        return new Vector2(x, y);
+                    }
+                }
+            }
+        }
+
+        internal static void ResetState()
+        {
+            s_Rng = new System.Random(DefaultSeed);
+        }
+    }
+}

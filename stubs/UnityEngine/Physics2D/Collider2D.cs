@@ -1,0 +1,248 @@
+// Stand-in for UnityEngine.Collider2D, CircleCollider2D, BoxCollider2D and PolygonCollider2D (Unity engine): shapes held for Physics2DWorld.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        [SerializeField]
+        internal bool m_IsTrigger;
+        [SerializeField]
+        internal Vector2 m_Offset;
+        [SerializeField]
+        internal PhysicsMaterial2D m_SharedMaterial;
+
+        internal override void OnAddedInternal()
+        {
+            Physics2DWorld.Register(this);
+            SpriteRenderer sprite = m_GameObject.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.sprite != null)
+            {
+                FitTo(sprite.sprite.bounds);
+            }
+        }
+
+        internal override void OnRemovedInternal()
+        {
+            Physics2DWorld.Unregister(this);
+        }
+
+        /// <summary>
+        /// Added to an object with a sprite, a collider takes the sprite's outline, as in Unity.
+        /// </summary>
+        internal virtual void FitTo(Bounds spriteBounds)
+        {
+        }
+
+        public bool isTrigger
+        {
+            get { return m_IsTrigger; }
+            set { m_IsTrigger = value; }
+        }
+
+        public Vector2 offset
+        {
+            get { return m_Offset; }
+            set { m_Offset = value; }
+        }
+
+        public PhysicsMaterial2D sharedMaterial
+        {
+            get { return m_SharedMaterial; }
+            set { m_SharedMaterial = value; }
+        }
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get { return m_GameObject.GetComponentInParent<Rigidbody2D>(); }
+        }
+
+        /// <summary>
+        /// World bounds of the shape.
+        /// </summary>
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(m_Offset), Vector3.zero); }
+        }
+
+        internal Bounds BoundsOfLocalPoints(IList<Vector2> points)
+        {
+            if (points.Count == 0)
+            {
+                return new Bounds(transform.TransformPoint(m_Offset), Vector3.zero);
+            }
+            Vector3 first = transform.TransformPoint(points[0] + m_Offset);
+            Bounds world = new Bounds(new Vector3(first.x, first.y, transform.position.z), Vector3.zero);
+            for (int i = 1; i < points.Count; i++)
+            {
+                Vector3 p = transform.TransformPoint(points[i] + m_Offset);
+                world.Encapsulate(new Vector3(p.x, p.y, transform.position.z));
+            }
+            return world;
+        }
+    }
+
+    public sealed class CircleCollider2D : Collider2D
+    {
+        [SerializeField]
+        internal float m_Radius = 0.5f;
+
+        public float radius
+        {
+            get { return m_Radius; }
+            set { m_Radius = value < 0.0001f ? 0.0001f : value; }
+        }
+
+        internal override void FitTo(Bounds spriteBounds)
+        {
+            m_Offset = spriteBounds.center;
+            m_Radius = Mathf.Max(spriteBounds.extents.x, spriteBounds.extents.y);
+        }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                float r = m_Radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
+                Vector3 center = transform.TransformPoint(m_Offset);
+                return new Bounds(new Vector3(center.x, center.y, transform.position.z), new Vector3(2f * r, 2f * r, 0f));
+            }
+        }
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        [SerializeField]
+        internal Vector2 m_Size = Vector2.one;
+        [SerializeField]
+        internal float m_EdgeRadius;
+
+        public Vector2 size
+        {
+            get { return m_Size; }
+            set { m_Size = value; }
+        }
+
+        public float edgeRadius
+        {
+            get { return m_EdgeRadius; }
+            set { m_EdgeRadius = value; }
+        }
+
+        internal override void FitTo(Bounds spriteBounds)
+        {
+            m_Offset = spriteBounds.center;
+            m_Size = spriteBounds.size;
+        }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector2 h = m_Size * 0.5f;
+                return BoundsOfLocalPoints(new Vector2[] { new Vector2(-h.x, -h.y), new Vector2(-h.x, h.y), new Vector2(h.x, h.y), new Vector2(h.x, -h.y) });
+            }
+        }
+    }
+
+    /// <summary>
+    /// One path by default: a pentagon of radius 0.5, or the sprite's rectangle when added to an
+    /// object with a sprite.
+    /// </summary>
+    public sealed class PolygonCollider2D : Collider2D
+    {
+        [SerializeField]
+        internal List<Vector2[]> m_Paths = new List<Vector2[]> { DefaultPentagon() };
+
+        private static Vector2[] DefaultPentagon()
+        {
+            Vector2[] points = new Vector2[5];
+            for (int i = 0; i < 5; i++)
+            {
+                float angle = Mathf.PI / 2f + i * 2f * Mathf.PI / 5f;
+                points[i] = new Vector2(0.5f * Mathf.Cos(angle), 0.5f * Mathf.Sin(angle));
+            }
+            return points;
+        }
+
+        internal override void FitTo(Bounds spriteBounds)
+        {
+            Vector3 min = spriteBounds.min;
+            Vector3 max = spriteBounds.max;
+            m_Paths.Clear();
+            m_Paths.Add(new Vector2[] { new Vector2(min.x, min.y), new Vector2(min.x, max.y), new Vector2(max.x, max.y), new Vector2(max.x, min.y) });
+        }
+
+        public Vector2[] points
+        {
+            get { return m_Paths.Count == 0 ? new Vector2[0] : (Vector2[])m_Paths[0].Clone(); }
+            set
+            {
+                if (m_Paths.Count == 0)
+                {
+                    m_Paths.Add(new Vector2[0]);
+                }
+                m_Paths[0] = value == null ? new Vector2[0] : (Vector2[])value.Clone();
+            }
+        }
+
+        public int pathCount
+        {
+            get { return m_Paths.Count; }
+            set
+            {
+                while (m_Paths.Count < value)
+                {
+                    m_Paths.Add(new Vector2[0]);
+                }
+                while (m_Paths.Count > value && value >= 0)
+                {
+                    m_Paths.RemoveAt(m_Paths.Count - 1);
+                }
+            }
+        }
+
+        public Vector2[] GetPath(int index)
+        {
+            return (Vector2[])m_Paths[index].Clone();
+        }
+
+        public void SetPath(int index, Vector2[] points)
+        {
+            while (m_Paths.Count <= index)
+            {
+                m_Paths.Add(new Vector2[0]);
+            }
+            m_Paths[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
+        }
+
+        public void SetPath(int index, List<Vector2> points)
+        {
+            SetPath(index, points == null ? null : points.ToArray());
+        }
+
+        public int GetTotalPointCount()
+        {
+            int total = 0;
+            foreach (Vector2[] path in m_Paths)
+            {
+                total += path.Length;
+            }
+            return total;
+        }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                List<Vector2> all = new List<Vector2>();
+                foreach (Vector2[] path in m_Paths)
+                {
+                    all.AddRange(path);
+                }
+                return BoundsOfLocalPoints(all);
+            }
+        }
+    }
+}

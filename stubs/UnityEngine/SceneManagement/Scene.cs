@@ -1,0 +1,111 @@
+// Stand-in for UnityEngine.SceneManagement.Scene (Unity engine): a handle on a loaded scene.
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    /// <summary>
+    /// Engine-side scene record; Scene is a handle on it.
+    /// </summary>
+    internal sealed class SceneData
+    {
+        private static int s_NextHandle;
+
+        internal readonly string Name;
+        internal readonly int BuildIndex;
+        internal readonly int Handle;
+        internal bool IsLoaded;
+        internal bool Unloading;
+
+        internal SceneData(string name, int buildIndex)
+        {
+            Name = name;
+            BuildIndex = buildIndex;
+            Handle = ++s_NextHandle;
+        }
+    }
+
+    public struct Scene
+    {
+        internal readonly SceneData m_Data;
+
+        internal Scene(SceneData data)
+        {
+            m_Data = data;
+        }
+
+        public string name
+        {
+            get { return m_Data == null ? null : m_Data.Name; }
+        }
+
+        public string path
+        {
+            get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.Name + ".unity"; }
+        }
+
+        public int buildIndex
+        {
+            get { return m_Data == null ? -1 : m_Data.BuildIndex; }
+        }
+
+        public int handle
+        {
+            get { return m_Data == null ? 0 : m_Data.Handle; }
+        }
+
+        public bool isLoaded
+        {
+            get { return m_Data != null && m_Data.IsLoaded; }
+        }
+
+        public int rootCount
+        {
+            get { return m_Data == null ? 0 : Lifecycle.RootsOf(m_Data).Count; }
+        }
+
+        public bool IsValid()
+        {
+            return m_Data != null;
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            return m_Data == null ? new GameObject[0] : Lifecycle.RootsOf(m_Data).ToArray();
+        }
+
+        public void GetRootGameObjects(List<GameObject> rootGameObjects)
+        {
+            rootGameObjects.Clear();
+            if (m_Data != null)
+            {
+                rootGameObjects.AddRange(Lifecycle.RootsOf(m_Data));
+            }
+        }
+
+        public static bool operator ==(Scene lhs, Scene rhs)
+        {
+            return lhs.m_Data == rhs.m_Data;
+        }
+
+        public static bool operator !=(Scene lhs, Scene rhs)
+        {
+            return lhs.m_Data != rhs.m_Data;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene && ((Scene)other).m_Data == m_Data;
+        }
+
+        public override int GetHashCode()
+        {
+            return handle;
+        }
+    }
+}
