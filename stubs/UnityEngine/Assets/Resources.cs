@@ -20,6 +20,7 @@ namespace UnityEngine
     {
         private static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv", ".yaml", ".html", ".htm" };
         private static readonly string[] s_AssetExtensions = { ".asset" };
+        private static readonly string[] s_PrefabExtensions = { ".prefab" };
         private const int MaxBlankDepth = 3;
 
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
@@ -259,7 +260,8 @@ namespace UnityEngine
             GameObject prefab;
             if (!s_Prefabs.TryGetValue(key, out prefab) || prefab == null)
             {
-                prefab = new GameObject(assetName, null, false);
+                string file = FindFile(path, s_PrefabExtensions);
+                prefab = file != null ? PrefabFile.Build(file, assetName) : new GameObject(assetName, null, false);
                 s_Prefabs[key] = prefab;
             }
             return prefab;
@@ -356,7 +358,7 @@ namespace UnityEngine
         /// An authored prefab would have its references set: null GameObject/Component fields of a
         /// game script get blank child objects named as the fields.
         /// </summary>
-        private static void FillBlankFields(Component component, int depth)
+        internal static void FillBlankFields(Component component, int depth)
         {
             if (IsEngineType(component.GetType()))
             {
