@@ -592,10 +592,9 @@ public class PVEPlayCtrl : GamePlayCtrlBase
         base.MakeGameResult(type);
         gameResult = new GamePlayCtrlBase.GamePlayResult();
         gameResult.overType = type;
-        // Only an all-marbles-gone result is judged here. Levels without a goal always count as
-        // won, and other levels depend on whether the goal was met. Other end types keep the
-        // default outcome.
-        if (gameResult.overType == GameOverType.AllMarbleCountZero)
+        // A normal end is judged here. Levels without a goal always count as won, and other
+        // levels depend on whether the goal was met. Other end types keep the default outcome.
+        if (gameResult.overType == GameOverType.Normal)
         {
             if (SingletonInstance<GamePlayCenter>.GetInstance().IsNoneGoalLevel)
             {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider2D, CircleCollider2D, BoxCollider2D and PolygonCollider2D (Unity engine): shapes held for Physics2DWorld.
+// Stand-in for UnityEngine.Collider2D, CircleCollider2D, BoxCollider2D and PolygonCollider2D (Unity engine): the shapes Physics2DWorld simulates and queries.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,10 @@ namespace UnityEngine
         internal Vector2 m_Offset;
         [SerializeField]
         internal PhysicsMaterial2D m_SharedMaterial;
+        /// <summary>
+        /// Creation order, set by Physics2DWorld: it orders pairs, contacts and equal-distance hits.
+        /// </summary>
+        internal int m_PhysicsId;
 
         internal override void OnAddedInternal()
         {

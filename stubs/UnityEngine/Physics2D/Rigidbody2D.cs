@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody2D (Unity engine): body values held for Physics2DWorld; no simulation yet.
+// Stand-in for UnityEngine.Rigidbody2D (Unity engine): a body that Physics2DWorld moves (velocity, drag, forces, mass).
 namespace UnityEngine
 {
     public enum RigidbodyType2D
@@ -215,7 +215,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Taken by the next physics step (held here until a simulation does it).
+        /// Taken by the next physics step.
         /// </summary>
         public void MovePosition(Vector2 position)
         {
