@@ -356,9 +356,10 @@ namespace UnityEngine
 
         /// <summary>
         /// An authored prefab would have its references set: null GameObject/Component fields of a
-        /// game script get blank child objects named as the fields.
+        /// game script get blank child objects named as the fields (except those a prefab file
+        /// leaves unassigned).
         /// </summary>
-        internal static void FillBlankFields(Component component, int depth)
+        internal static void FillBlankFields(Component component, int depth, ICollection<string> unassigned = null)
         {
             if (IsEngineType(component.GetType()))
             {
@@ -371,7 +372,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (field.GetValue(component) as Object != null)
+                if (field.GetValue(component) as Object != null || (unassigned != null && unassigned.Contains(field.Name)))
                 {
                     continue;
                 }
