@@ -1,0 +1,186 @@
+using System.IO;
+using FakeServer;
+using GlobalDefine;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Playing a main-line level (jobs J4–J7): the team, the energy, shots through the 2D physics
+/// against the NPC's own AI, the result the server records, the settlement reward, quitting.
+/// </summary>
+public class PlayLevelTests
+{
+    const int Zone = 101;
+    const int FirstLevel = 10100;
+
+    static string saves;
+
+    /// <summary>
+    /// A new player at the main menu with the first level's prepare window open, as the world
+    /// map's level button opens it.
+    /// </summary>
+    static void OpenFirstLevel(string folder = null)
+    {
+        saves = Path.Combine(GameWorld.Fresh(folder), "LocalFile/PlayerData/ExternalVersion004/");
+        GameWorld.StartToMainMenu();
+        PrepareGameModel.GetInstance().SetCurrLevelId(FirstLevel);
+        GamePlayCenter.GetInstance().CreateGamePlay(Zone, FirstLevel, GamePlayType.PVE);
+        PrepareGameCtrl.GetInstance().Init(GamePlayCenter.GetInstance().NormalRegionLevel.marbleCount1);
+        UIManager.OpenUIWindow<PrepareGameWindow>();
+        EngineLoop.Run(1);
+    }
+
+    /// <summary>
+    /// Fills the team with the first bag marble, starts, and waits until the player may shoot.
+    /// </summary>
+    static void StartLevel()
+    {
+        Commands.Click("btnMarble_1");
+        Commands.Click("btnStartGame");
+        GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>() != null && Stage == GamePlayStage.SelfCtrl, 30);
+        EngineLoop.Run(PVEPlayCtrl.GetInstance().BeforeCtrlWaitTime + 0.2f);
+    }
+
+    static Vector3 ScreenOf(PlayComponent_PlayerInfo player)
+    {
+        GameUnitInfo marble = PVEPlayModel.GetInstance().componentLevelUnit.GetFromGameUnitInfoDic(player.TotalMarbles[0].uniqueId);
+        return Camera.main.WorldToScreenPoint(marble.componentTransform.CurrPos);
+    }
+
+    /// <summary>
+    /// A tap on the player's marble selects it; a drag pulls it back by pull (screen pixels) and
+    /// lets go: the shot goes the other way.
+    /// </summary>
+    static void Shoot(Vector3 pull)
+    {
+        Vector3 at = ScreenOf(PVEPlayModel.GetInstance().SelfPlayer);
+        Commands.Drag(at, at);
+        Commands.Drag(at, at + pull);
+    }
+
+    static GamePlayStage Stage
+    {
+        get { return PVEPlayModel.GetInstance().componentLevelStage.CurrGamePlayStage; }
+    }
+
+    static string Saved(string file)
+    {
+        return File.ReadAllText(saves + file);
+    }
+
+    [Fact]
+    public void KnockingTheNpcMarbleOutWinsAndUnlocksTheNextLevel()
+    {
+        OpenFirstLevel();
+        Assert.False(LevelModel.GetInstance().IsLevelUnlock(Zone, 10101));
+        StartLevel();
+
+        // A full pull straight down sends the marble up into the NPC's, which leaves the field.
+        Shoot(new Vector3(0, -300));
+        GameWorld.RunUntil(() => Stage == GamePlayStage.GameOver, 10);
+
+        Assert.True(SettlementModel.GetInstance().SettlementData.isWin);
+        Assert.True(PVEPlayModel.GetInstance().OtherPlayer.IsPlayerOut);
+        Assert.Contains("\"passLevel\":[10100]", Saved("Level"));
+        Assert.Contains("\"bigRewardPoint\":2", Saved("Level"));
+        Assert.True(LevelModel.GetInstance().IsLevelUnlock(Zone, 10101));
+        // Energy is charged once, when the level starts.
+        Assert.Contains("\"energy\":27", Saved("Currency"));
+    }
+
+    [Fact]
+    public void SettlementRewardIsGrantedOnce()
+    {
+        OpenFirstLevel();
+        StartLevel();
+        Shoot(new Vector3(0, -300));
+        GameWorld.RunUntil(() => UIManager.GetUI<StoryWindow>() != null, 10);
+        while (UIManager.GetUI<GameOverWindow>() == null)
+        {
+            Assert.Equal("", Commands.Click("btnThis"));
+            EngineLoop.Run(1);
+        }
+        int coin = CurrencyModel.GetInstance().Currency.coin;
+        GameSettle_GetResource reward = SettlementModel.GetInstance().SettleGetResource;
+
+        Assert.Equal("", Commands.Click("btnGetNormal"));
+        SettlementCtrl.GetInstance().Send_GetSettleReward(LevelSettleRewardType.Normal);
+        EngineLoop.Run(1);
+
+        Assert.Equal(coin + reward.TotalCoin, CurrencyModel.GetInstance().Currency.coin);
+        Assert.Contains("\"coin\":" + (coin + reward.TotalCoin), Saved("Currency"));
+        Assert.Contains("{\"marbleId\":1002,\"count\":2}", Saved("Bag"));
+        Assert.Contains("txtGotton", Commands.Screen());
+    }
+
+    [Fact]
+    public void ShootingTheOwnMarbleOffTheFieldLosesTheLevel()
+    {
+        OpenFirstLevel();
+        StartLevel();
+        int coin = CurrencyModel.GetInstance().Currency.coin;
+
+        Shoot(new Vector3(0, 300));
+        GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>().GetGameObject("tranRelive").activeInHierarchy, 10);
+        Assert.False(SettlementModel.GetInstance().SettlementData.isWin);
+        Assert.Contains("\"levelLose\":[\"10100_1\"]", Saved("PlayerMonitor"));
+
+        // Giving up the relive shows the result; a lost level pays its halved reward by itself,
+        // and only once although the window asks again after each answer.
+        Assert.Equal("", Commands.Click("btnGiveUpRelive"));
+        EngineLoop.Run(1);
+        Assert.Contains("[GameOverWindow]", Commands.Screen());
+        Assert.Equal(coin + SettlementModel.GetInstance().SettleGetResource.TotalCoin, CurrencyModel.GetInstance().Currency.coin);
+        Assert.Equal(1, SettlementModel.GetInstance().GetSettleRewardTimes);
+        Assert.Contains("\"passLevel\":[]", Saved("Level"));
+    }
+
+    [Fact]
+    public void QuittingSendsASelfQuitLoss()
+    {
+        OpenFirstLevel();
+        StartLevel();
+        Shoot(new Vector3(100, 0));
+        GameWorld.RunUntil(() => Stage == GamePlayStage.OtherCtrl, 10);
+
+        Assert.Equal("", Commands.Click("btnShowMenu"));
+        Assert.Equal("", Commands.Click("btnQuit"));
+        Assert.Equal("", Commands.Click("btn02"));
+        GameWorld.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 10);
+
+        Assert.Equal(GameOverType.SelfQuit, SettlementModel.GetInstance().SettlementData.overType);
+        Assert.False(SettlementModel.GetInstance().SettlementData.isWin);
+        Assert.Contains("\"levelLose\":[\"10100_1\"]", Saved("PlayerMonitor"));
+        Assert.Null(UIManager.GetUI<GameOverWindow>());
+    }
+
+    [Fact]
+    public void StartingWithoutEnoughEnergyOpensTheEnergyWindow()
+    {
+        OpenFirstLevel();
+        string currency = saves + "Currency";
+        File.WriteAllText(currency, File.ReadAllText(currency).Replace("\"energy\":30", "\"energy\":2"));
+        OpenFirstLevel(Directory.GetParent(saves).Parent.Parent.Parent.FullName);
+
+        Commands.Click("btnMarble_1");
+        Commands.Click("btnStartGame");
+        EngineLoop.Run(2);
+
+        Assert.NotNull(UIManager.GetUI<EnergyRecoveryWindow>());
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, CurrencyModel.GetInstance().Currency.energy);
+    }
+
+    [Fact]
+    public void TheTeamMustBeFullToStart()
+    {
+        OpenFirstLevel();
+
+        Assert.Equal("", Commands.Click("btnStartGame"));
+
+        Assert.Contains(SuperConfig.ConfigDataBase<CFG_PromptInfo>.Get(1211).description, Commands.Screen());
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(30, CurrencyModel.GetInstance().Currency.energy);
+    }
+}
