@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -27,8 +26,7 @@ public static class Program
             }
         }
         Scenes.Register();
-        SceneManager.LoadScene(Scenes.First);
-        EngineLoop.Frame();
+        Scenes.Start();
 
         string line;
         while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
@@ -88,8 +86,7 @@ public static class Commands
         {
             return "no button " + name + "\n";
         }
-        button.onClick.Invoke();
-        EngineLoop.Frame();
+        Deliver(button.onClick.Invoke);
         return "";
     }
 
@@ -100,10 +97,29 @@ public static class Commands
         {
             return "no input field " + name + "\n";
         }
-        field.text = text;
-        field.onEndEdit.Invoke(text);
-        EngineLoop.Frame();
+        Deliver(() =>
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        });
         return "";
+    }
+
+    /// <summary>
+    /// Runs a touch's handlers, then a frame. As Unity's event system does, an exception from a
+    /// handler is logged and the program goes on.
+    /// </summary>
+    static void Deliver(Action handlers)
+    {
+        try
+        {
+            handlers();
+        }
+        catch (Exception e)
+        {
+            EngineLoop.ReportException(e);
+        }
+        EngineLoop.Frame();
     }
 
     /// <summary>
@@ -124,7 +140,9 @@ public static class Commands
     }
 
     /// <summary>
-    /// Each open window with its active texts and its active, interactable buttons.
+    /// Each open window with its active texts and its active, interactable buttons. A name that
+    /// several texts or buttons of the window share (shown or not) is given with as much of its
+    /// path as tells it apart, e.g. level1/btnThis: the name click takes.
     /// </summary>
     public static string Screen()
     {
@@ -136,11 +154,11 @@ public static class Commands
             {
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                 {
-                    sb.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+                    sb.AppendLine("  " + Name(text, window) + ": " + text.text.Replace("\n", " / "));
                 }
             }
             List<string> buttons = window.GetComponentsInChildren<Button>()
-                .Where(b => b.isActiveAndEnabled && b.interactable).Select(b => b.name).ToList();
+                .Where(b => b.isActiveAndEnabled && b.interactable).Select(b => Name(b, window)).ToList();
             if (buttons.Count > 0)
             {
                 sb.AppendLine("  buttons: " + string.Join(" ", buttons));
@@ -149,12 +167,33 @@ public static class Commands
         return sb.ToString();
     }
 
+    /// <summary>
+    /// The item's name, lengthened by its parents' names while another of its kind in the window
+    /// (shown or not) ends the same.
+    /// </summary>
+    static string Name<T>(T item, UIWindowBase window) where T : Component
+    {
+        List<string> others = window.GetComponentsInChildren<T>(true).Where(o => o != item)
+            .Select(o => Path(o.transform, window.transform)).ToList();
+        string[] parts = Path(item.transform, window.transform).Substring(1).Split('/');
+        string name = parts[parts.Length - 1];
+        for (int n = parts.Length - 2; n >= 0 && others.Any(p => p.EndsWith("/" + name)); n--)
+        {
+            name = parts[n] + "/" + name;
+        }
+        return name;
+    }
+
+    /// <summary>
+    /// The newest window first; in a window the topmost match (drawn last, so it takes the touch
+    /// where several overlap, as a guide's highlighted button over its full-screen button).
+    /// </summary>
     static T Find<T>(string name, Func<T, bool> usable) where T : Selectable
     {
         List<UIWindowBase> windows = UIManager.GetOpenWindows();
         for (int i = windows.Count - 1; i >= 0; i--)
         {
-            foreach (T item in windows[i].GetComponentsInChildren<T>())
+            foreach (T item in Enumerable.Reverse(windows[i].GetComponentsInChildren<T>()))
             {
                 if (item.isActiveAndEnabled && usable(item) && (item.name == name || Path(item.transform, windows[i].transform).EndsWith("/" + name)))
                 {

@@ -18,6 +18,17 @@ public static class Scenes
     /// </summary>
     public static bool debugMod;
 
+    /// <summary>
+    /// The player starts: the first scene, its first frame, then the application's focus
+    /// (OnApplicationFocus(true)), as the Unity player sends it to the scripts then live.
+    /// </summary>
+    public static void Start()
+    {
+        SceneManager.LoadScene(First);
+        EngineLoop.Frame();
+        EngineLoop.SendApplicationFocus(true);
+    }
+
     public static void Register()
     {
         SceneManager.RegisterScene(First, BuildPreApp);

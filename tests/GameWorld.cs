@@ -44,7 +44,7 @@ public static class GameWorld
     /// </summary>
     public static void StartToMainMenu()
     {
-        SceneManager.LoadScene(Scenes.First);
+        Scenes.Start();
         RunUntil(() => UIManager.GetUI<MainMenuWindow>() != null && SceneManager.GetActiveScene().name == "MainMenu", 20);
     }
 

@@ -247,6 +247,8 @@ public static class UIManager
             window.gameObject.AddComponent<RectTransform>();
         }
         window.name = name;
+        // A window is a UI object: on the UI layer, as a window prefab is in the Unity project (also one made blank).
+        window.gameObject.SetLayer(LayerMask.NameToLayer("UI"));
         s_windows[typeof(T)] = window;
         Call(window.OnInit);
         return window;

@@ -403,6 +403,7 @@ namespace UnityEngine
         {
             Transform parent = owner.m_GameObject.m_Transform;
             GameObject child = new GameObject(childName, owner.m_GameObject.m_Scene, rect || parent is RectTransform);
+            child.m_Layer = owner.m_GameObject.m_Layer;
             child.m_Transform.m_Parent = parent;
             parent.m_Children.Add(child.m_Transform);
             return child;

@@ -177,7 +177,11 @@ namespace UnityEngine
             Lifecycle.Broadcast("OnApplicationPause", pauseStatus);
         }
 
-        internal static void ReportException(Exception e)
+        /// <summary>
+        /// Logs an exception from game code and tells OnException. The host calls it too for an
+        /// exception from a click or edit handler, which Unity's event system logs and goes on.
+        /// </summary>
+        public static void ReportException(Exception e)
         {
             Debug.LogException(e);
             Action<Exception> handlers = OnException;

@@ -4,7 +4,9 @@ namespace UnityEngine
     public struct LayerMask
     {
         /// <summary>
-        /// Unity's built-in layers 0-5 and the user layers the game names, from 8 on.
+        /// Unity's built-in layers 0-5 and the user layers the game names (LayerMask.NameToLayer /
+        /// GetMask in src/), from 8 on. "GamePlay" is a sorting layer (Renderer.sortingLayerName), not
+        /// one of these.
         /// </summary>
         private static readonly string[] s_Names = BuildNames();
 
@@ -39,7 +41,7 @@ namespace UnityEngine
             names[11] = "Prop";
             names[12] = "MapPart";
             names[13] = "MarbleClick";
-            names[14] = "GamePlay";
+            names[14] = "RenderImage";
             return names;
         }
 

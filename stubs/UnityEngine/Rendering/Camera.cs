@@ -59,7 +59,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The first enabled camera tagged "MainCamera", else the first enabled camera.
+        /// The first enabled camera tagged "MainCamera"; null when no such camera is live, as in Unity
+        /// (an untagged camera, such as the UI camera, is never the main one).
         /// </summary>
         public static Camera main
         {
@@ -68,13 +69,6 @@ namespace UnityEngine
                 foreach (Camera camera in s_Cameras)
                 {
                     if (camera.IsUsable && camera.m_GameObject.CompareTag("MainCamera"))
-                    {
-                        return camera;
-                    }
-                }
-                foreach (Camera camera in s_Cameras)
-                {
-                    if (camera.IsUsable)
                     {
                         return camera;
                     }

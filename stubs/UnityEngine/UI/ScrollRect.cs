@@ -131,6 +131,7 @@ namespace UnityEngine.UI
             if (m_Content == null)
             {
                 GameObject child = new GameObject("Content", m_GameObject.m_Scene, true);
+                child.m_Layer = m_GameObject.m_Layer;
                 child.m_Transform.m_Parent = transform;
                 transform.m_Children.Add(child.m_Transform);
                 m_Content = (RectTransform)child.m_Transform;
