@@ -26,6 +26,8 @@ public static class Program
                 Application.persistentDataPath = args[++i];
             }
         }
+        // --fakead: the game's own fake ad (FakeAdWindow) instead of the ad SDK, as AppCenter.fakeAd does.
+        AppCenter.GetInstance().fakeAd = Array.IndexOf(args, "--fakead") >= 0;
         Scenes.Register();
         SceneManager.LoadScene(Scenes.First);
         EngineLoop.Frame();
@@ -93,12 +95,22 @@ public static class Commands
         return "";
     }
 
+    /// <summary>
+    /// Sets an InputField's text, or a Slider's value (a number, e.g. 0.3).
+    /// </summary>
     public static string Type(string name, string text)
     {
         InputField field = Find<InputField>(name, f => f.interactable);
         if (field == null)
         {
-            return "no input field " + name + "\n";
+            Slider slider = Find<Slider>(name, s => s.interactable);
+            if (slider == null)
+            {
+                return "no input field " + name + "\n";
+            }
+            slider.value = Number(text);
+            EngineLoop.Frame();
+            return "";
         }
         field.text = text;
         field.onEndEdit.Invoke(text);

@@ -51,7 +51,7 @@ public class EnergyRecoveryCtrl : SingletonInstance<EnergyRecoveryCtrl>
 
         DateTime currTime = SingletonInstance<AppTimeModel>.GetInstance().CurrTime;
         DateTime markTime = SingletonInstance<EnergyRecoveryModel>.GetInstance().EnergyRecovery.markTime;
-        if (currTime > markTime)
+        if (currTime >= markTime)
         {
             // leftSec is the time left until energy is full, not until the next single point. For
             // example, with maxEnergy 5, energy 2, energyCD 300 and 100 seconds since markTime,

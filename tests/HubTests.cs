@@ -1,0 +1,267 @@
+using System;
+using System.IO;
+using FakeServer;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The jobs reached from the navigation window: bag, tasks, energy, ads, settings. Each test drives
+/// the game's windows as the host does and reads the save files the game writes.
+/// </summary>
+public class HubTests
+{
+    const string Guides = "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303]}";
+
+    static string SaveFolder
+    {
+        get { return Path.Combine(Application.persistentDataPath, "LocalFile/PlayerData/ExternalVersion004"); }
+    }
+
+    static void Seed(string file, string json)
+    {
+        Directory.CreateDirectory(SaveFolder);
+        File.WriteAllText(Path.Combine(SaveFolder, file), json);
+    }
+
+    static JsonData Saved(string file)
+    {
+        return JsonMapper.ToObject(File.ReadAllText(Path.Combine(SaveFolder, file)));
+    }
+
+    /// <summary>
+    /// A save where the given levels of the first chapter are won and the module guides were seen.
+    /// </summary>
+    static void SeedProgress(string passLevels, string bag, int coin, int energy)
+    {
+        Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passLevels + "]}]}");
+        Seed("Bag", "{\"props\":[],\"marbles\":[" + bag + "]}");
+        Seed("Currency", "{\"coin\":" + coin + ",\"energy\":" + energy + "}");
+        Seed("Guide", Guides);
+    }
+
+    static NavigationWindow ToHub()
+    {
+        GameWorld.StartToMainMenu();
+        Click("btnStart");
+        return UIManager.GetUI<NavigationWindow>();
+    }
+
+    static void Click(string name)
+    {
+        Assert.Equal("", Commands.Click(name));
+        EngineLoop.Run(0.5f);
+    }
+
+    /// <summary>
+    /// Toasts queue up, each shown for about 2 s: waits for this one to show.
+    /// </summary>
+    static void AssertNotice(string text)
+    {
+        GameWorld.RunUntil(() => UIManager.GetUI<NoticeWindow>() != null && UIManager.GetUI<NoticeWindow>().GetText("txtContent").text == text, 6);
+    }
+
+    static UIItemBagMarble_Rect BagSlot(int row, int slot)
+    {
+        return UIManager.GetUI<BagWindow>().transform.Find("warpMarble/Content/UIItemBagMarbleArray_" + row + "/marble_" + slot).GetComponent<UIItemBagMarble_Rect>();
+    }
+
+    /// <summary>
+    /// The energy window's countdown "体力将在HH:MM:SS后充满" in seconds.
+    /// </summary>
+    static double SecondsToFull()
+    {
+        string text = UIManager.GetUI<EnergyRecoveryWindow>().GetText("txtCountDown").text;
+        return TimeSpan.Parse(text.Replace("体力将在", "").Replace("后充满", "")).TotalSeconds;
+    }
+
+    [Fact]
+    public void BagUnlocksAMarbleForItsPriceOnceItsLevelIsWon()
+    {
+        string folder = GameWorld.Fresh();
+        NavigationWindow hub = ToHub();
+        Click("tranBtnBag/btnThis");
+        Assert.Null(UIManager.GetUI<BagWindow>());
+        AssertNotice("通关“热身赛”后开启弹珠背包");
+
+        SeedProgress("10100", "{\"marbleId\":1002,\"count\":2},{\"marbleId\":2001,\"count\":3}", 230, 30);
+        GameWorld.Fresh(folder);
+        hub = ToHub();
+        Assert.True(hub.GetGameObject("redPoint_marble").activeSelf);
+        Click("tranBtnBag/btnThis");
+
+        // Bag order: owned 1001, then locked 1002, 2001, 2002. 2001 has its copies but too few coins.
+        Assert.True(BagSlot(0, 2).redPointItem.gameObject.activeSelf);
+        Click("UIItemBagMarbleArray_0/marble_3/btnThis");
+        Click("btnUnlock");
+        AssertNotice("硬币不足，无法解锁。");
+        Click("btnCloseMarbleDetail");
+        Click("UIItemBagMarbleArray_1/marble_1/btnThis");
+        Click("btnUnlock");
+        AssertNotice("弹珠数量不足，无法解锁。");
+        Click("btnCloseMarbleDetail");
+        Click("UIItemBagMarbleArray_0/marble_1/btnThis");
+        Click("btnUpgrade");
+        AssertNotice("通关“第一课”后可以升级弹珠");
+        Click("btnCloseMarbleDetail");
+        Assert.Equal(230, (int)Saved("Currency")["coin"]);
+
+        Click("UIItemBagMarbleArray_0/marble_2/btnThis");
+        Click("btnUnlock");
+        Click("btnCloseMarbleResult");
+        Click("btnCloseMarbleDetail");
+
+        Assert.Equal(130, (int)Saved("Currency")["coin"]);
+        Assert.Equal(1002, (int)Saved("Books")["marbleDetails"][1]["marbleId"]);
+        Assert.Equal(0, (int)Saved("Bag")["marbles"][0]["count"]);
+        Assert.Equal("LV. 1", BagSlot(0, 2).txtLevel.text);
+        Assert.Equal("未解锁", BagSlot(0, 3).txtLevel.text);
+    }
+
+    [Fact]
+    public void UpgradePriceGrowsWithLevelAndMaxLevelIsRefused()
+    {
+        GameWorld.Fresh();
+        SeedProgress("10100,10101", "{\"marbleId\":1001,\"count\":10}", 500, 30);
+        Seed("Books", "{\"marbleDetails\":[{\"marbleId\":1001,\"level\":4}],\"gloveDetails\":{\"findGloves\":[],\"unlockGloves\":[1]},\"useGlove\":1}");
+        ToHub();
+        Click("tranBtnBag/btnThis");
+        Click("UIItemBagMarbleArray_0/marble_1/btnThis");
+
+        // Level 4 to 5: 50 + 3 x 25 coins and 1 + 3 x 1 copies.
+        Click("btnUpgrade");
+        Click("btnCloseMarbleResult");
+        Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(375, (int)Saved("Currency")["coin"]);
+        Assert.Equal(6, (int)Saved("Bag")["marbles"][0]["count"]);
+
+        Click("btnUpgrade");
+        AssertNotice("弹珠已经升到最高等级了。");
+        Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(375, (int)Saved("Currency")["coin"]);
+        Click("btnCloseMarbleDetail");
+        Assert.Equal("MAX", BagSlot(0, 1).txtUpgradeNeed.text);
+    }
+
+    [Fact]
+    public void FinishedTaskPaysOnceInTaskWindowAndTheNextFollows()
+    {
+        GameWorld.Fresh();
+        SeedProgress("10100", "{\"marbleId\":1002,\"count\":2}", 230, 30);
+        NavigationWindow hub = ToHub();
+
+        BooksCtrl.GetInstance().Send_UnlockMarble(1002);
+        Assert.Equal("1/1", hub.GetGameObject("mainTaskPop").GetComponent<UIItemTaskPop>().txtProgress.text);
+        Click("btnTask");
+        Button claim = UIManager.GetUI<TaskWindow>().transform.Find("mainTaskItem/tranGet/btnGetNormal").GetComponent<Button>();
+        Click("mainTaskItem/tranGet/btnGetNormal");
+
+        Assert.NotNull(UIManager.GetUI<RewardWindow>());
+        Assert.Equal(230, (int)Saved("Currency")["coin"]);
+        Assert.Equal(2001, (int)Saved("Task")["mainTask"]["taskId"]);
+        Assert.Equal("将新手弹珠升到2级", UIManager.GetUI<TaskWindow>().transform.Find("mainTaskItem").GetComponent<UIItemTaskDetail>().txtTaskDesc.text);
+        Assert.False(claim.isActiveAndEnabled);
+        claim.onClick.Invoke();
+        EngineLoop.Run(0.5f);
+        Assert.Equal(230, (int)Saved("Currency")["coin"]);
+    }
+
+    [Fact]
+    public void EnergyRecoversForTheTimeClosedUpToTheMaximum()
+    {
+        string folder = GameWorld.Fresh();
+        GameWorld.StartToMainMenu();
+        GameWorld.Fresh(folder);
+        GameArchiveManager.GetInstance().SaveLocalData(new PlayerData_Currency { coin = 200, energy = 20 }, "Currency");
+        GameArchiveManager.GetInstance().SaveLocalData(new PlayerData_EnergyRecovery { markTime = DateTime.Now.AddSeconds(-1000) }, "EnergyRecovery");
+
+        // 1000 s closed at one energy per 300 s: +3, and 100 s towards the next one.
+        ToHub();
+        Assert.Equal(23, (int)Saved("Currency")["energy"]);
+        Click("btnEnergyRecovery");
+        EnergyRecoveryWindow window = UIManager.GetUI<EnergyRecoveryWindow>();
+        Assert.Equal("23", window.GetText("txtCurr").text);
+        Assert.InRange(SecondsToFull(), 7 * 300 - 100 - 15, 7 * 300 - 100);
+        EngineLoop.Run(200);
+        Assert.Equal("24", window.GetText("txtCurr").text);
+
+        GameWorld.Fresh(folder);
+        GameArchiveManager.GetInstance().SaveLocalData(new PlayerData_EnergyRecovery { markTime = DateTime.Now.AddDays(-1) }, "EnergyRecovery");
+        GameWorld.StartToMainMenu();
+        Assert.Equal(30, (int)Saved("Currency")["energy"]);
+    }
+
+    [Fact]
+    public void AdPaysOnlyAfterItPlaysAndAMissingAdPaysNothing()
+    {
+        GameWorld.Fresh();
+        SeedProgress("", "", 200, 5);
+        ToHub();
+        Click("btnEnergyRecovery");
+        Assert.InRange(SecondsToFull(), 25 * 300 - 15, 25 * 300);
+
+        OhayooMgr.GetInstance().ReleaseAdObject();
+        Click("btnAdEnd");
+        Assert.Equal("广告还没有准备好，请稍后再试。", UIManager.GetUI<WarnPageWindow>().GetText("txtContent").text);
+        Click("btn02");
+        Assert.Equal(5, (int)Saved("Currency")["energy"]);
+        Assert.Equal(0, (int)Saved("PlayerMonitor")["watchAdCount"]);
+
+        // The SDK loaded an ad meanwhile; shown, it plays to the end.
+        Click("btnAdEnd");
+        Assert.Equal(15, (int)Saved("Currency")["energy"]);
+        Assert.NotNull(UIManager.GetUI<RewardWindow>());
+        Assert.Null(UIManager.GetUI<EnergyRecoveryWindow>());
+
+        AppCenter.GetInstance().fakeAd = true;
+        Click("btnEnergyRecovery");
+        Assert.InRange(SecondsToFull(), 15 * 300 - 2, 15 * 300);
+        Click("btnAdEnd");
+        FakeAdWindow fake = UIManager.GetUI<FakeAdWindow>();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(fake.GetButton("btnClose").gameObject.activeSelf);
+        EngineLoop.Run(3);
+        Assert.Equal(15, (int)Saved("Currency")["energy"]);
+        Click("btnClose");
+        Assert.Equal(25, (int)Saved("Currency")["energy"]);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(2, (int)Saved("PlayerMonitor")["watchAdCount"]);
+    }
+
+    [Fact]
+    public void SettingsAreSavedAppliedAndSurviveARestartAndQuitAsksFirst()
+    {
+        string folder = GameWorld.Fresh();
+        ToHub();
+        AudioSource bgm = GameObject.Find("BackGroundMusic").GetComponent<AudioSource>();
+        Click("btnSetting");
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, UIManager.GetUI<SettingWindow>().GetText("txtUID").text);
+        Assert.Equal("", Commands.Type("sliderBgm", "0.4"));
+        Assert.Equal(0.4f, bgm.volume, 3);
+        Click("btnBgm");
+        Assert.False(bgm.isPlaying);
+        Click("btnSound");
+        Click("btnVibration_1");
+        Click("btnBack");
+
+        GameWorld.Fresh(folder);
+        ToHub();
+        JsonData saved = Saved("AppSetting");
+        Assert.False((bool)saved["enableBgm"]);
+        Assert.Equal(40, (int)saved["bgmVoice"]);
+        Assert.False((bool)saved["enableSound"]);
+        Assert.False((bool)saved["enableVibration"]);
+        Assert.False(GameObject.Find("BackGroundMusic").GetComponent<AudioSource>().isPlaying);
+        Click("btnSetting");
+        Assert.Equal(0.4f, UIManager.GetUI<SettingWindow>().GetSlider("sliderBgm").value, 3);
+
+        Click("btnQuit");
+        Assert.False(Application.QuitRequested);
+        Click("btn01");
+        Assert.False(Application.QuitRequested);
+        Click("btnQuit");
+        Click("btn02");
+        Assert.True(Application.QuitRequested);
+    }
+}
