@@ -120,26 +120,37 @@ public class HubTests
     }
 
     [Fact]
-    public void UpgradePriceGrowsWithLevelAndMaxLevelIsRefused()
+    public void UpgradePriceGrowsShortCoinsOfferTheAdAndMaxLevelIsRefused()
     {
         GameWorld.Fresh();
-        SeedProgress("10100,10101", "{\"marbleId\":1001,\"count\":10}", 500, 30);
-        Seed("Books", "{\"marbleDetails\":[{\"marbleId\":1001,\"level\":4}],\"gloveDetails\":{\"findGloves\":[],\"unlockGloves\":[1]},\"useGlove\":1}");
+        SeedProgress("10100,10101", "{\"marbleId\":1001,\"count\":10}", 200, 30);
+        Seed("Books", "{\"marbleDetails\":[{\"marbleId\":1001,\"level\":3}],\"gloveDetails\":{\"findGloves\":[],\"unlockGloves\":[1]},\"useGlove\":1}");
         ToHub();
         Click("tranBtnBag/btnThis");
         Click("UIItemBagMarbleArray_0/marble_1/btnThis");
 
-        // Level 4 to 5: 50 + 3 x 25 coins and 1 + 3 x 1 copies.
+        // Level 3 to 4: 50 + 2 x 25 coins and 1 + 2 x 1 copies; level 4 to 5 would take 125 coins.
         Click("btnUpgrade");
         Click("btnCloseMarbleResult");
+        Assert.Equal(4, (int)Saved("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(100, (int)Saved("Currency")["coin"]);
+        Assert.Equal(7, (int)Saved("Bag")["marbles"][0]["count"]);
+        Click("btnUpgrade");
+        BagWindow bag = UIManager.GetUI<BagWindow>();
+        Assert.Equal("硬币不足，无法升级", bag.GetText("txtAdUpgradeInfo").text);
+        Assert.Equal(4, (int)Saved("Books")["marbleDetails"][0]["level"]);
+
+        // The ad raises it by adUpgradeLevel 2, free, but not past maxMarbleLevel 5.
+        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 15);
+        Click("btnAdUpgrade");
+        Click("btnCloseMarbleResult");
         Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
-        Assert.Equal(375, (int)Saved("Currency")["coin"]);
-        Assert.Equal(6, (int)Saved("Bag")["marbles"][0]["count"]);
+        Assert.Equal(100, (int)Saved("Currency")["coin"]);
 
         Click("btnUpgrade");
         AssertNotice("弹珠已经升到最高等级了。");
         Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
-        Assert.Equal(375, (int)Saved("Currency")["coin"]);
+        Assert.Equal(7, (int)Saved("Bag")["marbles"][0]["count"]);
         Click("btnCloseMarbleDetail");
         Assert.Equal("MAX", BagSlot(0, 1).txtUpgradeNeed.text);
     }
@@ -263,5 +274,25 @@ public class HubTests
         Click("btnQuit");
         Click("btn02");
         Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void HelpShowsItsTextAndAZoneUnlockIsNoticedOnce()
+    {
+        string folder = GameWorld.Fresh();
+        ToHub();
+        Click("btnHelp");
+        Assert.StartsWith("弹珠玩法说明\n1. ", UIManager.GetUI<HelpInfoWindow>().GetText("txtInfo").text);
+        Click("btnClose");
+        Assert.Null(UIManager.GetUI<HelpInfoWindow>());
+
+        // As the result window does after the last main level of chapter 101 is won.
+        Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
+        GameWorld.Fresh(folder);
+        GameWorld.StartToMainMenu();
+        Assert.True(OneNoticeCtrl.GetInstance().GetNeedNoticeZoneUnlock(102));
+        OneNoticeCtrl.GetInstance().SendShowNotice_ZoneUnlock(102);
+        Assert.False(OneNoticeCtrl.GetInstance().GetNeedNoticeZoneUnlock(102));
+        Assert.Equal(102, (int)Saved("OneNotice")["unlockZoneNoticeId"][0]);
     }
 }
