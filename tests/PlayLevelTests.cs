@@ -1,6 +1,5 @@
 using System.IO;
 using FakeServer;
-using GlobalDefine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -17,17 +16,20 @@ public class PlayLevelTests
     static string saves;
 
     /// <summary>
-    /// A new player at the main menu with the first level's prepare window open, as the world
-    /// map's level button opens it.
+    /// The program started (on a new save folder, or again on the given one), the world map
+    /// opened and the first level's button pressed (under guide 101's highlight on a new save).
     /// </summary>
     static void OpenFirstLevel(string folder = null)
     {
         saves = Path.Combine(GameWorld.Fresh(folder), "LocalFile/PlayerData/ExternalVersion004/");
         GameWorld.StartToMainMenu();
-        PrepareGameModel.GetInstance().SetCurrLevelId(FirstLevel);
-        GamePlayCenter.GetInstance().CreateGamePlay(Zone, FirstLevel, GamePlayType.PVE);
-        PrepareGameCtrl.GetInstance().Init(GamePlayCenter.GetInstance().NormalRegionLevel.marbleCount1);
-        UIManager.OpenUIWindow<PrepareGameWindow>();
+        Commands.Click("btnStart");
+        EngineLoop.Run(2);
+        if (Commands.Click("tranTar/btnThis") != "")
+        {
+            Assert.Equal("", Commands.Click("level1/btnThis"));
+        }
+        GameWorld.RunUntil(() => UIManager.GetUI<PrepareGameWindow>() != null, 2);
         EngineLoop.Run(1);
     }
 
