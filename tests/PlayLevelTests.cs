@@ -139,6 +139,31 @@ public class PlayLevelTests
     }
 
     [Fact]
+    public void ALostLevelContinuesOnceAfterAnAd()
+    {
+        OpenFirstLevel();
+        StartLevel();
+        Shoot(new Vector3(0, 300));
+        GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>().GetGameObject("tranRelive").activeInHierarchy, 10);
+        // The player reads the result first (the lost shot's round delay runs out meanwhile).
+        EngineLoop.Run(2);
+
+        Assert.Equal("", Commands.Click("btnRelive"));
+        GameWorld.RunUntil(() => UIManager.GetUI<ReliveLevelWindow>() != null, 5);
+        Assert.Equal("", Commands.Click("btnMarble_1"));
+        Assert.Equal("", Commands.Click("btnStartGame"));
+        GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>() != null && Stage == GamePlayStage.SelfCtrl, 10);
+        EngineLoop.Run(PVEPlayCtrl.GetInstance().BeforeCtrlWaitTime + 0.2f);
+        Assert.Single(PVEPlayModel.GetInstance().SelfPlayer.GetAliveMarbles());
+
+        // A second loss in the same play offers no continue: the result shows at once.
+        Shoot(new Vector3(0, 300));
+        GameWorld.RunUntil(() => UIManager.GetUI<GameOverWindow>() != null, 10);
+        Assert.False(UIManager.GetUI<PVPGamePlayWindow>().GetGameObject("tranRelive").activeInHierarchy);
+        Assert.Contains("\"levelLose\":[\"10100_2\"]", Saved("PlayerMonitor"));
+    }
+
+    [Fact]
     public void QuittingSendsASelfQuitLoss()
     {
         OpenFirstLevel();
