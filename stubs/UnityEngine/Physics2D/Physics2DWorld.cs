@@ -39,7 +39,6 @@ namespace UnityEngine
         {
             internal Collider2D A;
             internal Collider2D B;
-            internal bool Touching;
             internal bool Seen;
         }
 
