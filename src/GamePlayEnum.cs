@@ -31,8 +31,8 @@ public enum GameUnitType
     BadMarble,
     Obstacle,
     MapPart,
-    Map,
-    Prop,
+    Map = MapPart, // the jump course finds its map parts (MapPartInfo) under this name
+    Prop = 5,
     Decorate,
     RewardUnit,
     AIArea

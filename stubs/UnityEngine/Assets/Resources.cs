@@ -10,17 +10,18 @@ namespace UnityEngine
 {
     /// <summary>
     /// TextAsset from &lt;path&gt;.json/.txt/.bytes; a ScriptableObject from &lt;path&gt;.asset (JSON of
-    /// its serialized fields). Missing data (TextAsset, ScriptableObject) is null. Missing art is a
-    /// blank, cached per path: Sprite, texture, AudioClip, VideoClip, RenderTexture, material, a
-    /// GameObject prefab, or a prefab carrying the asked component (whose null GameObject/Component
-    /// fields get blank child objects named as the fields). Prefabs are assets: in no scene, no
-    /// Awake. Lookup ignores case, like Unity's.
+    /// its serialized fields); a Sprite the size of the image &lt;path&gt;.png. Missing data (TextAsset,
+    /// ScriptableObject) is null. Missing art is a blank, cached per path: Sprite, texture,
+    /// AudioClip, VideoClip, RenderTexture, material, a GameObject prefab, or a prefab carrying the
+    /// asked component (whose null GameObject/Component fields get blank child objects named as the
+    /// fields). Prefabs are assets: in no scene, no Awake. Lookup ignores case, like Unity's.
     /// </summary>
     public static class Resources
     {
         private static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv", ".yaml", ".html", ".htm" };
         private static readonly string[] s_AssetExtensions = { ".asset" };
         private static readonly string[] s_PrefabExtensions = { ".prefab" };
+        private static readonly string[] s_ImageExtensions = { ".png" };
         private const int MaxBlankDepth = 3;
 
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
@@ -102,6 +103,10 @@ namespace UnityEngine
                     component = AddBlankComponent(prefab, type, assetName, 0);
                 }
                 return component;
+            }
+            if (result == null && type == typeof(Sprite))
+            {
+                result = ReadSprite(FindFile(normalized, s_ImageExtensions), assetName);
             }
             if (result == null)
             {
@@ -250,6 +255,31 @@ namespace UnityEngine
                 Debug.LogError("Resources: could not read " + file + ": " + e.Message);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// A sprite of a whole .png image: its pixel size from the file's header (pivot in the
+        /// centre, 100 pixels per unit), no picture.
+        /// </summary>
+        private static Sprite ReadSprite(string file, string assetName)
+        {
+            if (file == null)
+            {
+                return null;
+            }
+            byte[] header = new byte[24];
+            using (FileStream stream = File.OpenRead(file))
+            {
+                if (stream.Read(header, 0, header.Length) < header.Length)
+                {
+                    return null;
+                }
+            }
+            int width = (header[16] << 24) | (header[17] << 16) | (header[18] << 8) | header[19];
+            int height = (header[20] << 24) | (header[21] << 16) | (header[22] << 8) | header[23];
+            Sprite sprite = Sprite.Create(null, new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f));
+            sprite.name = assetName;
+            return sprite;
         }
 
         // ---- blanks ----
