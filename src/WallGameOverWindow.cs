@@ -330,7 +330,7 @@ public class WallGameOverWindow : UIWindowBase {
         // AdCtrl.
         if (SingletonInstance<GamePlayCenter>.GetInstance().NextNeedAd_Wall()) {
             var _p = new C2SWatchAd.C2SWatchAd_Para();
-            _p.intParas.Add((int)WatchAdType.LittleGame_NextLevel);
+            _p.intParas.Add((int)GamePlayType.Wall);
             SingletonInstance<AdCtrl>.GetInstance().WatchAd(WatchAdType.LittleGame_NextLevel, _p);
         } else {
             SingletonInstance<WallPlayCtrl>.GetInstance().Next();
