@@ -50,7 +50,7 @@ public static class Program
 }
 
 /// <summary>
-/// The host's commands: wait, click, type, drag, screen. Each answers with the text it prints.
+/// The host's commands: wait, click, type, drag, screen, away. Each answers with the text it prints.
 /// </summary>
 public static class Commands
 {
@@ -72,6 +72,10 @@ public static class Commands
                 return "";
             case "screen":
                 return Screen();
+            case "away":
+                EngineLoop.SpendInBackground(AwaySeconds(parts[1]));
+                EngineLoop.Frame();
+                return "";
             default:
                 return "unknown command: " + parts[0] + "\n";
         }
@@ -173,6 +177,25 @@ public static class Commands
             path = t.name + "/" + path;
         }
         return "/" + path;
+    }
+
+    /// <summary>
+    /// S seconds, or HH:MM: until the game's clock (AppTimeModel) next reads that time of day (and
+    /// one second more, so the clock is past the minute's start).
+    /// </summary>
+    static float AwaySeconds(string s)
+    {
+        if (!s.Contains(":"))
+        {
+            return Number(s);
+        }
+        DateTime now = AppTimeModel.GetInstance().CurrTime;
+        DateTime target = now.Date + TimeSpan.Parse(s, CultureInfo.InvariantCulture);
+        if (target <= now)
+        {
+            target = target.AddDays(1);
+        }
+        return (float)(target - now).TotalSeconds + 1f;
     }
 
     static float Number(string s)

@@ -177,6 +177,20 @@ namespace UnityEngine
             Lifecycle.Broadcast("OnApplicationPause", pauseStatus);
         }
 
+        /// <summary>
+        /// The program sent to the background for that many seconds and brought back, as on a
+        /// device: focus lost and paused, Time.realtimeSinceStartup moves on while no frame runs
+        /// (game time stands still), then resumed and focus back.
+        /// </summary>
+        public static void SpendInBackground(float seconds)
+        {
+            SendApplicationFocus(false);
+            SendApplicationPause(true);
+            Time.s_Realtime += seconds;
+            SendApplicationPause(false);
+            SendApplicationFocus(true);
+        }
+
         internal static void ReportException(Exception e)
         {
             Debug.LogException(e);
