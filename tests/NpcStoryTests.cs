@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using FakeServer;
@@ -29,10 +30,15 @@ public class NpcStoryTests
         {
             Seed(folder, "NPCHawker", hawker);
         }
+        ToNavigation();
+        return folder;
+    }
+
+    static void ToNavigation()
+    {
         GameWorld.StartToMainMenu();
         Commands.Click("btnStart");
         GameWorld.RunUntil(() => UIManager.GetUI<NavigationWindow>() != null, 5);
-        return folder;
     }
 
     static void Seed(string folder, string file, string json)
@@ -72,5 +78,123 @@ public class NpcStoryTests
         GameWorld.RunUntil(() => game.getIndex.Count == 2, 1);
         Assert.NotEqual(first, game.getIndex[1]);
         Assert.Equal(coin + CFG_Reward.Get(game.marbleLib[game.getIndex[1]]).coin, Coin);
+    }
+
+    [Fact]
+    public void HawkerGiftPaysNormalPlusOneGoodAndComesBackEachFlashTimeUpToMax()
+    {
+        Start("10100,10101,10102");
+        CFG_Hawker_Gift row = S_NPCHawkerModel.GetInstance().CFGHawkerGift;
+        Commands.Click("btnHawkerGift");
+        AdReady();
+        Commands.Click("btnOpenGift");
+        GameWorld.RunUntil(() => S_NPCHawkerModel.GetInstance().LocalData.gift.giftCount == row.MaxNum - 1, 1);
+        int normal = CFG_Reward.Get(row.marblesNormal[0]).marbles[0];
+        Assert.Equal(1, BagModel.GetInstance().GetMarbleCount(normal));
+        Assert.Equal(1, row.marblesGood.Sum(id => BagModel.GetInstance().GetMarbleCount(CFG_Reward.Get(id).marbles[0])));
+        AdReady();
+        Commands.Click("btnOpenGift");
+        GameWorld.RunUntil(() => S_NPCHawkerModel.GetInstance().LocalData.gift.giftCount == row.MaxNum - 2, 1);
+
+        Commands.Run("away " + (row.flashTime * 60 + 5));
+        Assert.Equal(row.MaxNum - 1, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
+        Commands.Run("away " + (row.flashTime * 60 * 5));
+        Assert.Equal(row.MaxNum, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
+    }
+
+    [Fact]
+    public void GiftGirlGiftIsRefusedOutsideHerHoursAndPaidOnceInside()
+    {
+        Start("10100,10101,10102,10103");
+        Commands.Run("away 10:00");
+        AdReady();
+        Assert.DoesNotContain("btnGiftGirl", Commands.Screen());
+        // Even a watched ad pays nothing while she is off work.
+        int coin = Coin;
+        AdCtrl.GetInstance().WatchAd(WatchAdType.GetGiftGirlReward);
+        GameWorld.RunUntil(() => !OhayooMgr.GetInstance().IsRewardAdLoaded, 1);
+        EngineLoop.Frame();
+        Assert.Equal(coin, Coin);
+
+        Commands.Run("away 12:00");
+        AdReady();
+        Commands.Click("btnGiftGirl");
+        int paid = NPCGiftGirlModel.GetInstance().GiftGirl.gift.Sum(id => CFG_Reward.Get(id).coin);
+        Commands.Click("btnGet");
+        GameWorld.RunUntil(() => Coin > coin, 1);
+        Assert.Equal(coin + paid, Coin);
+        Assert.DoesNotContain("btnGiftGirl", Commands.Screen());
+        AdReady();
+        AdCtrl.GetInstance().WatchAd(WatchAdType.GetGiftGirlReward);
+        GameWorld.RunUntil(() => !OhayooMgr.GetInstance().IsRewardAdLoaded, 1);
+        EngineLoop.Frame();
+        Assert.Equal(coin + paid, Coin);
+    }
+
+    static string Hawker(DateTime lastCheck, int adRefreshes)
+    {
+        string time = "\"" + lastCheck.ToString(CultureInfo.InvariantCulture) + "\"";
+        return "{\"lastCheckTime\":" + time + ",\"fruitGame\":{\"marbleLib\":[1,3,1,4,5,6],\"refreshMarkTime\":" + time
+            + ",\"getIndex\":[0,1,2],\"adToRefreshTimes\":" + adRefreshes + "},\"gift\":{\"beginRefreshTime\":" + time + ",\"giftCount\":3}}";
+    }
+
+    [Fact]
+    public void DailyRefreshAt0600ResetsTheFruitGameAdRefreshes()
+    {
+        // On start: the ad refreshes used on an earlier day are given back.
+        Start("10100,10101", hawker: Hawker(DateTime.Now.AddDays(-1), 2));
+        Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
+
+        // Used up today: refused until the program comes back to the front after 06:00.
+        Start("10100,10101", hawker: Hawker(DateTime.Now, 2));
+        AdReady();
+        NPCHawkerCtrl.GetInstance().Send_AdToRefreshFruitGame();
+        EngineLoop.Frame();
+        Assert.True(OhayooMgr.GetInstance().IsRewardAdLoaded);
+        Commands.Run("away 06:00");
+        Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
+        Assert.Equal(0, S_NPCHawkerModel.GetInstance().LocalData.fruitGame.adToRefreshTimes);
+        AdReady();
+        NPCHawkerCtrl.GetInstance().Send_AdToRefreshFruitGame();
+        GameWorld.RunUntil(() => NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes == 1, 1);
+        Assert.Empty(S_NPCHawkerModel.GetInstance().LocalData.fruitGame.getIndex);
+    }
+
+    [Fact]
+    public void StoryLinesAdvanceOnATapAndTheEventPaysOnceHoweverOftenRead()
+    {
+        Start("10100");
+        int coin = Coin;
+        for (int read = 0; read < 2; read++)
+        {
+            StoryCtrl.GetInstance().StartStory(1001);
+            Assert.Contains("txtContent_chat: 没想到你这么厉害！", Commands.Screen());
+            UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
+            Assert.Contains("txtNpcName: 我", Commands.Screen());
+            UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
+            UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
+            Assert.Null(UIManager.GetUI<StoryWindow>());
+            Assert.Equal(coin + 50, Coin);
+        }
+        // The server pays a done event no second time either.
+        FakeClient.ClientMsgHandler.GetInstance().SendMsg_DoStoryEvent(new C2SDoStoryEvent { storyId = 1003 });
+        Assert.Equal(coin + 50, Coin);
+        Assert.Contains(1001, S_StoryModel.GetInstance().LocalData.readStory);
+    }
+
+    [Fact]
+    public void FinishedModuleGuideIsNotShownAgain()
+    {
+        string folder = Start("10100", guides: "101");
+        Assert.Equal(201, GuideCtrl.GetInstance().CurrGuideId);
+        Assert.NotNull(UIManager.GetUI<GuideWindow>());
+        // The player taps the highlighted bag tab.
+        GuideCtrl.GetInstance().CurrGuideUIData.highLightBtns.onClick.Invoke();
+        Assert.Contains(201, S_GuideModel.GetInstance().LocalData.oneTimeGuide);
+
+        GameWorld.Fresh(folder);
+        ToNavigation();
+        Assert.False(GuideCtrl.GetInstance().InGuiding);
+        Assert.Null(UIManager.GetUI<GuideWindow>());
     }
 }
