@@ -89,13 +89,10 @@ namespace FakeServer
                 ieCheckTimeToRefreshDay = IEManager.Instance.DelaySecondInvokeAction((float)pastsecond, () =>
                 {
                     // The timed reset does not repeat the fruit game refresh done in the immediate
-                    // path.
+                    // path. It fires after the login push, so the client is always told.
                     S_NPCHawkerModel.GetInstance().RefreshDay();
-                    if (needSendMsg)
-                    {
-                        var msg = new S2CPushHawkerDayRefresh();
-                        ServerMsgHandler.GetInstance().SendMsg_PushHawkerDayRefresh(msg);
-                    }
+                    var msg = new S2CPushHawkerDayRefresh();
+                    ServerMsgHandler.GetInstance().SendMsg_PushHawkerDayRefresh(msg);
                     ieCheckTimeToRefreshDay = null;
                 });
                 IEManager.Instance.StartCoroutine(ieCheckTimeToRefreshDay);
@@ -200,7 +197,7 @@ namespace FakeServer
                     ieCheckFruitGameRefresh = IEManager.Instance.DelaySecondInvokeAction((float)pastsecond, () => 
                     { 
                         ieCheckFruitGameRefresh = null; 
-                        AutoRefreshFruitGame(needSendMsg); 
+                        AutoRefreshFruitGame(true); 
                     });
                     IEManager.Instance.StartCoroutine(ieCheckFruitGameRefresh);
                 }
