@@ -20,11 +20,11 @@ public class NpcStoryTests
     /// given guides, started to the navigation window at 09:00 of the app clock (the stall is open,
     /// the gift girl is off work).
     /// </summary>
-    static string Start(string passed, int coin = 200, string guides = Skipped, string hawker = null)
+    static string Start(string passed, int coin = 200, string guides = Skipped, string hawker = null, string moreZones = "")
     {
         string folder = GameWorld.Fresh();
         Seed(folder, "Currency", "{\"coin\":" + coin + ",\"energy\":30}");
-        Seed(folder, "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passed + "]}]}");
+        Seed(folder, "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passed + "]}" + moreZones + "]}");
         Seed(folder, "Guide", "{\"oneTimeGuide\":[" + guides + "]}");
         if (hawker != null)
         {
@@ -161,25 +161,36 @@ public class NpcStoryTests
     }
 
     [Fact]
-    public void StoryLinesAdvanceOnATapAndTheEventPaysOnceHoweverOftenRead()
+    public void ChapterStoryPlaysOnFirstViewAndItsEventPaysOnceHoweverOftenRead()
     {
-        Start("10100");
-        int coin = Coin;
-        for (int read = 0; read < 2; read++)
+        string zone2 = ",{\"zoneId\":102,\"passLevel\":[]}";
+        string folder = Start("10100,10101,10102,10103,10104", moreZones: zone2);
+        int energy = CurrencyModel.GetInstance().Currency.energy;
+        GameWorld.RunUntil(() => UIManager.GetUI<StoryWindow>() != null, 2);
+        Assert.Contains("txtContent_speak: 你来到了热闹的集市。", Commands.Screen());
+        Commands.Click("btnThis");
+        Assert.Contains("txtNpcName: 阿花", Commands.Screen());
+        Commands.Click("btnThis");
+        Assert.Contains("txtContent_chat: 来吧！", Commands.Screen());
+        Commands.Click("btnThis");
+        Assert.Null(UIManager.GetUI<StoryWindow>());
+        int paid = CFG_Reward.Get(CFG_Event.Get(CFG_Story.Get(1203).eventID).para1).energy;
+        Assert.Equal(energy + paid, CurrencyModel.GetInstance().Currency.energy);
+
+        // Read: not shown on the next start; read again (as the cheat window plays any story), it pays nothing.
+        GameWorld.Fresh(folder);
+        ToNavigation();
+        EngineLoop.Run(1);
+        Assert.Null(UIManager.GetUI<StoryWindow>());
+        StoryCtrl.GetInstance().StartStory(1201);
+        for (int line = 0; line < 3; line++)
         {
-            StoryCtrl.GetInstance().StartStory(1001);
-            Assert.Contains("txtContent_chat: 没想到你这么厉害！", Commands.Screen());
             UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
-            Assert.Contains("txtNpcName: 我", Commands.Screen());
-            UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
-            UIManager.GetUI<StoryWindow>().GetButton("btnThis").onClick.Invoke();
-            Assert.Null(UIManager.GetUI<StoryWindow>());
-            Assert.Equal(coin + 50, Coin);
         }
-        // The server pays a done event no second time either.
-        FakeClient.ClientMsgHandler.GetInstance().SendMsg_DoStoryEvent(new C2SDoStoryEvent { storyId = 1003 });
-        Assert.Equal(coin + 50, Coin);
-        Assert.Contains(1001, S_StoryModel.GetInstance().LocalData.readStory);
+        Assert.Equal(energy + paid, CurrencyModel.GetInstance().Currency.energy);
+        // Nor does the server pay a done event when asked again.
+        FakeClient.ClientMsgHandler.GetInstance().SendMsg_DoStoryEvent(new C2SDoStoryEvent { storyId = 1203 });
+        Assert.Equal(energy + paid, CurrencyModel.GetInstance().Currency.energy);
     }
 
     [Fact]
@@ -189,7 +200,7 @@ public class NpcStoryTests
         Assert.Equal(201, GuideCtrl.GetInstance().CurrGuideId);
         Assert.NotNull(UIManager.GetUI<GuideWindow>());
         // The player taps the highlighted bag tab.
-        GuideCtrl.GetInstance().CurrGuideUIData.highLightBtns.onClick.Invoke();
+        Commands.Click("tranTar/btnThis");
         Assert.Contains(201, S_GuideModel.GetInstance().LocalData.oneTimeGuide);
 
         GameWorld.Fresh(folder);
