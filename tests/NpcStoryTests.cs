@@ -26,6 +26,8 @@ public class NpcStoryTests
         Seed(folder, "Currency", "{\"coin\":" + coin + ",\"energy\":30}");
         Seed(folder, "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passed + "]}" + moreZones + "]}");
         Seed(folder, "Guide", "{\"oneTimeGuide\":[" + guides + "]}");
+        // Passing 10101 opens the branch level 10109, which the server keeps a CD record of.
+        Seed(folder, "RewardLevel", "{\"markTime\":\"01/01/2020 00:00:00\",\"details\":[{\"levelId\":10109,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0}]}");
         if (hawker != null)
         {
             Seed(folder, "NPCHawker", hawker);
