@@ -19,10 +19,10 @@ public class NPCHawkerModel : SingletonInstance<NPCHawkerModel>
 
     public CFG_Trader_fruit CFGFruitGame { get; private set; }
     /// <summary>
-    /// True while the last refresh happened no later than dinner time, as minutes since midnight.
-    /// After a dinner refresh it turns false until the mark time moves to a new day.
+    /// True while the last refresh happened on an earlier day or no later than dinner time, as
+    /// minutes since midnight. After a dinner refresh it turns false until the day changes.
     /// </summary>
-    public bool CanAutoRefreshFruitGame { get { return npcHawker.fruitGame.refreshMarkTime.Hour * 60 + npcHawker.fruitGame.refreshMarkTime.Minute <= CFGFruitGame.dinnerTime; } }
+    public bool CanAutoRefreshFruitGame { get { return npcHawker.fruitGame.refreshMarkTime.Date < SingletonInstance<AppTimeModel>.GetInstance().CurrTime.Date || npcHawker.fruitGame.refreshMarkTime.Hour * 60 + npcHawker.fruitGame.refreshMarkTime.Minute <= CFGFruitGame.dinnerTime; } }
     public bool CanAdRefreshFruitGame { get { return npcHawker.fruitGame.adToRefreshTimes < CFGFruitGame.flashTimes; } }
 
     /// <summary>

@@ -61,7 +61,7 @@ public class NpcStoryTests
     public void FruitGameRoundChargesItsPriceAndPaysASlotNotWonBefore()
     {
         Start("10100,10101", 30);
-        Commands.Run("away 09:00");
+        Commands.Run("away 08:00");
         Commands.Click("btnFruitGame");
         PlayerData_NPCHawker_FruitGame game = S_NPCHawkerModel.GetInstance().LocalData.fruitGame;
         CFG_Trader_fruit row = S_NPCHawkerModel.GetInstance().CFGFruitGame;
@@ -80,6 +80,12 @@ public class NpcStoryTests
         GameWorld.RunUntil(() => game.getIndex.Count == 2, 1);
         Assert.NotEqual(first, game.getIndex[1]);
         Assert.Equal(coin + CFG_Reward.Get(game.marbleLib[game.getIndex[1]]).coin, Coin);
+
+        // The pool is refreshed once a meal: not again at 08:10, but at lunch.
+        Commands.Run("away 600");
+        Assert.Equal(2, NPCHawkerModel.GetInstance().npcHawker.fruitGame.getIndex.Count);
+        Commands.Run("away 12:00");
+        Assert.Empty(NPCHawkerModel.GetInstance().npcHawker.fruitGame.getIndex);
     }
 
     [Fact]
@@ -133,33 +139,44 @@ public class NpcStoryTests
         Assert.Equal(coin + paid, Coin);
     }
 
-    static string Hawker(DateTime lastCheck, int adRefreshes)
+    /// <summary>
+    /// A hawker save: 3 rounds of 6 slots played, the day last checked and the pool last refreshed
+    /// at the given times.
+    /// </summary>
+    static string Hawker(DateTime lastCheck, int adRefreshes, DateTime refreshed)
     {
         string time = "\"" + lastCheck.ToString(CultureInfo.InvariantCulture) + "\"";
-        return "{\"lastCheckTime\":" + time + ",\"fruitGame\":{\"marbleLib\":[1,3,1,4,5,6],\"refreshMarkTime\":" + time
-            + ",\"getIndex\":[0,1,2],\"adToRefreshTimes\":" + adRefreshes + "},\"gift\":{\"beginRefreshTime\":" + time + ",\"giftCount\":3}}";
+        return "{\"lastCheckTime\":" + time + ",\"fruitGame\":{\"marbleLib\":[1,3,1,4,5,6],\"refreshMarkTime\":\"" + refreshed.ToString(CultureInfo.InvariantCulture)
+            + "\",\"getIndex\":[0,1,2],\"adToRefreshTimes\":" + adRefreshes + "},\"gift\":{\"beginRefreshTime\":" + time + ",\"giftCount\":3}}";
     }
 
     [Fact]
-    public void DailyRefreshAt0600ResetsTheFruitGameAdRefreshes()
+    public void DailyRefreshAt0600GivesBackTheAdRefreshesAndBreakfastTheRounds()
     {
-        // On start: the ad refreshes used on an earlier day are given back.
-        Start("10100,10101", hawker: Hawker(DateTime.Now.AddDays(-1), 2));
+        // On start: the ad refreshes used up on an earlier day are given back.
+        Start("10100,10101", hawker: Hawker(DateTime.Now.AddDays(-1), 2, DateTime.Now.AddDays(-1)));
         Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
 
-        // Used up today: refused until the program comes back to the front after 06:00.
-        Start("10100,10101", hawker: Hawker(DateTime.Now, 2));
-        AdReady();
-        NPCHawkerCtrl.GetInstance().Send_AdToRefreshFruitGame();
-        EngineLoop.Frame();
-        Assert.True(OhayooMgr.GetInstance().IsRewardAdLoaded);
+        // Rounds and ad refreshes used up today, the pool last refreshed in the evening (after
+        // dinner time): the stall waits, with no ad refresh offered ...
+        Start("10100,10101", hawker: Hawker(DateTime.Now, 2, DateTime.Today.AddHours(19)));
+        Commands.Click("btnFruitGame");
+        Assert.DoesNotContain("btnAdRefresh", Commands.Screen());
+        Assert.DoesNotContain("btnPlay", Commands.Screen());
+        // ... until the program comes back to the front after 06:00, and after 08:00 the rounds too.
         Commands.Run("away 06:00");
-        Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
         Assert.Equal(0, S_NPCHawkerModel.GetInstance().LocalData.fruitGame.adToRefreshTimes);
-        AdReady();
-        NPCHawkerCtrl.GetInstance().Send_AdToRefreshFruitGame();
-        GameWorld.RunUntil(() => NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes == 1, 1);
-        Assert.Empty(S_NPCHawkerModel.GetInstance().LocalData.fruitGame.getIndex);
+        Commands.Click("btnClose");
+        EngineLoop.Run(1);
+        Commands.Click("btnFruitGame");
+        Assert.Contains("btnAdRefresh", Commands.Screen());
+        Commands.Run("away 08:00");
+        Assert.Empty(NPCHawkerModel.GetInstance().npcHawker.fruitGame.getIndex);
+        Commands.Click("btnClose");
+        EngineLoop.Run(1);
+        Commands.Click("btnFruitGame");
+        Assert.Contains("txtPrice: 20", Commands.Screen());
+        Assert.Contains("btnPlay", Commands.Screen());
     }
 
     [Fact]

@@ -119,9 +119,7 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.dinnerTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        // Compares day of month only, so a month change (e.g. 31st to 1st) is not
-                        // caught by this test.
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
@@ -136,11 +134,11 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.lunchTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
-                        else if (lastTimeMin <= refreshTimeMin)
+                        else if (lastTimeMin < refreshTimeMin)
                         {
                             needRefresh = true;
                         }
@@ -151,11 +149,11 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.breakfastTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
-                        else if (lastTimeMin <= refreshTimeMin)
+                        else if (lastTimeMin < refreshTimeMin)
                         {
                             needRefresh = true;
                         }

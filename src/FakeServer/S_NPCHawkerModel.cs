@@ -48,9 +48,10 @@ namespace FakeServer
         {
             get
             {
-                // Compares minutes since midnight: a mark at 17:30 gives 1050, which allows an
-                // auto refresh only if dinnerTime is 1050 or more.
-                return LocalData.fruitGame.refreshMarkTime.Hour * 60 + LocalData.fruitGame.refreshMarkTime.Minute <= CFGFruitGame.dinnerTime;
+                // A mark on an earlier day always allows one. Otherwise compares minutes since
+                // midnight: a mark at 17:30 gives 1050, which allows an auto refresh only if
+                // dinnerTime is 1050 or more.
+                return LocalData.fruitGame.refreshMarkTime.Date < AppTimeModel.GetInstance().CurrTime.Date || LocalData.fruitGame.refreshMarkTime.Hour * 60 + LocalData.fruitGame.refreshMarkTime.Minute <= CFGFruitGame.dinnerTime;
             }
         }
         public bool CanAdRefreshFruitGame
