@@ -17,8 +17,7 @@ public class NpcStoryTests
 
     /// <summary>
     /// A fresh program on a save that has passed these levels of the first zone and finished the
-    /// given guides, started to the navigation window at 09:00 of the app clock (the stall is open,
-    /// the gift girl is off work).
+    /// given guides, started to the navigation window.
     /// </summary>
     static string Start(string passed, int coin = 200, string guides = Skipped, string hawker = null, string moreZones = "")
     {
@@ -159,7 +158,8 @@ public class NpcStoryTests
 
         // Rounds and ad refreshes used up today, the pool last refreshed in the evening (after
         // dinner time): the stall waits, with no ad refresh offered ...
-        Start("10100,10101", hawker: Hawker(DateTime.Now, 2, DateTime.Today.AddHours(19)));
+        DateTime evening = TimeTool.GetTimeToDayFresh(DateTime.Now, 360).Date.AddDays(-1).AddHours(19);
+        Start("10100,10101", hawker: Hawker(DateTime.Now, 2, evening));
         Commands.Click("btnFruitGame");
         Assert.DoesNotContain("btnAdRefresh", Commands.Screen());
         Assert.DoesNotContain("btnPlay", Commands.Screen());
