@@ -1,10 +1,12 @@
 /// <summary>
 /// Kind of guide; LevelGuide_OneTimes and ModuleGuide are reported to the server when done.
+/// Level and LevelGuide are one kind: the level guides keep the default Level and chain on the step
+/// that ending a LevelGuide records.
 /// </summary>
 public enum GuideType
 {
     Level,
-    LevelGuide,
+    LevelGuide = Level,
     LevelGuide_OneTimes,
     ModuleGuide,
     CommonGuide
