@@ -227,4 +227,30 @@ public class NpcStoryTests
         Assert.False(GuideCtrl.GetInstance().InGuiding);
         Assert.Null(UIManager.GetUI<GuideWindow>());
     }
+
+    [Fact]
+    public void GuideLevelPlaysItsStoryBeforeTheFirstTryAndItsGuideStepsInTurn()
+    {
+        Start("10100", guides: Skipped + ",102,103");
+        EngineLoop.Run(1);
+        Commands.Click("level2/btnThis");
+        Assert.Contains("txtContent_chat: 接下来我教你更多弹珠技巧。", Commands.Screen());
+        Commands.Click("btnThis");
+        Commands.Click("btnThis");
+        Assert.NotNull(UIManager.GetUI<PrepareGameWindow>());
+        Assert.Contains(1101, StoryModel.GetInstance().Story.readStory);
+
+        Commands.Click("btnMarble_1");
+        Commands.Click("btnStartGame");
+        GameWorld.RunUntil(() => GuideCtrl.GetInstance().InGuiding, 30);
+        Assert.Equal(1010101, GuideCtrl.GetInstance().CurrGuideId);
+        Assert.Contains("txtNpcName: 弹珠向导", Commands.Screen());
+        for (int step = 1010102; step <= 1010103; step++)
+        {
+            // A tap shows the whole line, the next one goes on to the next step.
+            Commands.Click("btnThis");
+            Commands.Click("btnThis");
+            Assert.Equal(step, GuideCtrl.GetInstance().CurrGuideId);
+        }
+    }
 }
