@@ -178,6 +178,20 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The program sent to the background for that many seconds and brought back, as on a
+        /// device: focus lost and paused, Time.realtimeSinceStartup moves on while no frame runs
+        /// (game time stands still), then resumed and focus back.
+        /// </summary>
+        public static void SpendInBackground(float seconds)
+        {
+            SendApplicationFocus(false);
+            SendApplicationPause(true);
+            Time.s_Realtime += seconds;
+            SendApplicationPause(false);
+            SendApplicationFocus(true);
+        }
+
+        /// <summary>
         /// Logs an exception from game code and tells OnException. The host calls it too for an
         /// exception from a click or edit handler, which Unity's event system logs and goes on.
         /// </summary>
