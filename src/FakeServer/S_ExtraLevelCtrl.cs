@@ -76,12 +76,10 @@ namespace FakeServer
             }
             ieCheckTime = SingletonMono<IEManager>.Instance.DelaySecondInvokeAction(leftTime, () =>
             {
-                // The lambda keeps the sendMsg of the call that scheduled it, so a timer set at
-                // startup adds levels without messaging the client. It starts no further timer;
-                // the next one is set by a later CheckTime call.
-                SingletonInstance<S_ExtraLevelModel>.GetInstance().SetCheckTime(SingletonInstance<AppTimeModel>.GetInstance().CurrTime);
-                AddLevel(1, sendMsg);
+                // When the timer runs out it checks again with a message to the client: the due
+                // level is added and the next timer starts.
                 ieCheckTime = null;
+                CheckTime(true);
             });
             SingletonMono<IEManager>.Instance.StartCoroutine(ieCheckTime);
         }
