@@ -122,6 +122,12 @@ public class CheatMgr : SingletonInstance<CheatMgr>
         if (ApplicationStatusManager.s_currentAppStatusName == nameof(MainMenuStatus))
         {
             UIManager.HideAllUI(nameof(CheatWindow));
+            // The editor's test play keeps the rounds and the opponent of the last main-line level
+            // set up; on a fresh start there is none yet, so the first level is set up.
+            if (SingletonInstance<GamePlayCenter>.GetInstance().NormalRegionLevel == null)
+            {
+                SingletonInstance<GamePlayCenter>.GetInstance().CreateGamePlay(SuperConfig.ConfigDataBase<CFG_RegionMap>.All[0].id, SuperConfig.ConfigDataBase<CFG_RegionMap>.All[0].Levels[0], GamePlayType.PVE);
+            }
             SingletonInstance<GamePlayCenter>.GetInstance().CreateGamePlay(0, GamePlayType.LevelEditor, false);
             ApplicationStatusManager.EnterStatus<LevelEditorStatus>(true);
         }

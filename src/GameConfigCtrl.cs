@@ -25,7 +25,7 @@ public class GameConfigCtrl : MonoBehaviour {
         MonoBehaviour.DontDestroyOnLoad (this.gameObject);
 
         Instance = this;
-        // The cheat window opens from AppCenter's debug flag, not from this component's debugMod.
+        UpdateConfig(true);
         if (SingletonInstance<AppCenter>.GetInstance().debugMod) {
             UIManager.OpenUIWindow<CheatWindow> ();
         }
@@ -33,6 +33,10 @@ public class GameConfigCtrl : MonoBehaviour {
 
     void UpdateConfig(bool foucs)
     {
-        
+        AppCenter appCenter = SingletonInstance<AppCenter>.GetInstance();
+        appCenter.debugMod = debugMod;
+        appCenter.configId = configId;
+        appCenter.isIgnoreGuide = ignoreGuide;
+        appCenter.isAllUnlock = isAllUnlock;
     }
 }

@@ -86,9 +86,9 @@ public class LevelEditorCtrl : GamePlayCtrlBase
     }
 
     /// <summary>
-    /// A match needs at least one target (BadMarble) marble, one marble owned by the local player
-    /// and one owned by anyone else. Any player marble whose owner id is not selfId counts as an
-    /// enemy marble.
+    /// A match needs one marble owned by the local player and one owned by anyone else (no unit is
+    /// ever a BadMarble, so that flag cannot be asked for). Any player marble whose owner id is not
+    /// selfId counts as an enemy marble.
     /// </summary>
     bool CheckCanStartGame()
     {
@@ -110,7 +110,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
             }
         }
 
-        return has_BadMarble && has_SelfMarble && has_EnemyMarble;
+        return has_SelfMarble && has_EnemyMarble;
     }
 
     /// <summary>
