@@ -245,6 +245,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorObstacles, GameUnitType.Obstacle, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorProps, GameUnitType.Prop, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorAIArea, GameUnitType.AIArea, 0);
+        AddGameUnit(LevelEditorModel.GetInstance().LevelEditorRewardUnits, GameUnitType.RewardUnit, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorMarbles01, GameUnitType.PlayerMarble, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorMarbles02, GameUnitType.PlayerMarble, 1);
     }
@@ -346,7 +347,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
     }
     /// <summary>
     /// Same as the overload above, but each LevelEditorGameUnit carries its own pos, euler and
-    /// scale. This overload has no RewardUnit case, so reward units in these lists are not placed.
+    /// scale.
     /// </summary>
     public void AddGameUnit(List<LevelEditorGameUnit> units, GameUnitType type, int playerIndex = 0)
     {
@@ -370,6 +371,9 @@ public class LevelEditorCtrl : GamePlayCtrlBase
                     break;
                 case GameUnitType.Prop:
                     AddProp(uniqueId, staticId, transformInfo);
+                    break;
+                case GameUnitType.RewardUnit:
+                    AddLevelRewardUnit(uniqueId, staticId, transformInfo);
                     break;
                 case GameUnitType.PlayerMarble:
                     int index_E = i;

@@ -471,6 +471,7 @@ public class LevelEditorModel : GamePlayModelBase
     public List<LevelEditorGameUnit> LevelEditorObstacles {get; private set;}
     public List<LevelEditorGameUnit> LevelEditorProps {get; private set;}
     public List<LevelEditorGameUnit> LevelEditorAIArea {get; private set;}
+    public List<LevelEditorGameUnit> LevelEditorRewardUnits {get; private set;}
     public List<LevelEditorGameUnit> LevelEditorMarbles01 {get; private set;}
     public List<LevelEditorGameUnit> LevelEditorMarbles02 {get; private set;}
     /// <summary>
@@ -483,6 +484,7 @@ public class LevelEditorModel : GamePlayModelBase
         LevelEditorObstacles = new List<LevelEditorGameUnit>();
         LevelEditorProps = new List<LevelEditorGameUnit>();
         LevelEditorAIArea = new List<LevelEditorGameUnit>();
+        LevelEditorRewardUnits = new List<LevelEditorGameUnit>();
         LevelEditorMarbles01 = new List<LevelEditorGameUnit>();
         LevelEditorMarbles02 = new List<LevelEditorGameUnit>();
 
@@ -556,8 +558,15 @@ public class LevelEditorModel : GamePlayModelBase
                         unitCtrl.transform.localScale
                     ));
                     break;
-                // Types with no case, such as RewardUnit, are logged as errors and kept out of all
-                // lists.
+                case GameUnitType.RewardUnit:
+                    LevelEditorRewardUnits.Add(new LevelEditorGameUnit(
+                        unitCtrl.unitInfo.staticId,
+                        unitCtrl.transform.localPosition,
+                        unitCtrl.transform.localEulerAngles,
+                        unitCtrl.transform.localScale
+                    ));
+                    break;
+                // Types with no case are logged as errors and kept out of all lists.
                 default:
                     CustomDebug.LogError("invalid GameUnitType : " + componentLevelUnit.TotalGameUnitInfo[unitUniqueId].unitType);
                     break;

@@ -97,33 +97,102 @@ public class DevToolTests : IDisposable
         Assert.Equal(200, CurrencyModel.GetInstance().Currency.coin);
     }
 
-    [Fact]
-    public void ALevelSavedByTheEditorLoadsBackWithTheSameUnits()
+    /// <summary>
+    /// From the main menu, through the cheat window, into the level editor.
+    /// </summary>
+    void OpenEditor()
     {
         Start(true);
         Click("btnActive");
         Cheat("#SGHDGOTOLEVELEDIT");
         GameWorld.RunUntil(() => UIManager.GetUI<LevelEditorWindow>() != null, 5);
+    }
+
+    void Add(string field, string button, int id)
+    {
+        Type(field, id);
+        Click(button);
+    }
+
+    [Fact]
+    public void ALevelSavedByTheEditorLoadsBackWithTheSameUnits()
+    {
+        OpenEditor();
+        string folder = Path.GetDirectoryName(LevelFile("Normal", TestLevel));
+        int shipped = Directory.GetFiles(folder).Length;
+
+        // Refused: no id yet, then an id but no marbles on the field.
+        Click("btnLogLevel");
+        Type("iptTextLevelId", TestLevel);
+        Click("btnLogLevel");
+        Assert.Equal(shipped, Directory.GetFiles(folder).Length);
 
         Type("iptTextLoadLevel", 1);
         Click("btnLoadLevel");
-        foreach (var (field, button, id) in new[] { ("iptTextObstacle", "btnAddObstacle", 320101), ("iptTextDecorate", "btnAddDecorate", 3001),
-            ("iptTextLevelRewardUnit", "btnAddLevelRewardUnit", 10101), ("iptTextAIArea", "btnAddAIArea", 4001) })
-        {
-            Type(field, id);
-            Click(button);
-        }
+        Add("iptTextMap", "btnAddMap", 1003);
+        Add("iptTextObstacle", "btnAddObstacle", 320101);
+        Add("iptTextProp", "btnAddProp", 2002);
+        Add("iptTextDecorate", "btnAddDecorate", 3001);
+        Add("iptTextAIArea", "btnAddAIArea", 4001);
+        Add("iptTextLevelRewardUnit", "btnAddLevelRewardUnit", 10101);
+        Add("iptTextPlayerMarble01", "btnAddPlayerMarble01", 1001);
+        Add("iptTextPlayerMarble02", "btnAddPlayerMarble02", 1002);
         List<string> built = EditorUnits();
-        Type("iptTextLevelId", TestLevel);
         Click("btnLogLevel");
-        Assert.True(File.Exists(LevelFile("Normal", TestLevel)));
+        Click("btnSaveCircle");
+        Click("btnSaveWall");
 
+        // Each layout comes back as saved; a Circle layout has no AI areas, a Wall layout neither
+        // those nor the second side's marbles.
+        foreach (var (load, kept) in new (string, Func<string, bool>)[] { ("btnLoadLevel", u => true),
+            ("btnCircleLevel", u => !u.StartsWith("AIArea")), ("btnWallLevel", u => !u.StartsWith("AIArea") && !u.StartsWith("PlayerMarble side 1")) })
+        {
+            Click("btnClearLevel");
+            EngineLoop.Frame();
+            Assert.Empty(EditorUnits());
+            Type("iptTextLoadLevel", TestLevel);
+            Click(load);
+            EngineLoop.Frame();
+            Assert.Equal(built.Where(kept), EditorUnits());
+        }
+
+        // Saving over an existing level asks first.
         Click("btnClearLevel");
-        EngineLoop.Frame();
-        Assert.Empty(EditorUnits());
-        Type("iptTextLoadLevel", TestLevel);
         Click("btnLoadLevel");
+        Add("iptTextObstacle", "btnAddObstacle", 330101);
+        Click("btnLogLevel");
+        Assert.Contains("当前已存在该id的关卡文件，是否覆盖文件？", Commands.Screen());
+        Assert.DoesNotContain("330101", File.ReadAllText(LevelFile("Normal", TestLevel)));
+        Click("btn02");
+        Assert.Contains("330101", File.ReadAllText(LevelFile("Normal", TestLevel)));
+    }
+
+    /// <summary>
+    /// On a fresh start (no level played yet) the editor's layout plays as a test against the AI,
+    /// comes back whole when the test is quit, and the editor goes back to the main menu.
+    /// </summary>
+    [Fact]
+    public void TheEditorTestPlaysTheLayoutAndKeepsIt()
+    {
+        OpenEditor();
+        Type("iptTextLoadLevel", 3);
+        Click("btnLoadLevel");
+        Add("iptTextLevelRewardUnit", "btnAddLevelRewardUnit", 10101);
+        List<string> built = EditorUnits();
+
+        Click("btnPlay");
+        GameWorld.RunUntil(() => LevelEditorModel.GetInstance().componentLevelStage.CurrGamePlayStage == GamePlayStage.OtherCtrl, 60);
+        Assert.Contains("txtTitleRound: 回合: ", Commands.Screen());
+        Click("btnShowMenu");
+        Click("btnQuit");
+        Click("btn02");
+        GameWorld.RunUntil(() => UIManager.GetUI<LevelEditorWindow>() != null, 5);
         EngineLoop.Frame();
+        Assert.Null(UIManager.GetUI<PVPGamePlayWindow>());
         Assert.Equal(built, EditorUnits());
+
+        Click("btnBack");
+        GameWorld.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && UIManager.GetUI<NavigationWindow>() != null, 10);
+        Assert.Null(UIManager.GetUI<LevelEditorWindow>());
     }
 }
