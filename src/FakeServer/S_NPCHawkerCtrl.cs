@@ -89,13 +89,10 @@ namespace FakeServer
                 ieCheckTimeToRefreshDay = IEManager.Instance.DelaySecondInvokeAction((float)pastsecond, () =>
                 {
                     // The timed reset does not repeat the fruit game refresh done in the immediate
-                    // path.
+                    // path. It fires after the login push, so the client is always told.
                     S_NPCHawkerModel.GetInstance().RefreshDay();
-                    if (needSendMsg)
-                    {
-                        var msg = new S2CPushHawkerDayRefresh();
-                        ServerMsgHandler.GetInstance().SendMsg_PushHawkerDayRefresh(msg);
-                    }
+                    var msg = new S2CPushHawkerDayRefresh();
+                    ServerMsgHandler.GetInstance().SendMsg_PushHawkerDayRefresh(msg);
                     ieCheckTimeToRefreshDay = null;
                 });
                 IEManager.Instance.StartCoroutine(ieCheckTimeToRefreshDay);
@@ -122,9 +119,7 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.dinnerTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        // Compares day of month only, so a month change (e.g. 31st to 1st) is not
-                        // caught by this test.
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
@@ -139,11 +134,11 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.lunchTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
-                        else if (lastTimeMin <= refreshTimeMin)
+                        else if (lastTimeMin < refreshTimeMin)
                         {
                             needRefresh = true;
                         }
@@ -154,11 +149,11 @@ namespace FakeServer
                     int refreshTimeMin = S_NPCHawkerModel.GetInstance().CFGFruitGame.breakfastTime;
                     if (currTimeMin >= refreshTimeMin)
                     {
-                        if (lastTime.Day < currTime.Day)
+                        if (lastTime.Date < currTime.Date)
                         {
                             needRefresh = true;
                         }
-                        else if (lastTimeMin <= refreshTimeMin)
+                        else if (lastTimeMin < refreshTimeMin)
                         {
                             needRefresh = true;
                         }
@@ -200,7 +195,7 @@ namespace FakeServer
                     ieCheckFruitGameRefresh = IEManager.Instance.DelaySecondInvokeAction((float)pastsecond, () => 
                     { 
                         ieCheckFruitGameRefresh = null; 
-                        AutoRefreshFruitGame(needSendMsg); 
+                        AutoRefreshFruitGame(true); 
                     });
                     IEManager.Instance.StartCoroutine(ieCheckFruitGameRefresh);
                 }
