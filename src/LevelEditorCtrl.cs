@@ -86,21 +86,17 @@ public class LevelEditorCtrl : GamePlayCtrlBase
     }
 
     /// <summary>
-    /// A match needs one marble owned by the local player and one owned by anyone else (no unit is
-    /// ever a BadMarble, so that flag cannot be asked for). Any player marble whose owner id is not
-    /// selfId counts as an enemy marble.
+    /// A match needs one marble owned by the local player and one owned by anyone else. Any player
+    /// marble whose owner id is not selfId counts as an enemy marble.
     /// </summary>
     bool CheckCanStartGame()
     {
-        bool has_BadMarble = false;
         bool has_SelfMarble = false;
         bool has_EnemyMarble = false;
 
         //检测关卡的关卡数据
         foreach (int key in LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo.Keys)
         {
-            if (LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key].unitType == GameUnitType.BadMarble)
-                has_BadMarble = true;
             if (LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key].unitType == GameUnitType.PlayerMarble)
             {
                 if((LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key]as PlayerMarbleInfo).ownerPlayer.PlayerId == SingletonInstance<GamePlayCenter>.GetInstance().selfId)
