@@ -86,21 +86,17 @@ public class LevelEditorCtrl : GamePlayCtrlBase
     }
 
     /// <summary>
-    /// A match needs at least one target (BadMarble) marble, one marble owned by the local player
-    /// and one owned by anyone else. Any player marble whose owner id is not selfId counts as an
-    /// enemy marble.
+    /// A match needs one marble owned by the local player and one owned by anyone else. Any player
+    /// marble whose owner id is not selfId counts as an enemy marble.
     /// </summary>
     bool CheckCanStartGame()
     {
-        bool has_BadMarble = false;
         bool has_SelfMarble = false;
         bool has_EnemyMarble = false;
 
         //检测关卡的关卡数据
         foreach (int key in LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo.Keys)
         {
-            if (LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key].unitType == GameUnitType.BadMarble)
-                has_BadMarble = true;
             if (LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key].unitType == GameUnitType.PlayerMarble)
             {
                 if((LevelEditorModel.GetInstance().componentLevelUnit.TotalGameUnitInfo[key]as PlayerMarbleInfo).ownerPlayer.PlayerId == SingletonInstance<GamePlayCenter>.GetInstance().selfId)
@@ -110,7 +106,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
             }
         }
 
-        return has_BadMarble && has_SelfMarble && has_EnemyMarble;
+        return has_SelfMarble && has_EnemyMarble;
     }
 
     /// <summary>
@@ -245,6 +241,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorObstacles, GameUnitType.Obstacle, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorProps, GameUnitType.Prop, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorAIArea, GameUnitType.AIArea, 0);
+        AddGameUnit(LevelEditorModel.GetInstance().LevelEditorRewardUnits, GameUnitType.RewardUnit, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorMarbles01, GameUnitType.PlayerMarble, 0);
         AddGameUnit(LevelEditorModel.GetInstance().LevelEditorMarbles02, GameUnitType.PlayerMarble, 1);
     }
@@ -346,7 +343,7 @@ public class LevelEditorCtrl : GamePlayCtrlBase
     }
     /// <summary>
     /// Same as the overload above, but each LevelEditorGameUnit carries its own pos, euler and
-    /// scale. This overload has no RewardUnit case, so reward units in these lists are not placed.
+    /// scale.
     /// </summary>
     public void AddGameUnit(List<LevelEditorGameUnit> units, GameUnitType type, int playerIndex = 0)
     {
@@ -370,6 +367,9 @@ public class LevelEditorCtrl : GamePlayCtrlBase
                     break;
                 case GameUnitType.Prop:
                     AddProp(uniqueId, staticId, transformInfo);
+                    break;
+                case GameUnitType.RewardUnit:
+                    AddLevelRewardUnit(uniqueId, staticId, transformInfo);
                     break;
                 case GameUnitType.PlayerMarble:
                     int index_E = i;
