@@ -27,12 +27,12 @@ public static class GameWorld
     /// </summary>
     public static string Fresh(string dataPath = null)
     {
-        EngineLoop.Reset();
         if (pristine == null)
         {
             Snapshot();
         }
         Restore();
+        EngineLoop.Reset();
         Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory("game-test-").FullName;
         Rebase(pristineDataPath, Application.persistentDataPath);
         Scenes.Register();
