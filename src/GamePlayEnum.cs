@@ -164,8 +164,9 @@ namespace GlobalDefine
     /// Play mode. PVE is 0 (CheckLevelNotice turns a notice range start of 0 into 1); the mini
     /// games are 2, 4 and 6 (mini-game guide id = value * 10000, so 2xxxx, 4xxxx and 6xxxx; the
     /// wall window sends 6 as the back-round play type). Training is the main-line play, PVE: its
-    /// two uses read the main-line row's NPC hand and start the guide levels' round guides. Cast
-    /// from CFG_RegionLevels.mode and ad parameters, and saved as an int.
+    /// two uses read the main-line row's NPC hand and start the guide levels' round guides. Region
+    /// is the play window's name for it too (the marble list selects, guide 1010104 asks for it).
+    /// Cast from CFG_RegionLevels.mode and ad parameters, and saved as an int.
     /// </summary>
     public enum GamePlayType
     {
@@ -180,7 +181,7 @@ namespace GlobalDefine
         FakeWall = 11,
         LevelEditor = 12,
         Preview = 13,
-        Region = 14,
+        Region = 0,
         RegionLevel = 15,
         Training = 0
     }

@@ -252,5 +252,17 @@ public class NpcStoryTests
             Commands.Click("btnThis");
             Assert.Equal(step, GuideCtrl.GetInstance().CurrGuideId);
         }
+        Commands.Click("btnThis");
+        Commands.Click("btnThis");
+        // The highlighted marble slot selects the marble; after the text, a long enough pull
+        // anywhere fires the guide's scripted shot, which knocks the NPC's marble into the hole.
+        Commands.Click("btnSelect");
+        Commands.Click("btnThis");
+        Commands.Click("btnThis");
+        Assert.Equal(1010106, GuideCtrl.GetInstance().CurrGuideId);
+        EngineLoop.Run(2);
+        Commands.Drag(new Vector3(540, 960), new Vector3(540, 660));
+        GameWorld.RunUntil(() => UIManager.GetUI<GameOverWindow>() != null, 15);
+        Assert.True(SettlementModel.GetInstance().SettlementData.isWin);
     }
 }
