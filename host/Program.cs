@@ -180,7 +180,38 @@ public static class Commands
                 sb.AppendLine("  buttons: " + string.Join(" ", buttons));
             }
         }
+        Field(sb);
         return sb.ToString();
+    }
+
+    /// <summary>
+    /// During a main-line level or an editor test play, the marbles on the field as the screen
+    /// shows them: yours by their select_N slot, then the other side's, at their screen pixel.
+    /// </summary>
+    static void Field(StringBuilder sb)
+    {
+        GamePlayModelBase model = GamePlayCenter.GetInstance().GamePlayModel;
+        if ((PVEPlaySceneCtrl.Instance == null && LevelEditorSceneCtrl.Instance == null) || model == null || model.componentPlayerInfo == null
+            || model.componentPlayerInfo.Count < 2 || Camera.main == null)
+        {
+            return;
+        }
+        sb.AppendLine("[field]");
+        foreach (PlayComponent_PlayerInfo player in new[] { model.SelfPlayer, model.OtherPlayer })
+        {
+            for (int i = 0; i < player.TotalMarbles.Count; i++)
+            {
+                MarbleInfo marble = player.TotalMarbles[i];
+                GameUnitInfo unit = model.componentLevelUnit.GetFromGameUnitInfoDic(marble.uniqueId);
+                string at = "out";
+                if (unit != null && marble.currState != MarbleState.Out && marble.currState != MarbleState.Die)
+                {
+                    Vector3 point = Camera.main.WorldToScreenPoint(unit.componentTransform.CurrPos);
+                    at = Mathf.RoundToInt(point.x) + " " + Mathf.RoundToInt(point.y);
+                }
+                sb.AppendLine("  " + (player == model.SelfPlayer ? "me" : "other") + " " + (i + 1) + ": " + at);
+            }
+        }
     }
 
     /// <summary>
