@@ -49,6 +49,44 @@ public static class GameWorld
     }
 
     /// <summary>
+    /// From the first scene through the main menu's start button to the navigation window.
+    /// </summary>
+    public static NavigationWindow ToNavigation()
+    {
+        StartToMainMenu();
+        Assert.Equal("", Commands.Click("btnStart"));
+        EngineLoop.Run(0.5f);
+        RunUntil(() => UIManager.GetUI<NavigationWindow>() != null, 5);
+        return UIManager.GetUI<NavigationWindow>();
+    }
+
+    /// <summary>
+    /// Writes a save file into the current program's save folder, as an earlier run would have left it.
+    /// </summary>
+    public static void Seed(string file, string json)
+    {
+        Directory.CreateDirectory(GameArchiveManager.archivePath);
+        File.WriteAllText(Path.Combine(GameArchiveManager.archivePath, file), json);
+    }
+
+    /// <summary>
+    /// The text of a save file in the current program's save folder.
+    /// </summary>
+    public static string Saved(string file)
+    {
+        return File.ReadAllText(Path.Combine(GameArchiveManager.archivePath, file));
+    }
+
+    /// <summary>
+    /// Runs frames until the SDK has a rewarded video loaded (it loads one some seconds after the
+    /// start and after each show).
+    /// </summary>
+    public static void WaitForAd()
+    {
+        RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 20);
+    }
+
+    /// <summary>
     /// Runs frames until the condition holds; fails after the given game seconds.
     /// </summary>
     public static void RunUntil(Func<bool> done, float seconds)

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using FakeServer;
 using LitJson;
 using UnityEngine;
@@ -14,20 +13,9 @@ public class HubTests
 {
     const string Guides = "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303]}";
 
-    static string SaveFolder
+    static JsonData Json(string file)
     {
-        get { return Path.Combine(Application.persistentDataPath, "LocalFile/PlayerData/ExternalVersion004"); }
-    }
-
-    static void Seed(string file, string json)
-    {
-        Directory.CreateDirectory(SaveFolder);
-        File.WriteAllText(Path.Combine(SaveFolder, file), json);
-    }
-
-    static JsonData Saved(string file)
-    {
-        return JsonMapper.ToObject(File.ReadAllText(Path.Combine(SaveFolder, file)));
+        return JsonMapper.ToObject(GameWorld.Saved(file));
     }
 
     /// <summary>
@@ -35,17 +23,10 @@ public class HubTests
     /// </summary>
     static void SeedProgress(string passLevels, string bag, int coin, int energy)
     {
-        Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passLevels + "]}]}");
-        Seed("Bag", "{\"props\":[],\"marbles\":[" + bag + "]}");
-        Seed("Currency", "{\"coin\":" + coin + ",\"energy\":" + energy + "}");
-        Seed("Guide", Guides);
-    }
-
-    static NavigationWindow ToHub()
-    {
-        GameWorld.StartToMainMenu();
-        Click("btnStart");
-        return UIManager.GetUI<NavigationWindow>();
+        GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passLevels + "]}]}");
+        GameWorld.Seed("Bag", "{\"props\":[],\"marbles\":[" + bag + "]}");
+        GameWorld.Seed("Currency", "{\"coin\":" + coin + ",\"energy\":" + energy + "}");
+        GameWorld.Seed("Guide", Guides);
     }
 
     static void Click(string name)
@@ -80,14 +61,14 @@ public class HubTests
     public void BagUnlocksAMarbleForItsPriceOnceItsLevelIsWon()
     {
         string folder = GameWorld.Fresh();
-        NavigationWindow hub = ToHub();
+        NavigationWindow hub = GameWorld.ToNavigation();
         Click("tranBtnBag/btnThis");
         Assert.Null(UIManager.GetUI<BagWindow>());
         AssertNotice("通关“热身赛”后开启弹珠背包");
 
         SeedProgress("10100", "{\"marbleId\":1002,\"count\":2},{\"marbleId\":2001,\"count\":3}", 230, 30);
         GameWorld.Fresh(folder);
-        hub = ToHub();
+        hub = GameWorld.ToNavigation();
         Assert.True(hub.GetGameObject("redPoint_marble").activeSelf);
         Click("tranBtnBag/btnThis");
 
@@ -105,16 +86,16 @@ public class HubTests
         Click("btnUpgrade");
         AssertNotice("通关“第一课”后可以升级弹珠");
         Click("btnCloseMarbleDetail");
-        Assert.Equal(230, (int)Saved("Currency")["coin"]);
+        Assert.Equal(230, (int)Json("Currency")["coin"]);
 
         Click("UIItemBagMarbleArray_0/marble_2/btnThis");
         Click("btnUnlock");
         Click("btnCloseMarbleResult");
         Click("btnCloseMarbleDetail");
 
-        Assert.Equal(130, (int)Saved("Currency")["coin"]);
-        Assert.Equal(1002, (int)Saved("Books")["marbleDetails"][1]["marbleId"]);
-        Assert.Equal(0, (int)Saved("Bag")["marbles"][0]["count"]);
+        Assert.Equal(130, (int)Json("Currency")["coin"]);
+        Assert.Equal(1002, (int)Json("Books")["marbleDetails"][1]["marbleId"]);
+        Assert.Equal(0, (int)Json("Bag")["marbles"][0]["count"]);
         Assert.Equal("LV. 1", BagSlot(0, 2).txtLevel.text);
         Assert.Equal("未解锁", BagSlot(0, 3).txtLevel.text);
     }
@@ -124,33 +105,33 @@ public class HubTests
     {
         GameWorld.Fresh();
         SeedProgress("10100,10101", "{\"marbleId\":1001,\"count\":10}", 200, 30);
-        Seed("Books", "{\"marbleDetails\":[{\"marbleId\":1001,\"level\":3}],\"gloveDetails\":{\"findGloves\":[],\"unlockGloves\":[1]},\"useGlove\":1}");
-        ToHub();
+        GameWorld.Seed("Books", "{\"marbleDetails\":[{\"marbleId\":1001,\"level\":3}],\"gloveDetails\":{\"findGloves\":[],\"unlockGloves\":[1]},\"useGlove\":1}");
+        GameWorld.ToNavigation();
         Click("tranBtnBag/btnThis");
         Click("UIItemBagMarbleArray_0/marble_1/btnThis");
 
         // Level 3 to 4: 50 + 2 x 25 coins and 1 + 2 x 1 copies; level 4 to 5 would take 125 coins.
         Click("btnUpgrade");
         Click("btnCloseMarbleResult");
-        Assert.Equal(4, (int)Saved("Books")["marbleDetails"][0]["level"]);
-        Assert.Equal(100, (int)Saved("Currency")["coin"]);
-        Assert.Equal(7, (int)Saved("Bag")["marbles"][0]["count"]);
+        Assert.Equal(4, (int)Json("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(100, (int)Json("Currency")["coin"]);
+        Assert.Equal(7, (int)Json("Bag")["marbles"][0]["count"]);
         Click("btnUpgrade");
         BagWindow bag = UIManager.GetUI<BagWindow>();
         Assert.Equal("硬币不足，无法升级", bag.GetText("txtAdUpgradeInfo").text);
-        Assert.Equal(4, (int)Saved("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(4, (int)Json("Books")["marbleDetails"][0]["level"]);
 
         // The ad raises it by adUpgradeLevel 2, free, but not past maxMarbleLevel 5.
-        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 15);
+        GameWorld.WaitForAd();
         Click("btnAdUpgrade");
         Click("btnCloseMarbleResult");
-        Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
-        Assert.Equal(100, (int)Saved("Currency")["coin"]);
+        Assert.Equal(5, (int)Json("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(100, (int)Json("Currency")["coin"]);
 
         Click("btnUpgrade");
         AssertNotice("弹珠已经升到最高等级了。");
-        Assert.Equal(5, (int)Saved("Books")["marbleDetails"][0]["level"]);
-        Assert.Equal(7, (int)Saved("Bag")["marbles"][0]["count"]);
+        Assert.Equal(5, (int)Json("Books")["marbleDetails"][0]["level"]);
+        Assert.Equal(7, (int)Json("Bag")["marbles"][0]["count"]);
         Click("btnCloseMarbleDetail");
         Assert.Equal("MAX", BagSlot(0, 1).txtUpgradeNeed.text);
     }
@@ -160,7 +141,7 @@ public class HubTests
     {
         GameWorld.Fresh();
         SeedProgress("10100", "{\"marbleId\":1002,\"count\":2}", 230, 30);
-        NavigationWindow hub = ToHub();
+        NavigationWindow hub = GameWorld.ToNavigation();
 
         BooksCtrl.GetInstance().Send_UnlockMarble(1002);
         Assert.Equal("1/1", hub.GetGameObject("mainTaskPop").GetComponent<UIItemTaskPop>().txtProgress.text);
@@ -169,13 +150,13 @@ public class HubTests
         Click("mainTaskItem/tranGet/btnGetNormal");
 
         Assert.NotNull(UIManager.GetUI<RewardWindow>());
-        Assert.Equal(230, (int)Saved("Currency")["coin"]);
-        Assert.Equal(2001, (int)Saved("Task")["mainTask"]["taskId"]);
+        Assert.Equal(230, (int)Json("Currency")["coin"]);
+        Assert.Equal(2001, (int)Json("Task")["mainTask"]["taskId"]);
         Assert.Equal("将新手弹珠升到2级", UIManager.GetUI<TaskWindow>().transform.Find("mainTaskItem").GetComponent<UIItemTaskDetail>().txtTaskDesc.text);
         Assert.False(claim.isActiveAndEnabled);
         claim.onClick.Invoke();
         EngineLoop.Run(0.5f);
-        Assert.Equal(230, (int)Saved("Currency")["coin"]);
+        Assert.Equal(230, (int)Json("Currency")["coin"]);
     }
 
     [Fact]
@@ -188,8 +169,8 @@ public class HubTests
         GameArchiveManager.GetInstance().SaveLocalData(new PlayerData_EnergyRecovery { markTime = DateTime.Now.AddSeconds(-1000) }, "EnergyRecovery");
 
         // 1000 s closed at one energy per 300 s: +3, and 100 s towards the next one.
-        ToHub();
-        Assert.Equal(23, (int)Saved("Currency")["energy"]);
+        GameWorld.ToNavigation();
+        Assert.Equal(23, (int)Json("Currency")["energy"]);
         Click("btnEnergyRecovery");
         EnergyRecoveryWindow window = UIManager.GetUI<EnergyRecoveryWindow>();
         Assert.Equal("23", window.GetText("txtCurr").text);
@@ -200,7 +181,7 @@ public class HubTests
         GameWorld.Fresh(folder);
         GameArchiveManager.GetInstance().SaveLocalData(new PlayerData_EnergyRecovery { markTime = DateTime.Now.AddDays(-1) }, "EnergyRecovery");
         GameWorld.StartToMainMenu();
-        Assert.Equal(30, (int)Saved("Currency")["energy"]);
+        Assert.Equal(30, (int)Json("Currency")["energy"]);
     }
 
     [Fact]
@@ -208,7 +189,7 @@ public class HubTests
     {
         GameWorld.Fresh();
         SeedProgress("", "", 200, 5);
-        ToHub();
+        GameWorld.ToNavigation();
         Click("btnEnergyRecovery");
         Assert.InRange(SecondsToFull(), 25 * 300 - 15, 25 * 300);
 
@@ -216,12 +197,12 @@ public class HubTests
         Click("btnAdEnd");
         Assert.Equal("广告还没有准备好，请稍后再试。", UIManager.GetUI<WarnPageWindow>().GetText("txtContent").text);
         Click("btn02");
-        Assert.Equal(5, (int)Saved("Currency")["energy"]);
-        Assert.Equal(0, (int)Saved("PlayerMonitor")["watchAdCount"]);
+        Assert.Equal(5, (int)Json("Currency")["energy"]);
+        Assert.Equal(0, (int)Json("PlayerMonitor")["watchAdCount"]);
 
         // The SDK loaded an ad meanwhile; shown, it plays to the end.
         Click("btnAdEnd");
-        Assert.Equal(15, (int)Saved("Currency")["energy"]);
+        Assert.Equal(15, (int)Json("Currency")["energy"]);
         Assert.NotNull(UIManager.GetUI<RewardWindow>());
         Assert.Null(UIManager.GetUI<EnergyRecoveryWindow>());
 
@@ -233,18 +214,18 @@ public class HubTests
         Assert.Equal(0f, Time.timeScale);
         Assert.False(fake.GetButton("btnClose").gameObject.activeSelf);
         EngineLoop.Run(3);
-        Assert.Equal(15, (int)Saved("Currency")["energy"]);
+        Assert.Equal(15, (int)Json("Currency")["energy"]);
         Click("btnClose");
-        Assert.Equal(25, (int)Saved("Currency")["energy"]);
+        Assert.Equal(25, (int)Json("Currency")["energy"]);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(2, (int)Saved("PlayerMonitor")["watchAdCount"]);
+        Assert.Equal(2, (int)Json("PlayerMonitor")["watchAdCount"]);
     }
 
     [Fact]
     public void SettingsAreSavedAppliedAndSurviveARestartAndQuitAsksFirst()
     {
         string folder = GameWorld.Fresh();
-        ToHub();
+        GameWorld.ToNavigation();
         AudioSource bgm = GameObject.Find("BackGroundMusic").GetComponent<AudioSource>();
         Click("btnSetting");
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, UIManager.GetUI<SettingWindow>().GetText("txtUID").text);
@@ -257,8 +238,8 @@ public class HubTests
         Click("btnBack");
 
         GameWorld.Fresh(folder);
-        ToHub();
-        JsonData saved = Saved("AppSetting");
+        GameWorld.ToNavigation();
+        JsonData saved = Json("AppSetting");
         Assert.False((bool)saved["enableBgm"]);
         Assert.Equal(40, (int)saved["bgmVoice"]);
         Assert.False((bool)saved["enableSound"]);
@@ -280,19 +261,19 @@ public class HubTests
     public void HelpShowsItsTextAndAZoneUnlockIsNoticedOnce()
     {
         string folder = GameWorld.Fresh();
-        ToHub();
+        GameWorld.ToNavigation();
         Click("btnHelp");
         Assert.StartsWith("弹珠玩法说明\n1. ", UIManager.GetUI<HelpInfoWindow>().GetText("txtInfo").text);
         Click("btnClose");
         Assert.Null(UIManager.GetUI<HelpInfoWindow>());
 
         // As the result window does after the last main level of chapter 101 is won.
-        Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
+        GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
         GameWorld.Fresh(folder);
         GameWorld.StartToMainMenu();
         Assert.True(OneNoticeCtrl.GetInstance().GetNeedNoticeZoneUnlock(102));
         OneNoticeCtrl.GetInstance().SendShowNotice_ZoneUnlock(102);
         Assert.False(OneNoticeCtrl.GetInstance().GetNeedNoticeZoneUnlock(102));
-        Assert.Equal(102, (int)Saved("OneNotice")["unlockZoneNoticeId"][0]);
+        Assert.Equal(102, (int)Json("OneNotice")["unlockZoneNoticeId"][0]);
     }
 }

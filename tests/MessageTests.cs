@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FakeClient;
 using FakeServer;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -18,11 +19,11 @@ public class MessageTests
         GameWorld.Fresh();
         GameWorld.StartToMainMenu();
 
-        PlayerData_Currency server = Saved<PlayerData_Currency>("Currency");
+        PlayerData_Currency server = JsonMapper.ToObject<PlayerData_Currency>(GameWorld.Saved("Currency"));
         CFG_GameConfig config = AppCenter.GetInstance().config;
         Assert.Equal((config.coinDefault, config.energyDefault), (server.coin, server.energy));
         Assert.Equal((server.coin, server.energy), (Currency().coin, Currency().energy));
-        Assert.Equal(new[] { CFG_RegionMap.All[0].id }, Saved<PlayerData_Level>("Level").levelZones.Select(z => z.zoneId));
+        Assert.Equal(new[] { CFG_RegionMap.All[0].id }, JsonMapper.ToObject<PlayerData_Level>(GameWorld.Saved("Level")).levelZones.Select(z => z.zoneId));
         Assert.Equal(new[] { CFG_RegionMap.All[0].id }, LevelModel.GetInstance().Level.levelZones.Select(z => z.zoneId));
     }
 
@@ -42,7 +43,7 @@ public class MessageTests
         Unlock(1002);
         Assert.True(BooksModel.GetInstance().IsUnlockMarble(1002));
         Assert.Equal((0, 100), (BagModel.GetInstance().GetMarbleCount(1002), Currency().coin));
-        Assert.Equal(100, Saved<PlayerData_Currency>("Currency").coin);
+        Assert.Equal(100, JsonMapper.ToObject<PlayerData_Currency>(GameWorld.Saved("Currency")).coin);
     }
 
     [Fact]
@@ -94,11 +95,11 @@ public class MessageTests
         AppTimeModel.GetInstance().SetBeginTime(TimeTool.GetTimeToDayFresh(AppTimeModel.GetInstance().CurrTime, ConstData.DAILY_REFRESH_MIN));
         EngineLoop.SendApplicationFocus(true);
         Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
-        Assert.Equal(0, Saved<PlayerData_NPCHawker>("NPCHawker").fruitGame.adToRefreshTimes);
+        Assert.Equal(0, JsonMapper.ToObject<PlayerData_NPCHawker>(GameWorld.Saved("NPCHawker")).fruitGame.adToRefreshTimes);
 
         // The mini games' free tries, all used before the last 06:00, are back at the next start.
         DateTime lastRefresh = TimeTool.GetTimeToDayFresh(DateTime.Now, ConstData.DAILY_REFRESH_MIN).AddDays(-1);
-        PlayerData_LittleGame littleGame = Saved<PlayerData_LittleGame>("LittleGame");
+        PlayerData_LittleGame littleGame = JsonMapper.ToObject<PlayerData_LittleGame>(GameWorld.Saved("LittleGame"));
         littleGame.checkTime = lastRefresh.AddMinutes(-1);
         littleGame.detail.ForEach(d => d.freeTimes = 3);
         GameArchiveManager.GetInstance().SaveLocalData(littleGame, "LittleGame");
@@ -123,7 +124,7 @@ public class MessageTests
         Assert.Equal((25, 1), (Currency().energy, PlayerMonitorModel.GetInstance().PlayerMonitor.watchAdCount));
         WatchEnergyAd();
         Assert.Equal((30, 2), (Currency().energy, PlayerMonitorModel.GetInstance().PlayerMonitor.watchAdCount));
-        Assert.Equal(30, Saved<PlayerData_Currency>("Currency").energy);
+        Assert.Equal(30, JsonMapper.ToObject<PlayerData_Currency>(GameWorld.Saved("Currency")).energy);
     }
 
     [Fact]
@@ -147,14 +148,6 @@ public class MessageTests
         return CurrencyModel.GetInstance().Currency;
     }
 
-    /// <summary>
-    /// What the server last saved under that file name.
-    /// </summary>
-    static T Saved<T>(string file) where T : GameArchiveDataBase
-    {
-        return GameArchiveManager.GetInstance().GetJsonData<T>(file);
-    }
-
     static void Unlock(int marbleId)
     {
         ClientMsgHandler.GetInstance().SendMsg_UnlockMarble(new C2SUnlockMarble { marbleId = marbleId });
@@ -175,7 +168,7 @@ public class MessageTests
     /// </summary>
     static void WatchEnergyAd()
     {
-        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 15);
+        GameWorld.WaitForAd();
         int watched = PlayerMonitorModel.GetInstance().PlayerMonitor.watchAdCount;
         AdCtrl.GetInstance().WatchAd(WatchAdType.Energy_AdRecovery);
         GameWorld.RunUntil(() => PlayerMonitorModel.GetInstance().PlayerMonitor.watchAdCount > watched, 1);

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using FakeServer;
@@ -21,31 +20,20 @@ public class MiniGameTests
     const int CircleRow = 1;
     const int JumpRow = 2;
 
-    static string saves;
-
     /// <summary>
-    /// A player past the first chapter (the tab is open), with the module and mini-game guides and
-    /// the stories done; more save files (name, JSON) may be given.
+    /// A fresh program on a player past the first chapter (the tab is open), with the module and
+    /// mini-game guides and the stories done; more save files (name, JSON) may be given.
     /// </summary>
-    static void Seed(params string[] files)
+    static void SeedPlayer(params string[] files)
     {
-        saves = Path.Combine(GameWorld.Fresh(), "LocalFile/PlayerData/ExternalVersion004/");
-        Directory.CreateDirectory(saves);
-        File.WriteAllText(saves + "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
-        File.WriteAllText(saves + "Guide", "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303,401,501,502,601,602,20001,20002,20003,40001,40002,40003,40004,60001,60002,60003,60004]}");
-        File.WriteAllText(saves + "Story", "{\"readStory\":[1001,1002,1003,1101,1102,1201,1202,1203],\"doneEventStory\":[1003,1203]}");
+        GameWorld.Fresh();
+        GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
+        GameWorld.Seed("Guide", "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303,401,501,502,601,602,20001,20002,20003,40001,40002,40003,40004,60001,60002,60003,60004]}");
+        GameWorld.Seed("Story", "{\"readStory\":[1001,1002,1003,1101,1102,1201,1202,1203],\"doneEventStory\":[1003,1203]}");
         for (int i = 0; i < files.Length; i += 2)
         {
-            File.WriteAllText(saves + files[i], files[i + 1]);
+            GameWorld.Seed(files[i], files[i + 1]);
         }
-    }
-
-    /// <summary>
-    /// The program started again on the same saves (after a test edited them).
-    /// </summary>
-    static void Restart()
-    {
-        GameWorld.Fresh(Directory.GetParent(saves).Parent.Parent.Parent.FullName);
     }
 
     static void OpenTab()
@@ -95,16 +83,6 @@ public class MiniGameTests
         float pull = 300 * (reach > 0 ? Mathf.Sqrt(Mathf.Min(1f, way.magnitude / reach)) : 1f);
         Vector3 from = new Vector3(540, 1000);
         Commands.Drag(from, from - way.normalized * pull);
-    }
-
-    static void WaitForAd()
-    {
-        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 15);
-    }
-
-    static string Saved(string file)
-    {
-        return File.ReadAllText(saves + file);
     }
 
     static PlayerData_LittleGameDetail Server(GamePlayType type)
@@ -176,7 +154,7 @@ public class MiniGameTests
     [Fact]
     public void AJumpWonAtTheExitPassesTheLevelPaysItsRewardAndRanks()
     {
-        Seed();
+        SeedPlayer();
         OpenTab();
         Play(JumpRow);
         // The free open and the start: one free try used, energy charged once.
@@ -192,7 +170,7 @@ public class MiniGameTests
         Assert.Equal(1, jump.passLevelIndex);
         Assert.Equal(1, jump.maxPassLevelIndex);
         Assert.True(jump.open);
-        Assert.Contains("\"coin\":220", Saved("Currency"));
+        Assert.Contains("\"coin\":220", GameWorld.Saved("Currency"));
         // The first pass ranks the player among the rivals (rank of 1 level passed: 601..1500).
         PlayerData_Rank_Detail rank = RankModel.GetInstance().GetRankDetail(GamePlayType.Jump);
         Assert.Equal(1, rank.myPoint);
@@ -213,12 +191,12 @@ public class MiniGameTests
     [Fact]
     public void ACircleIsWonWhenTheNpcMarblesAreOutAndARoundIsTakenBackAfterAnAd()
     {
-        Seed();
+        SeedPlayer();
         OpenTab();
         Play(CircleRow);
         CirclePlayModel circle = CirclePlayModel.GetInstance();
         GameWorld.RunUntil(() => circle.IsPlayerCtrlStage, 10);
-        WaitForAd();
+        GameWorld.WaitForAd();
 
         // A shot too short for the circle costs a try; the ad takes the round back.
         Commands.Drag(new Vector3(540, 1000), new Vector3(540, 1090));
@@ -250,7 +228,7 @@ public class MiniGameTests
         Assert.True(circle.OtherPlayer.IsPlayerOut);
         Assert.True(circle.IsWin);
         Assert.Equal(1, Server(GamePlayType.Circle).passLevelIndex);
-        Assert.Contains("\"coin\":220", Saved("Currency"));
+        Assert.Contains("\"coin\":220", GameWorld.Saved("Currency"));
         Assert.Equal(1, RankModel.GetInstance().GetRankDetail(GamePlayType.Circle).myPoint);
     }
 
@@ -258,11 +236,11 @@ public class MiniGameTests
     public void TheWallRanksOnlyPastTheBestLevelAndItsAdLevelOpensAfterTheAd()
     {
         // The best wall level so far is 1, and the board knows it.
-        Seed();
+        SeedPlayer();
         GameWorld.StartToMainMenu();
-        File.WriteAllText(saves + "LittleGame", Saved("LittleGame").Replace("{\"type\":6,\"maxPassLevelIndex\":0", "{\"type\":6,\"maxPassLevelIndex\":1"));
-        File.WriteAllText(saves + "Rank", Regex.Replace(Saved("Rank"), "(\"playType\":6,\"otherPlayer\":\\[[^\\]]*\\],\"myRank\":)\\d+,\"myPoint\":0", "${1}1000,\"myPoint\":1"));
-        Restart();
+        GameWorld.Seed("LittleGame", GameWorld.Saved("LittleGame").Replace("{\"type\":6,\"maxPassLevelIndex\":0", "{\"type\":6,\"maxPassLevelIndex\":1"));
+        GameWorld.Seed("Rank", Regex.Replace(GameWorld.Saved("Rank"), "(\"playType\":6,\"otherPlayer\":\\[[^\\]]*\\],\"myRank\":)\\d+,\"myPoint\":0", "${1}1000,\"myPoint\":1"));
+        GameWorld.Fresh(Application.persistentDataPath);
         OpenTab();
         Assert.Contains("UIItemLittleGame_0/txtMaxProgress: 纪录：关卡1", Commands.Screen());
         Play(WallRow);
@@ -273,10 +251,10 @@ public class MiniGameTests
         Assert.True(wall.IsWin);
         Assert.Equal(1, Server(GamePlayType.Wall).passLevelIndex);
         Assert.Equal(wall.CurrPoint, Server(GamePlayType.Wall).para01);
-        Assert.Contains("\"coin\":220", Saved("Currency"));
+        Assert.Contains("\"coin\":220", GameWorld.Saved("Currency"));
         Assert.Null(UIManager.GetUI<LittleGameRankWindow>());
-        Assert.Contains("{\"playType\":6,", Saved("Rank"));
-        Assert.Contains("\"myRank\":1000,\"myPoint\":1}", Saved("Rank"));
+        Assert.Contains("{\"playType\":6,", GameWorld.Saved("Rank"));
+        Assert.Contains("\"myRank\":1000,\"myPoint\":1}", GameWorld.Saved("Rank"));
         Assert.Equal("", Commands.Click("btnSure2"));
         EngineLoop.Run(1);
 
@@ -298,7 +276,7 @@ public class MiniGameTests
 
         // Level 3 needs an ad: the result window says so and the level opens once the ad has played.
         Assert.True(UIManager.GetUI<WallGameOverWindow>().GetGameObject("tranNextNeedAd").activeInHierarchy);
-        WaitForAd();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("btnNext"));
         GameWorld.RunUntil(() => SceneManager.GetActiveScene().name == "LittleGame" && wall.CurrLevelIndex == 3, 20);
     }
@@ -325,7 +303,7 @@ public class MiniGameTests
     [Fact]
     public void ALossClosesTheRunAndItContinuesAfterAnAdTwiceOnly()
     {
-        Seed();
+        SeedPlayer();
         OpenTab();
         Play(JumpRow);
 
@@ -339,7 +317,7 @@ public class MiniGameTests
             {
                 break;
             }
-            WaitForAd();
+            GameWorld.WaitForAd();
             Assert.Equal("", Commands.Click("btnRelive"));
             EngineLoop.Run(1);
             Assert.True(Server(GamePlayType.Jump).open);
@@ -363,7 +341,7 @@ public class MiniGameTests
     public void WhenTheDaysFreeTriesAreUsedTheNextOpenNeedsAnAd()
     {
         string today = Today();
-        Seed("LittleGame", "{\"checkTime\":\"" + today + "\",\"detail\":[{\"type\":2,\"maxPassLevelIndex\":0,\"open\":false,\"replayTimes\":0,\"freeTimes\":3,\"adTimes\":0,\"passLevelIndex\":0,\"para01\":0},"
+        SeedPlayer("LittleGame", "{\"checkTime\":\"" + today + "\",\"detail\":[{\"type\":2,\"maxPassLevelIndex\":0,\"open\":false,\"replayTimes\":0,\"freeTimes\":3,\"adTimes\":0,\"passLevelIndex\":0,\"para01\":0},"
             + "{\"type\":4,\"maxPassLevelIndex\":0,\"open\":false,\"replayTimes\":0,\"freeTimes\":0,\"adTimes\":0,\"passLevelIndex\":0,\"para01\":0},"
             + "{\"type\":6,\"maxPassLevelIndex\":0,\"open\":false,\"replayTimes\":0,\"freeTimes\":0,\"adTimes\":0,\"passLevelIndex\":0,\"para01\":0}]}");
         OpenTab();
@@ -380,7 +358,7 @@ public class MiniGameTests
             Commands.Click("btn02");
         }
 
-        WaitForAd();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("UIItemLittleGame_2/btnStart"));
         EngineLoop.Run(1);
         Assert.True(Server(GamePlayType.Jump).open);
@@ -397,8 +375,8 @@ public class MiniGameTests
     [Fact]
     public void TheMapsWallLevelCountsAsALevelPass()
     {
-        Seed("RewardLevel", "{\"details\":[{\"levelId\":10109,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0},{\"levelId\":10209,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0}]}");
-        File.WriteAllText(saves + "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[10201,10202,10203]}]}");
+        SeedPlayer("RewardLevel", "{\"details\":[{\"levelId\":10109,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0},{\"levelId\":10209,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0}]}");
+        GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[10201,10202,10203]}]}");
         GameWorld.StartToMainMenu();
         Commands.Click("btnStart");
         EngineLoop.Run(2);
@@ -412,9 +390,9 @@ public class MiniGameTests
         PlayWall(wall);
 
         Assert.True(wall.IsWin);
-        Assert.Contains("{\"zoneId\":102,\"passLevel\":[10201,10202,10203,10204]}", Saved("Level"));
+        Assert.Contains("{\"zoneId\":102,\"passLevel\":[10201,10202,10203,10204]}", GameWorld.Saved("Level"));
         // Reward 324 of the level's wall row (30 coins); the standalone wall's run is untouched.
-        Assert.Contains("\"coin\":230", Saved("Currency"));
+        Assert.Contains("\"coin\":230", GameWorld.Saved("Currency"));
         Assert.Equal(0, Server(GamePlayType.Wall).passLevelIndex);
         Assert.Equal("", Commands.Click("btnSure2"));
         EngineLoop.Run(1);

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using FakeServer;
 using UnityEngine;
@@ -22,36 +21,17 @@ public class NpcStoryTests
     static string Start(string passed, int coin = 200, string guides = Skipped, string hawker = null, string moreZones = "")
     {
         string folder = GameWorld.Fresh();
-        Seed(folder, "Currency", "{\"coin\":" + coin + ",\"energy\":30}");
-        Seed(folder, "Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passed + "]}" + moreZones + "]}");
-        Seed(folder, "Guide", "{\"oneTimeGuide\":[" + guides + "]}");
+        GameWorld.Seed("Currency", "{\"coin\":" + coin + ",\"energy\":30}");
+        GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[" + passed + "]}" + moreZones + "]}");
+        GameWorld.Seed("Guide", "{\"oneTimeGuide\":[" + guides + "]}");
         // Passing 10101 opens the branch level 10109, which the server keeps a CD record of.
-        Seed(folder, "RewardLevel", "{\"markTime\":\"01/01/2020 00:00:00\",\"details\":[{\"levelId\":10109,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0}]}");
+        GameWorld.Seed("RewardLevel", "{\"markTime\":\"01/01/2020 00:00:00\",\"details\":[{\"levelId\":10109,\"isForceTimeCD\":false,\"currCDSec\":0,\"highestCDSec\":0}]}");
         if (hawker != null)
         {
-            Seed(folder, "NPCHawker", hawker);
+            GameWorld.Seed("NPCHawker", hawker);
         }
-        ToNavigation();
+        GameWorld.ToNavigation();
         return folder;
-    }
-
-    static void ToNavigation()
-    {
-        GameWorld.StartToMainMenu();
-        Commands.Click("btnStart");
-        GameWorld.RunUntil(() => UIManager.GetUI<NavigationWindow>() != null, 5);
-    }
-
-    static void Seed(string folder, string file, string json)
-    {
-        string path = Path.Combine(folder, "LocalFile/PlayerData/ExternalVersion004", file);
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, json);
-    }
-
-    static void AdReady()
-    {
-        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 15);
     }
 
     static int Coin => CurrencyModel.GetInstance().Currency.coin;
@@ -74,7 +54,7 @@ public class NpcStoryTests
         // Short of the second price: the round is paid by an ad, and the wheel skips the slot won.
         int coin = Coin;
         Assert.True(coin < row.price[1]);
-        AdReady();
+        GameWorld.WaitForAd();
         Commands.Click("btnPlay");
         GameWorld.RunUntil(() => game.getIndex.Count == 2, 1);
         Assert.NotEqual(first, game.getIndex[1]);
@@ -93,13 +73,13 @@ public class NpcStoryTests
         Start("10100,10101,10102");
         CFG_Hawker_Gift row = S_NPCHawkerModel.GetInstance().CFGHawkerGift;
         Commands.Click("btnHawkerGift");
-        AdReady();
+        GameWorld.WaitForAd();
         Commands.Click("btnOpenGift");
         GameWorld.RunUntil(() => S_NPCHawkerModel.GetInstance().LocalData.gift.giftCount == row.MaxNum - 1, 1);
         int normal = CFG_Reward.Get(row.marblesNormal[0]).marbles[0];
         Assert.Equal(1, BagModel.GetInstance().GetMarbleCount(normal));
         Assert.Equal(1, row.marblesGood.Sum(id => BagModel.GetInstance().GetMarbleCount(CFG_Reward.Get(id).marbles[0])));
-        AdReady();
+        GameWorld.WaitForAd();
         Commands.Click("btnOpenGift");
         GameWorld.RunUntil(() => S_NPCHawkerModel.GetInstance().LocalData.gift.giftCount == row.MaxNum - 2, 1);
 
@@ -114,7 +94,7 @@ public class NpcStoryTests
     {
         Start("10100,10101,10102,10103");
         Commands.Run("away 10:00");
-        AdReady();
+        GameWorld.WaitForAd();
         Assert.DoesNotContain("btnGiftGirl", Commands.Screen());
         // Even a watched ad pays nothing while she is off work.
         int coin = Coin;
@@ -124,14 +104,14 @@ public class NpcStoryTests
         Assert.Equal(coin, Coin);
 
         Commands.Run("away 12:00");
-        AdReady();
+        GameWorld.WaitForAd();
         Commands.Click("btnGiftGirl");
         int paid = NPCGiftGirlModel.GetInstance().GiftGirl.gift.Sum(id => CFG_Reward.Get(id).coin);
         Commands.Click("btnGet");
         GameWorld.RunUntil(() => Coin > coin, 1);
         Assert.Equal(coin + paid, Coin);
         Assert.DoesNotContain("btnGiftGirl", Commands.Screen());
-        AdReady();
+        GameWorld.WaitForAd();
         AdCtrl.GetInstance().WatchAd(WatchAdType.GetGiftGirlReward);
         GameWorld.RunUntil(() => !OhayooMgr.GetInstance().IsRewardAdLoaded, 1);
         EngineLoop.Frame();
@@ -198,7 +178,7 @@ public class NpcStoryTests
 
         // Read: not shown on the next start; read again (as the cheat window plays any story), it pays nothing.
         GameWorld.Fresh(folder);
-        ToNavigation();
+        GameWorld.ToNavigation();
         EngineLoop.Run(1);
         Assert.Null(UIManager.GetUI<StoryWindow>());
         StoryCtrl.GetInstance().StartStory(1201);
@@ -223,7 +203,7 @@ public class NpcStoryTests
         Assert.Contains(201, S_GuideModel.GetInstance().LocalData.oneTimeGuide);
 
         GameWorld.Fresh(folder);
-        ToNavigation();
+        GameWorld.ToNavigation();
         Assert.False(GuideCtrl.GetInstance().InGuiding);
         Assert.Null(UIManager.GetUI<GuideWindow>());
     }

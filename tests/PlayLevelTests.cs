@@ -1,4 +1,3 @@
-using System.IO;
 using FakeServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,15 +12,13 @@ public class PlayLevelTests
     const int Zone = 101;
     const int FirstLevel = 10100;
 
-    static string saves;
-
     /// <summary>
     /// The program started (on a new save folder, or again on the given one), the world map
     /// opened and the first level's button pressed (under guide 101's highlight on a new save).
     /// </summary>
     static void OpenFirstLevel(string folder = null)
     {
-        saves = Path.Combine(GameWorld.Fresh(folder), "LocalFile/PlayerData/ExternalVersion004/");
+        GameWorld.Fresh(folder);
         GameWorld.StartToMainMenu();
         Commands.Click("btnStart");
         EngineLoop.Run(2);
@@ -66,11 +63,6 @@ public class PlayLevelTests
         get { return PVEPlayModel.GetInstance().componentLevelStage.CurrGamePlayStage; }
     }
 
-    static string Saved(string file)
-    {
-        return File.ReadAllText(saves + file);
-    }
-
     [Fact]
     public void KnockingTheNpcMarbleOutWinsAndUnlocksTheNextLevel()
     {
@@ -84,11 +76,11 @@ public class PlayLevelTests
 
         Assert.True(SettlementModel.GetInstance().SettlementData.isWin);
         Assert.True(PVEPlayModel.GetInstance().OtherPlayer.IsPlayerOut);
-        Assert.Contains("\"passLevel\":[10100]", Saved("Level"));
-        Assert.Contains("\"bigRewardPoint\":2", Saved("Level"));
+        Assert.Contains("\"passLevel\":[10100]", GameWorld.Saved("Level"));
+        Assert.Contains("\"bigRewardPoint\":2", GameWorld.Saved("Level"));
         Assert.True(LevelModel.GetInstance().IsLevelUnlock(Zone, 10101));
         // Energy is charged once, when the level starts.
-        Assert.Contains("\"energy\":27", Saved("Currency"));
+        Assert.Contains("\"energy\":27", GameWorld.Saved("Currency"));
     }
 
     [Fact]
@@ -111,8 +103,8 @@ public class PlayLevelTests
         EngineLoop.Run(1);
 
         Assert.Equal(coin + reward.TotalCoin, CurrencyModel.GetInstance().Currency.coin);
-        Assert.Contains("\"coin\":" + (coin + reward.TotalCoin), Saved("Currency"));
-        Assert.Contains("{\"marbleId\":1002,\"count\":2}", Saved("Bag"));
+        Assert.Contains("\"coin\":" + (coin + reward.TotalCoin), GameWorld.Saved("Currency"));
+        Assert.Contains("{\"marbleId\":1002,\"count\":2}", GameWorld.Saved("Bag"));
         Assert.Contains("txtGotton", Commands.Screen());
     }
 
@@ -126,7 +118,7 @@ public class PlayLevelTests
         Shoot(new Vector3(0, 300));
         GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>().GetGameObject("tranRelive").activeInHierarchy, 10);
         Assert.False(SettlementModel.GetInstance().SettlementData.isWin);
-        Assert.Contains("\"levelLose\":[\"10100_1\"]", Saved("PlayerMonitor"));
+        Assert.Contains("\"levelLose\":[\"10100_1\"]", GameWorld.Saved("PlayerMonitor"));
 
         // Giving up the relive shows the result; a lost level pays its halved reward by itself,
         // and only once although the window asks again after each answer.
@@ -135,7 +127,7 @@ public class PlayLevelTests
         Assert.Contains("[GameOverWindow]", Commands.Screen());
         Assert.Equal(coin + SettlementModel.GetInstance().SettleGetResource.TotalCoin, CurrencyModel.GetInstance().Currency.coin);
         Assert.Equal(1, SettlementModel.GetInstance().GetSettleRewardTimes);
-        Assert.Contains("\"passLevel\":[]", Saved("Level"));
+        Assert.Contains("\"passLevel\":[]", GameWorld.Saved("Level"));
     }
 
     [Fact]
@@ -160,7 +152,7 @@ public class PlayLevelTests
         Shoot(new Vector3(0, 300));
         GameWorld.RunUntil(() => UIManager.GetUI<GameOverWindow>() != null, 10);
         Assert.False(UIManager.GetUI<PVPGamePlayWindow>().GetGameObject("tranRelive").activeInHierarchy);
-        Assert.Contains("\"levelLose\":[\"10100_2\"]", Saved("PlayerMonitor"));
+        Assert.Contains("\"levelLose\":[\"10100_2\"]", GameWorld.Saved("PlayerMonitor"));
     }
 
     [Fact]
@@ -178,7 +170,7 @@ public class PlayLevelTests
 
         Assert.Equal(GameOverType.SelfQuit, SettlementModel.GetInstance().SettlementData.overType);
         Assert.False(SettlementModel.GetInstance().SettlementData.isWin);
-        Assert.Contains("\"levelLose\":[\"10100_1\"]", Saved("PlayerMonitor"));
+        Assert.Contains("\"levelLose\":[\"10100_1\"]", GameWorld.Saved("PlayerMonitor"));
         Assert.Null(UIManager.GetUI<GameOverWindow>());
     }
 
@@ -186,9 +178,8 @@ public class PlayLevelTests
     public void StartingWithoutEnoughEnergyOpensTheEnergyWindow()
     {
         OpenFirstLevel();
-        string currency = saves + "Currency";
-        File.WriteAllText(currency, File.ReadAllText(currency).Replace("\"energy\":30", "\"energy\":2"));
-        OpenFirstLevel(Directory.GetParent(saves).Parent.Parent.Parent.FullName);
+        GameWorld.Seed("Currency", GameWorld.Saved("Currency").Replace("\"energy\":30", "\"energy\":2"));
+        OpenFirstLevel(Application.persistentDataPath);
 
         Commands.Click("btnMarble_1");
         Commands.Click("btnStartGame");

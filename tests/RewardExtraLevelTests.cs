@@ -74,17 +74,9 @@ public class RewardExtraLevelTests
         {
             Assert.Equal("", Commands.Click("btnMarble_1"));
         }
-        AdLoaded();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("btnStartGame"));
         InBattle();
-    }
-
-    /// <summary>
-    /// The SDK's rewarded video loads some seconds after the start and after each show.
-    /// </summary>
-    static void AdLoaded()
-    {
-        GameWorld.RunUntil(() => OhayooMgr.GetInstance().IsRewardAdLoaded, 20);
     }
 
     static void InBattle()
@@ -154,7 +146,7 @@ public class RewardExtraLevelTests
 
         // The quick replay after a win, by ad, plays the level again and adds the cooldown again.
         Win();
-        AdLoaded();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("btnQuickReplay"));
         InBattle();
         Assert.InRange(Saved.currCDSec, 2 * Config.rewardLevelCD - 60, 2 * Config.rewardLevelCD - 1);
@@ -166,7 +158,7 @@ public class RewardExtraLevelTests
         Assert.Equal("", Commands.Click("level4/btnThis"));
         Assert.Null(UIManager.GetUI<PrepareGameWindow>());
         Assert.Contains("txtCDProgress", Commands.Screen());
-        AdLoaded();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("btnAdEnter"));
         EngineLoop.Run(1);
         StartTeam();
@@ -174,7 +166,7 @@ public class RewardExtraLevelTests
 
         // Three times rewardLevelCD locks it: no start, no ad, a warning until it is back to 0.
         Win();
-        AdLoaded();
+        GameWorld.WaitForAd();
         Assert.Equal("", Commands.Click("btnQuickReplay"));
         InBattle();
         Assert.True(Saved.currCDSec >= 3 * Config.rewardLevelCD);
