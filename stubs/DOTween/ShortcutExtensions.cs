@@ -47,11 +47,6 @@ namespace DG.Tweening
         {
             return TweenManager.Add(new ValueTweener<Vector3>(target, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue), duration, Lerp));
         }
-
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenManager.Add(new ValueTweener<Vector3>(target, () => target.localScale, v => target.localScale = v, endValue, duration, Lerp));
-        }
     }
 
     public static class DOTweenModuleUI

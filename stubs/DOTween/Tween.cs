@@ -28,31 +28,6 @@ namespace DG.Tweening
         internal Ease m_Ease = Ease.OutQuad;
         internal UnityEngine.Object m_Target;
 
-        public bool IsActive()
-        {
-            return !m_Killed && !m_Completed;
-        }
-
-        public bool IsComplete()
-        {
-            return m_Completed;
-        }
-
-        public void Kill(bool complete = false)
-        {
-            if (m_Killed || m_Completed)
-            {
-                return;
-            }
-            if (complete)
-            {
-                m_Elapsed = m_Duration;
-                Apply(1f);
-                Finish();
-            }
-            m_Killed = true;
-        }
-
         internal abstract void Capture();
 
         internal abstract void Apply(float t);

@@ -9,19 +9,11 @@ namespace TMPro
     {
         [SerializeField]
         internal string m_text = "";
-        [SerializeField]
-        internal float m_fontSize = 36f;
 
         public virtual string text
         {
             get { return m_text; }
             set { m_text = value ?? ""; }
-        }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
         }
 
         public void SetText(string text)

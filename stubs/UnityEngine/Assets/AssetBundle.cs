@@ -7,31 +7,12 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>
-        /// There are no asset bundles here: null, as for a missing file.
-        /// </summary>
-        public static AssetBundle LoadFromFile(string path)
-        {
-            Debug.LogError("Unable to open archive file: " + path);
-            return null;
-        }
-
         public string[] GetAllAssetNames()
         {
             return new string[0];
         }
 
-        public bool Contains(string name)
-        {
-            return false;
-        }
-
         public T LoadAsset<T>(string name) where T : Object
-        {
-            return null;
-        }
-
-        public Object LoadAsset(string name)
         {
             return null;
         }
@@ -42,17 +23,9 @@ namespace UnityEngine
             AsyncScheduler.CompleteAfterFrames(request, 1, null);
             return request;
         }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-        }
     }
 
     public class AssetBundleRequest : ResourceRequest
     {
-        public Object[] allAssets
-        {
-            get { return asset == null ? new Object[0] : new Object[] { asset }; }
-        }
     }
 }

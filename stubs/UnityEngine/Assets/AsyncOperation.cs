@@ -26,8 +26,6 @@ namespace UnityEngine
             get { return m_Progress; }
         }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; }
 
         /// <summary>

@@ -8,13 +8,6 @@ namespace UnityEngine
         private Shader()
         {
         }
-
-        public static Shader Find(string name)
-        {
-            Shader shader = new Shader();
-            shader.name = name;
-            return shader;
-        }
     }
 
     public class Material : Object
@@ -25,11 +18,6 @@ namespace UnityEngine
 
         internal Material()
         {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
         }
 
         public Material(Material source)
@@ -52,64 +40,9 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name) || m_Textures.ContainsKey(name);
-        }
-
         public void SetFloat(string name, float value)
         {
             m_Floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return m_Floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
-        public void SetInt(string name, int value)
-        {
-            m_Floats[name] = value;
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            m_Colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            return m_Colors.TryGetValue(name, out value) ? value : Color.white;
-        }
-
-        public void SetTexture(string name, Texture value)
-        {
-            m_Textures[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            Texture value;
-            return m_Textures.TryGetValue(name, out value) ? value : null;
         }
     }
 }

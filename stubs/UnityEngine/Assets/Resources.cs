@@ -35,11 +35,6 @@ namespace UnityEngine
             get { return Application.dataPath + "/Resources"; }
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
@@ -119,11 +114,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             return LoadAsync(path, typeof(T));
@@ -144,10 +134,6 @@ namespace UnityEngine
             AsyncOperation operation = new AsyncOperation();
             AsyncScheduler.CompleteAfterFrames(operation, 1, null);
             return operation;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
 
         // ---- files ----
@@ -221,15 +207,6 @@ namespace UnityEngine
                 }
                 list.Add(file.Replace('\\', '/'));
             }
-        }
-
-        /// <summary>
-        /// Whether a file (any extension) stands at that Resources path.
-        /// </summary>
-        internal static bool FileExists(string path)
-        {
-            EnsureIndex();
-            return s_Index.ContainsKey(Normalize(path).ToLowerInvariant());
         }
 
         private static ScriptableObject ReadScriptableObject(string file, Type type, string assetName)

@@ -28,17 +28,10 @@ namespace UnityEngine
         internal Texture2D()
         {
         }
-
-        public Texture2D(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-        }
     }
 
     public class RenderTexture : Texture
     {
-        private bool m_Created;
 
         internal RenderTexture() : this(256, 256, 24)
         {
@@ -52,22 +45,6 @@ namespace UnityEngine
         }
 
         public int depth { get; set; }
-
-        public bool Create()
-        {
-            m_Created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            m_Created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return m_Created;
-        }
     }
 
     /// <summary>
@@ -104,34 +81,6 @@ namespace UnityEngine
         public Rect rect
         {
             get { return m_Rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return m_Rect; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return m_PixelsPerUnit; }
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null)
-                {
-                    m_Texture = new Texture2D((int)m_Rect.width, (int)m_Rect.height);
-                    m_Texture.name = name;
-                }
-                return m_Texture;
-            }
         }
 
         /// <summary>

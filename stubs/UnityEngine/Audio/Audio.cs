@@ -16,28 +16,11 @@ namespace UnityEngine
         {
             get { return m_Length; }
         }
-
-        public int frequency
-        {
-            get { return 44100; }
-        }
-
-        public int channels
-        {
-            get { return 2; }
-        }
-
-        public int samples
-        {
-            get { return (int)(m_Length * 44100); }
-        }
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-
-        public static bool pause { get; set; }
     }
 
     /// <summary>
@@ -54,10 +37,6 @@ namespace UnityEngine
         internal float m_Pitch = 1f;
         [SerializeField]
         internal bool m_Loop;
-        [SerializeField]
-        internal bool m_Mute;
-        [SerializeField]
-        internal bool m_PlayOnAwake = true;
         private bool m_Playing;
         private bool m_Paused;
         private double m_StartedAt;
@@ -75,28 +54,10 @@ namespace UnityEngine
             set { m_Volume = Mathf.Clamp01(value); }
         }
 
-        public float pitch
-        {
-            get { return m_Pitch; }
-            set { m_Pitch = value; }
-        }
-
         public bool loop
         {
             get { return m_Loop; }
             set { m_Loop = value; }
-        }
-
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
         }
 
         private double Played
@@ -121,35 +82,12 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                if (m_Clip == null || m_Clip.length <= 0f)
-                {
-                    return 0f;
-                }
-                double t = Played * System.Math.Abs(m_Pitch);
-                return (float)(m_Loop ? t % m_Clip.length : System.Math.Min(t, m_Clip.length));
-            }
-        }
-
         public void Play()
         {
             m_Playing = true;
             m_Paused = false;
             m_PlayedBeforePause = 0.0;
             m_StartedAt = Time.s_UnscaledTime;
-        }
-
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            Play();
         }
 
         public void Stop()
@@ -166,23 +104,6 @@ namespace UnityEngine
                 m_PlayedBeforePause = Played;
                 m_Paused = true;
             }
-        }
-
-        public void UnPause()
-        {
-            if (m_Playing && m_Paused)
-            {
-                m_Paused = false;
-                m_StartedAt = Time.s_UnscaledTime;
-            }
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
         }
     }
 }

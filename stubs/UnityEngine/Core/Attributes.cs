@@ -12,8 +12,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
@@ -34,19 +32,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 }

@@ -44,17 +44,6 @@ namespace UnityEngine
             get { return m_GameObject == null ? null : m_GameObject.m_Transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
@@ -65,34 +54,9 @@ namespace UnityEngine
             return m_GameObject.GetComponent(type);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            m_GameObject.GetComponents(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_GameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_GameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return m_GameObject.GetComponentInChildren(type, false);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -103,46 +67,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            m_GameObject.GetComponentsInChildren(includeInactive, result);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return m_GameObject.GetComponentInParent(type);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            m_GameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            m_GameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
         }
 
         /// <summary>

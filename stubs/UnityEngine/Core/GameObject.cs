@@ -5,11 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
-    }
 
     public sealed class GameObject : Object
     {
@@ -78,11 +73,6 @@ namespace UnityEngine
             Lifecycle.RegisterGameObject(this);
         }
 
-        internal bool IsAsset
-        {
-            get { return m_Scene == null; }
-        }
-
         /// <summary>
         /// In a loaded scene, active in the hierarchy and not on its way out: its scripts run.
         /// </summary>
@@ -99,11 +89,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this; }
-        }
-
-        public Scene scene
-        {
-            get { return new Scene(m_Scene); }
         }
 
         public int layer
@@ -196,43 +181,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> result = new List<T>();
-            GetComponents(result);
-            return result.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (!c.m_Destroyed && c is T)
-                {
-                    results.Add((T)(object)c);
-                }
-            }
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         /// <summary>
         /// Depth first, this object first; inactive objects are skipped unless includeInactive.
         /// </summary>
@@ -240,11 +188,6 @@ namespace UnityEngine
         {
             Component found = GetComponentInChildren(typeof(T), includeInactive);
             return found == null ? default(T) : (T)(object)found;
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -281,19 +224,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            CollectInChildren(result, includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> all = new List<Component>();
-            CollectInChildren(all, includeInactive);
-            return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
-
         private void CollectInChildren<T>(List<T> result, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
@@ -319,12 +249,6 @@ namespace UnityEngine
             return found == null ? default(T) : (T)(object)found;
         }
 
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            Component found = GetComponentInParent(typeof(T), includeInactive);
-            return found == null ? default(T) : (T)(object)found;
-        }
-
         public Component GetComponentInParent(Type type)
         {
             return GetComponentInParent(type, false);
@@ -345,56 +269,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                foreach (Component c in t.m_GameObject.m_Components.ToArray())
-                {
-                    if (!c.m_Destroyed && c is T)
-                    {
-                        result.Add((T)(object)c);
-                    }
-                }
-            }
-            return result.ToArray();
-        }
-
-        // ---- messages ----
-
-        /// <summary>
-        /// Calls the named method (public or private) on every MonoBehaviour of this object, disabled
-        /// ones included.
-        /// </summary>
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = Lifecycle.SendMessage(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
         }
 
         // ---- finding ----
@@ -436,36 +310,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Lifecycle.LiveObjects())
-            {
-                if (go.IsLiveActive && go.m_Tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in Lifecycle.LiveObjects())
-            {
-                if (go.IsLiveActive && go.m_Tag == tag)
-                {
-                    result.Add(go);
-                }
-            }
-            return result.ToArray();
         }
     }
 }

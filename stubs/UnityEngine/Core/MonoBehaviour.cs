@@ -14,13 +14,6 @@ namespace UnityEngine
         /// </summary>
         internal int m_CoroutineCount;
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         // ---- coroutines ----
 
         /// <summary>
@@ -41,48 +34,12 @@ namespace UnityEngine
             return CoroutineRunner.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo method = Lifecycle.FindMethodByName(GetType(), methodName);
-            if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            object[] args = method.GetParameters().Length == 1 ? new object[] { value } : null;
-            IEnumerator routine = (IEnumerator)method.Invoke(this, args);
-            Coroutine started = StartCoroutine(routine);
-            if (started != null)
-            {
-                started.m_MethodName = methodName;
-            }
-            return started;
-        }
-
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine != null)
             {
                 CoroutineRunner.StopByRoutine(this, routine);
             }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                CoroutineRunner.Stop(routine);
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            CoroutineRunner.StopByName(this, methodName);
         }
 
         public void StopAllCoroutines()
@@ -98,35 +55,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             InvokeScheduler.Schedule(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            if (repeatRate <= 0.00001f && repeatRate != 0f)
-            {
-                throw new UnityException("Invoke repeat rate has to be larger than 0.00001F");
-            }
-            InvokeScheduler.Schedule(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            InvokeScheduler.Cancel(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            InvokeScheduler.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return InvokeScheduler.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return InvokeScheduler.IsInvoking(this, methodName);
         }
     }
 

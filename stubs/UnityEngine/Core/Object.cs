@@ -122,17 +122,7 @@ namespace UnityEngine
             Lifecycle.ScheduleDestroy(obj, 0f);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            Lifecycle.ScheduleDestroy(obj, t);
-        }
-
         public static void DestroyImmediate(Object obj)
-        {
-            Lifecycle.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             Lifecycle.DestroyNow(obj);
         }
@@ -159,16 +149,6 @@ namespace UnityEngine
             return Instantiation.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiation.Clone(original, null, false, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Instantiation.Clone(original, parent, false, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -182,16 +162,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         // ---- finding ----
@@ -211,21 +181,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Lifecycle.FindObjects(type, false)).ToArray();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> result = new List<T>();
-            foreach (Object found in Lifecycle.FindObjects(typeof(T), false))
-            {
-                result.Add((T)found);
-            }
-            return result.ToArray();
         }
     }
 }

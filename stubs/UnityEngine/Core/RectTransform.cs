@@ -9,10 +9,6 @@ namespace UnityEngine
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField]
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         private RectTransform()
         {
@@ -44,24 +40,6 @@ namespace UnityEngine
             set { m_SizeDelta = value; }
         }
 
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
-        }
-
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { m_AnchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set { m_AnchorMax = value; }
-        }
-
         /// <summary>
         /// The rectangle in local space: sizeDelta wide and high, placed around the pivot.
         /// </summary>
@@ -71,33 +49,6 @@ namespace UnityEngine
             {
                 return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-            {
-                m_SizeDelta.x = size;
-            }
-            else
-            {
-                m_SizeDelta.y = size;
-            }
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
         }
     }
 
@@ -153,16 +104,6 @@ namespace UnityEngine
             }
             Vector3 screen = cam.WorldToScreenPoint(worldPoint);
             return new Vector2(screen.x, screen.y);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            Vector2 local;
-            if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local))
-            {
-                return false;
-            }
-            return rect.rect.Contains(local);
         }
     }
 }

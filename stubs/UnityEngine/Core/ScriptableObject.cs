@@ -10,20 +10,6 @@ namespace UnityEngine
         {
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type type = assembly.GetType(className, false);
-                if (type != null && typeof(ScriptableObject).IsAssignableFrom(type))
-                {
-                    return CreateInstance(type);
-                }
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-            return null;
-        }
-
         /// <summary>
         /// A new instance (private constructors allowed); Awake and OnEnable run if declared.
         /// </summary>

@@ -172,16 +172,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? Lifecycle.RootSiblingIndex(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null)
@@ -201,24 +191,11 @@ namespace UnityEngine
             siblings.Insert(index, this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public void SetAsLastSibling()
         {
             if (m_Parent != null)
             {
                 SetSiblingIndex(m_Parent.m_Children.Count);
-            }
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
             }
         }
 
@@ -318,21 +295,6 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         /// <summary>
         /// Local point to world: scale, rotate, translate, then the same through each parent.
         /// </summary>
@@ -340,11 +302,6 @@ namespace UnityEngine
         {
             Vector3 p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, position);
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
@@ -355,38 +312,6 @@ namespace UnityEngine
                 SafeDivide(unrotated.x, m_LocalScale.x),
                 SafeDivide(unrotated.y, m_LocalScale.y),
                 SafeDivide(unrotated.z, m_LocalScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World)
-            {
-                position += translation;
-            }
-            else
-            {
-                position += TransformDirection(translation);
-            }
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -402,25 +327,9 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
         }
     }
 }

@@ -41,22 +41,6 @@ namespace UnityEditor
             Resources.Reindex();
         }
 
-        public static void SaveAssets()
-        {
-        }
-
-        public static bool DeleteAsset(string path)
-        {
-            string full = FullPath(path);
-            if (!File.Exists(full))
-            {
-                return false;
-            }
-            File.Delete(full);
-            ForgetResource(path);
-            return true;
-        }
-
         private static string FullPath(string path)
         {
             string project = Path.GetDirectoryName(Application.dataPath.TrimEnd('/'));

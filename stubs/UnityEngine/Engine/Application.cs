@@ -78,15 +78,6 @@ namespace UnityEngine
         private static string s_DataPath;
         private static string s_CreatedPersistentPath;
 
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        /// <summary>
-        /// Every log line (message, stack trace, type), as Unity raises it.
-        /// </summary>
-        public static event LogCallback logMessageReceived;
-
-        public static event Action quitting;
-
         /// <summary>
         /// Set by Quit(); the host reads it and stops.
         /// </summary>
@@ -152,24 +143,9 @@ namespace UnityEngine
             return null;
         }
 
-        public static string streamingAssetsPath
-        {
-            get { return dataPath + "/StreamingAssets"; }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return persistentDataPath + "/Cache"; }
-        }
-
         public static string version
         {
             get { return "1.0.0"; }
-        }
-
-        public static string unityVersion
-        {
-            get { return "2019.4.0f1"; }
         }
 
         /// <summary>
@@ -189,26 +165,6 @@ namespace UnityEngine
                 }
                 return RuntimePlatform.LinuxEditor;
             }
-        }
-
-        public static bool isEditor
-        {
-            get { return true; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
-        public static bool isFocused
-        {
-            get { return true; }
         }
 
         public static SystemLanguage systemLanguage
@@ -243,33 +199,7 @@ namespace UnityEngine
                 return;
             }
             QuitRequested = true;
-            Action handlers = quitting;
-            if (handlers != null)
-            {
-                try
-                {
-                    handlers();
-                }
-                catch (Exception e)
-                {
-                    EngineLoop.ReportException(e);
-                }
-            }
             Lifecycle.Broadcast("OnApplicationQuit", null);
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL (not opened here): " + url);
-        }
-
-        internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
-        {
-            LogCallback handlers = logMessageReceived;
-            if (handlers != null)
-            {
-                handlers(condition, stackTrace, type);
-            }
         }
 
         internal static void ResetState()

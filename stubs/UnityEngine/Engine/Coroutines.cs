@@ -19,71 +19,12 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float m_WaitUntilTime = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntilTime < 0f)
-                {
-                    m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                }
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
-                if (!wait)
-                {
-                    m_WaitUntilTime = -1f;
-                }
-                return wait;
-            }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction
     {
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
-        }
     }
 
     /// <summary>
@@ -124,7 +65,6 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal Coroutine m_Parent;
         internal Coroutine m_Child;
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
@@ -331,27 +271,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(Coroutine co)
-        {
-            End(co, false);
-        }
-
         internal static void StopByRoutine(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine co in s_All.ToArray())
             {
                 if (co.m_Owner == owner && ReferenceEquals(co.m_Routine, routine) && co.m_Parent == null)
-                {
-                    End(co, false);
-                }
-            }
-        }
-
-        internal static void StopByName(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine co in s_All.ToArray())
-            {
-                if (co.m_Owner == owner && co.m_MethodName == methodName)
                 {
                     End(co, false);
                 }

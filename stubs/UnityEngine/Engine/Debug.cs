@@ -21,15 +21,8 @@ namespace UnityEngine
 
     public interface ILogger : ILogHandler
     {
-        ILogHandler logHandler { get; set; }
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
-        void Log(object message);
-        void Log(string tag, object message);
-        void LogWarning(string tag, object message);
-        void LogError(string tag, object message);
         void LogFormat(LogType logType, string format, params object[] args);
         void LogException(Exception exception);
     }
@@ -70,7 +63,6 @@ namespace UnityEngine
             {
                 Console.Out.WriteLine(prefix + text);
             }
-            Application.RaiseLogMessage(text, stackTrace, logType);
         }
     }
 
@@ -122,43 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public void Log(LogType logType, object message, Object context)
-        {
-            if (IsLogTypeAllowed(logType))
-            {
-                logHandler.LogFormat(logType, context, "{0}", GetString(message));
-            }
-        }
-
-        public void Log(object message)
-        {
-            Log(LogType.Log, message);
-        }
-
-        public void Log(string tag, object message)
-        {
-            if (IsLogTypeAllowed(LogType.Log))
-            {
-                logHandler.LogFormat(LogType.Log, null, "{0}: {1}", tag, GetString(message));
-            }
-        }
-
-        public void LogWarning(string tag, object message)
-        {
-            if (IsLogTypeAllowed(LogType.Warning))
-            {
-                logHandler.LogFormat(LogType.Warning, null, "{0}: {1}", tag, GetString(message));
-            }
-        }
-
-        public void LogError(string tag, object message)
-        {
-            if (IsLogTypeAllowed(LogType.Error))
-            {
-                logHandler.LogFormat(LogType.Error, null, "{0}: {1}", tag, GetString(message));
-            }
-        }
-
         public void LogFormat(LogType logType, string format, params object[] args)
         {
             if (IsLogTypeAllowed(logType))
@@ -201,17 +156,7 @@ namespace UnityEngine
             get { return s_Logger; }
         }
 
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         public static void Log(object message)
-        {
-            s_Logger.Log(LogType.Log, message);
-        }
-
-        public static void Log(object message, Object context)
         {
             s_Logger.Log(LogType.Log, message);
         }
@@ -226,83 +171,14 @@ namespace UnityEngine
             s_Logger.Log(LogType.Warning, message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            s_Logger.Log(LogType.Warning, message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            s_Logger.LogFormat(LogType.Warning, format, args);
-        }
-
         public static void LogError(object message)
         {
             s_Logger.Log(LogType.Error, message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            s_Logger.Log(LogType.Error, message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            s_Logger.LogFormat(LogType.Error, format, args);
-        }
-
         public static void LogException(Exception exception)
         {
             s_Logger.LogException(exception);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            s_Logger.LogException(exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                s_Logger.Log(LogType.Assert, "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                s_Logger.Log(LogType.Assert, message);
-            }
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-        {
-        }
-
-        public static void Break()
-        {
         }
     }
 }

@@ -21,17 +21,6 @@ namespace UnityEngine
         public static float FrameTime { get; set; } = 1f / 60f;
 
         /// <summary>
-        /// Every exception thrown by game code in a callback, coroutine or event that the engine
-        /// ran (already logged with Debug.LogException).
-        /// </summary>
-        public static event Action<Exception> OnException;
-
-        /// <summary>
-        /// Raised after each fixed step, after FixedUpdate and the 2D physics step.
-        /// </summary>
-        public static event Action AfterFixedStep;
-
-        /// <summary>
         /// The tween libraries' update (after LateUpdate and Invoke).
         /// </summary>
         internal static event Action TweenPhase;
@@ -40,11 +29,6 @@ namespace UnityEngine
         /// Extra state to clear in Reset (libraries outside the engine).
         /// </summary>
         internal static event Action ResetHooks;
-
-        public static bool IsInFrame
-        {
-            get { return s_InFrame; }
-        }
 
         public static void Frame()
         {
@@ -89,7 +73,6 @@ namespace UnityEngine
                 {
                     Lifecycle.RunPhase(Lifecycle.Phase.FixedUpdate);
                     Physics2DWorld.Step((float)fixedDelta);
-                    RaiseSafely(AfterFixedStep);
                     CoroutineRunner.ResumeKind(Coroutine.WaitKind.FixedUpdate);
                 }
                 finally
@@ -125,14 +108,6 @@ namespace UnityEngine
         {
             int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-4);
             for (int i = 0; i < frames; i++)
-            {
-                Frame();
-            }
-        }
-
-        public static void RunFrames(int count)
-        {
-            for (int i = 0; i < count; i++)
             {
                 Frame();
             }
@@ -192,28 +167,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Logs an exception from game code and tells OnException. The host calls it too for an
-        /// exception from a click or edit handler, which Unity's event system logs and goes on.
+        /// Logs an exception from game code. The host calls it too for an exception from a click or
+        /// edit handler, which Unity's event system logs and goes on.
         /// </summary>
         public static void ReportException(Exception e)
         {
             Debug.LogException(e);
-            Action<Exception> handlers = OnException;
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (Action<Exception> handler in handlers.GetInvocationList())
-            {
-                try
-                {
-                    handler(e);
-                }
-                catch (Exception inner)
-                {
-                    Debug.LogException(inner);
-                }
-            }
         }
     }
 }

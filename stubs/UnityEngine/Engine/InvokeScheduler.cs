@@ -50,18 +50,6 @@ namespace UnityEngine
             s_Entries.RemoveAll(e => e.Cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (Entry entry in s_Entries)
-            {
-                if (!entry.Cancelled && entry.Owner == owner && (methodName == null || entry.Name == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         /// <summary>
         /// Runs the calls that are due, earliest first; a repeating one is scheduled again.
         /// </summary>

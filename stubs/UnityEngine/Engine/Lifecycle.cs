@@ -88,11 +88,6 @@ namespace UnityEngine
             return s_Objects.FindAll(go => !go.m_Destroyed && go.m_Scene == scene && go.m_Transform.m_Parent == null);
         }
 
-        internal static int RootSiblingIndex(GameObject go)
-        {
-            return RootsOf(go.m_Scene).IndexOf(go);
-        }
-
         internal static void SetSceneOfTree(GameObject go, SceneData scene)
         {
             go.m_Scene = scene;
@@ -406,13 +401,6 @@ namespace UnityEngine
             go.m_Components[slot] = rect;
             go.m_Transform = rect;
             return rect;
-        }
-
-        // ---- activation ----
-
-        internal static bool IsSuspended
-        {
-            get { return s_Suspend > 0; }
         }
 
         /// <summary>

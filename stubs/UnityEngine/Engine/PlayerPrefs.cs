@@ -123,32 +123,6 @@ namespace UnityEngine
             return s_Ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            EnsureLoaded();
-            s_Ints.Remove(key);
-            s_Strings.Remove(key);
-            s_Floats[key] = value;
-            Save();
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            EnsureLoaded();
-            float value;
-            return s_Floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static void SetString(string key, string value)
         {
             EnsureLoaded();
@@ -163,35 +137,6 @@ namespace UnityEngine
             EnsureLoaded();
             string value;
             return s_Strings.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static bool HasKey(string key)
-        {
-            EnsureLoaded();
-            return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            EnsureLoaded();
-            s_Ints.Remove(key);
-            s_Floats.Remove(key);
-            s_Strings.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            EnsureLoaded();
-            s_Ints.Clear();
-            s_Floats.Clear();
-            s_Strings.Clear();
-            Save();
         }
 
         /// <summary>

@@ -54,11 +54,6 @@ namespace UnityEngine
             get { return "PC"; }
         }
 
-        public static string deviceName
-        {
-            get { return "Editor"; }
-        }
-
         public static string operatingSystem
         {
             get { return RuntimeInformation.OSDescription; }
@@ -87,11 +82,6 @@ namespace UnityEngine
         public static int graphicsShaderLevel
         {
             get { return 50; }
-        }
-
-        public static string graphicsDeviceName
-        {
-            get { return "Null Device"; }
         }
 
         public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType

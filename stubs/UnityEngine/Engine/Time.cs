@@ -33,30 +33,15 @@ namespace UnityEngine
             get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
         public static float unscaledDeltaTime
         {
             get { return s_UnscaledDeltaTime; }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)s_FixedTime; }
         }
 
         public static float fixedDeltaTime
         {
             get { return s_FixedDeltaTime; }
             set { s_FixedDeltaTime = value < 0.0001f ? 0.0001f : value; }
-        }
-
-        public static float fixedUnscaledDeltaTime
-        {
-            get { return s_FixedDeltaTime; }
         }
 
         public static float timeScale
@@ -73,11 +58,6 @@ namespace UnityEngine
             }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(s_Time - s_TimeSinceLevelLoadStart); }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)s_Realtime; }
@@ -89,11 +69,6 @@ namespace UnityEngine
         }
 
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
-        public static float smoothDeltaTime
-        {
-            get { return s_DeltaTime; }
-        }
 
         internal static void BeginFrame(float frameTime)
         {

@@ -8,16 +8,6 @@ namespace UnityEngine.EventSystems
         protected UIBehaviour()
         {
         }
-
-        public virtual bool IsActive()
-        {
-            return isActiveAndEnabled;
-        }
-
-        public bool IsDestroyed()
-        {
-            return !IsAlive;
-        }
     }
 
     public interface IEventSystemHandler
@@ -26,77 +16,22 @@ namespace UnityEngine.EventSystems
 
     public interface IPointerClickHandler : IEventSystemHandler
     {
-        void OnPointerClick(PointerEventData eventData);
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
     }
 
     public interface IBeginDragHandler : IEventSystemHandler
     {
-        void OnBeginDrag(PointerEventData eventData);
     }
 
     public interface IDragHandler : IEventSystemHandler
     {
-        void OnDrag(PointerEventData eventData);
     }
 
     public interface IEndDragHandler : IEventSystemHandler
     {
-        void OnEndDrag(PointerEventData eventData);
     }
 
     public interface IScrollHandler : IEventSystemHandler
     {
-        void OnScroll(PointerEventData eventData);
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            currentEventSystem = eventSystem;
-        }
-
-        public EventSystem currentEventSystem { get; private set; }
-
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-            clickCount = 1;
-        }
-
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     /// <summary>
@@ -138,23 +73,6 @@ namespace UnityEngine.EventSystems
                 return s_Current;
             }
             set { s_Current = value; }
-        }
-
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public bool alreadySelecting
-        {
-            get { return false; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            currentSelectedGameObject = selected;
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
         }
 
         public bool IsPointerOverGameObject(int pointerId)

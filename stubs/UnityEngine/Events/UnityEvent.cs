@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>
     /// Listeners added at run time are not serialized: a cloned object starts with none, as in Unity.
@@ -21,11 +19,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             Listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
         }
 
         internal List<Delegate> Listeners
@@ -99,38 +92,11 @@ namespace UnityEngine.Events
             AddDelegate(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate listener in Snapshot())
             {
                 ((UnityAction<T0>)listener)(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate listener in Snapshot())
-            {
-                ((UnityAction<T0, T1>)listener)(arg0, arg1);
             }
         }
     }

@@ -69,35 +69,9 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static void Box(string text, params GUILayoutOption[] options)
-        {
-        }
 
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options)
         {
-        }
-
-        public static void Label(string text, params GUILayoutOption[] options)
-        {
-        }
-
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-        }
-
-        public static bool Button(string text, params GUILayoutOption[] options)
-        {
-            return false;
-        }
-
-        public static GUILayoutOption Width(float width)
-        {
-            return new GUILayoutOption();
-        }
-
-        public static GUILayoutOption Height(float height)
-        {
-            return new GUILayoutOption();
         }
     }
 }

@@ -61,14 +61,6 @@ namespace UnityEngine
             s_Events.Enqueue(e);
         }
 
-        /// <summary>
-        /// Host hook for keys: held from the next frame until released (GetKeyDown/Up on the edges).
-        /// </summary>
-        public static void SetKey(KeyCode key, bool held)
-        {
-            s_KeyEvents.Add(new KeyValuePair<KeyCode, bool>(key, held));
-        }
-
         internal static void BeginFrame()
         {
             s_PreviousMousePosition = s_MousePosition;
@@ -126,27 +118,7 @@ namespace UnityEngine
             get { return s_MousePosition; }
         }
 
-        public static bool mousePresent
-        {
-            get { return true; }
-        }
-
-        public static bool touchSupported
-        {
-            get { return true; }
-        }
-
         public static bool multiTouchEnabled { get; set; } = true;
-
-        public static bool anyKey
-        {
-            get { return s_Pressed || s_KeysHeld.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_Down || s_KeysDown.Count > 0; }
-        }
 
         public static bool GetMouseButton(int button)
         {
@@ -169,11 +141,6 @@ namespace UnityEngine
         public static int touchCount
         {
             get { return s_Pressed || s_Up ? 1 : 0; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return touchCount == 0 ? new Touch[0] : new Touch[] { GetTouch(0) }; }
         }
 
         public static Touch GetTouch(int index)
@@ -232,12 +199,6 @@ namespace UnityEngine
                 return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
             }
             return 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            float value = GetAxis(axisName);
-            return value > 0f ? 1f : value < 0f ? -1f : 0f;
         }
 
         public static bool GetKey(KeyCode key)

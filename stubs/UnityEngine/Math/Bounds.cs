@@ -21,24 +21,6 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            lo = new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z));
-            hi = new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z));
-            m_Center = (lo + hi) * 0.5f;
-            m_Extents = (hi - lo) * 0.5f;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
         public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }

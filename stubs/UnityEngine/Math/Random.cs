@@ -10,11 +10,6 @@ namespace UnityEngine
 
         private static System.Random s_Rng = new System.Random(DefaultSeed);
 
-        public static void InitState(int seed)
-        {
-            s_Rng = new System.Random(seed);
-        }
-
         /// <summary>
         /// Integer in [min, max): max is exclusive; equal bounds give min.
         /// </summary>
@@ -38,27 +33,6 @@ namespace UnityEngine
         {
             double t = s_Rng.Next(0, 0x1000001) / (double)0x1000000;
             return (float)(min + (max - min) * t);
-        }
-
-        public static float value
-        {
-            get { return Range(0f, 1f); }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    float x = Range(-1f, 1f);
-                    float y = Range(-1f, 1f);
-                    if (x * x + y * y <= 1f)
-                    {
-                        return new Vector2(x, y);
-                    }
-                }
-            }
         }
 
         internal static void ResetState()

@@ -60,30 +60,6 @@ namespace UnityEngine
         {
             get { return m_GameObject.GetComponentInParent<Rigidbody2D>(); }
         }
-
-        /// <summary>
-        /// World bounds of the shape.
-        /// </summary>
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.TransformPoint(m_Offset), Vector3.zero); }
-        }
-
-        internal Bounds BoundsOfLocalPoints(IList<Vector2> points)
-        {
-            if (points.Count == 0)
-            {
-                return new Bounds(transform.TransformPoint(m_Offset), Vector3.zero);
-            }
-            Vector3 first = transform.TransformPoint(points[0] + m_Offset);
-            Bounds world = new Bounds(new Vector3(first.x, first.y, transform.position.z), Vector3.zero);
-            for (int i = 1; i < points.Count; i++)
-            {
-                Vector3 p = transform.TransformPoint(points[i] + m_Offset);
-                world.Encapsulate(new Vector3(p.x, p.y, transform.position.z));
-            }
-            return world;
-        }
     }
 
     public sealed class CircleCollider2D : Collider2D
@@ -102,17 +78,6 @@ namespace UnityEngine
             m_Offset = spriteBounds.center;
             m_Radius = Mathf.Max(spriteBounds.extents.x, spriteBounds.extents.y);
         }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 scale = transform.lossyScale;
-                float r = m_Radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
-                Vector3 center = transform.TransformPoint(m_Offset);
-                return new Bounds(new Vector3(center.x, center.y, transform.position.z), new Vector3(2f * r, 2f * r, 0f));
-            }
-        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -128,25 +93,10 @@ namespace UnityEngine
             set { m_Size = value; }
         }
 
-        public float edgeRadius
-        {
-            get { return m_EdgeRadius; }
-            set { m_EdgeRadius = value; }
-        }
-
         internal override void FitTo(Bounds spriteBounds)
         {
             m_Offset = spriteBounds.center;
             m_Size = spriteBounds.size;
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector2 h = m_Size * 0.5f;
-                return BoundsOfLocalPoints(new Vector2[] { new Vector2(-h.x, -h.y), new Vector2(-h.x, h.y), new Vector2(h.x, h.y), new Vector2(h.x, -h.y) });
-            }
         }
     }
 
@@ -176,77 +126,6 @@ namespace UnityEngine
             Vector3 max = spriteBounds.max;
             m_Paths.Clear();
             m_Paths.Add(new Vector2[] { new Vector2(min.x, min.y), new Vector2(min.x, max.y), new Vector2(max.x, max.y), new Vector2(max.x, min.y) });
-        }
-
-        public Vector2[] points
-        {
-            get { return m_Paths.Count == 0 ? new Vector2[0] : (Vector2[])m_Paths[0].Clone(); }
-            set
-            {
-                if (m_Paths.Count == 0)
-                {
-                    m_Paths.Add(new Vector2[0]);
-                }
-                m_Paths[0] = value == null ? new Vector2[0] : (Vector2[])value.Clone();
-            }
-        }
-
-        public int pathCount
-        {
-            get { return m_Paths.Count; }
-            set
-            {
-                while (m_Paths.Count < value)
-                {
-                    m_Paths.Add(new Vector2[0]);
-                }
-                while (m_Paths.Count > value && value >= 0)
-                {
-                    m_Paths.RemoveAt(m_Paths.Count - 1);
-                }
-            }
-        }
-
-        public Vector2[] GetPath(int index)
-        {
-            return (Vector2[])m_Paths[index].Clone();
-        }
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            while (m_Paths.Count <= index)
-            {
-                m_Paths.Add(new Vector2[0]);
-            }
-            m_Paths[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
-        }
-
-        public void SetPath(int index, List<Vector2> points)
-        {
-            SetPath(index, points == null ? null : points.ToArray());
-        }
-
-        public int GetTotalPointCount()
-        {
-            int total = 0;
-            foreach (Vector2[] path in m_Paths)
-            {
-                total += path.Length;
-            }
-            return total;
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                List<Vector2> all = new List<Vector2>();
-                foreach (Vector2[] path in m_Paths)
-                {
-                    all.AddRange(path);
-                }
-                return BoundsOfLocalPoints(all);
-            }
         }
     }
 }

@@ -8,11 +8,6 @@ namespace UnityEngine
             friction = 0.4f;
         }
 
-        public PhysicsMaterial2D(string name) : this()
-        {
-            this.name = name;
-        }
-
         public float bounciness { get; set; }
         public float friction { get; set; }
     }
@@ -22,9 +17,6 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
-        public float separation { get; internal set; }
-        public float normalImpulse { get; internal set; }
-        public float tangentImpulse { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
@@ -44,27 +36,6 @@ namespace UnityEngine
         internal Rigidbody2D m_OtherRigidbody;
         internal Vector2 m_RelativeVelocity;
         internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
-        internal bool m_Enabled = true;
-
-        public Collider2D collider
-        {
-            get { return m_Collider; }
-        }
-
-        public Collider2D otherCollider
-        {
-            get { return m_OtherCollider; }
-        }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return m_Rigidbody; }
-        }
-
-        public Rigidbody2D otherRigidbody
-        {
-            get { return m_OtherRigidbody; }
-        }
 
         public GameObject gameObject
         {
@@ -78,45 +49,9 @@ namespace UnityEngine
             }
         }
 
-        public Transform transform
-        {
-            get
-            {
-                GameObject go = gameObject;
-                return go != null ? go.transform : null;
-            }
-        }
-
-        public Vector2 relativeVelocity
-        {
-            get { return m_RelativeVelocity; }
-        }
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-        }
-
         public ContactPoint2D[] contacts
         {
             get { return m_Contacts; }
-        }
-
-        public int contactCount
-        {
-            get { return m_Contacts.Length; }
-        }
-
-        public ContactPoint2D GetContact(int index)
-        {
-            return m_Contacts[index];
-        }
-
-        public int GetContacts(ContactPoint2D[] contacts)
-        {
-            int count = System.Math.Min(contacts.Length, m_Contacts.Length);
-            System.Array.Copy(m_Contacts, contacts, count);
-            return count;
         }
     }
 
@@ -128,45 +63,14 @@ namespace UnityEngine
         public float distance { get; set; }
         public float fraction { get; set; }
         public Collider2D collider { get; internal set; }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody2D body = rigidbody;
-                if (body != null)
-                {
-                    return body.transform;
-                }
-                return collider != null ? collider.transform : null;
-            }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.collider != null;
-        }
     }
 
     public class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
-        public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         public static bool queriesHitTriggers { get; set; } = true;
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end)
-        {
-            return LinecastAll(start, end, DefaultRaycastLayers);
-        }
 
         /// <summary>
         /// Every collider on the given layers that the segment crosses, nearest first.
@@ -174,17 +78,6 @@ namespace UnityEngine
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
         {
             return Physics2DWorld.LinecastAll(start, end, layerMask);
-        }
-
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end)
-        {
-            return Linecast(start, end, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
-        {
-            RaycastHit2D[] hits = LinecastAll(start, end, layerMask);
-            return hits.Length > 0 ? hits[0] : new RaycastHit2D();
         }
     }
 }

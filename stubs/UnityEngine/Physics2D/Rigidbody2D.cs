@@ -15,12 +15,6 @@ namespace UnityEngine
         Continuous = 1
     }
 
-    public enum ForceMode2D
-    {
-        Force = 0,
-        Impulse = 1
-    }
-
     public enum RigidbodyConstraints2D
     {
         None = 0,
@@ -83,12 +77,6 @@ namespace UnityEngine
             set { m_Velocity = value; m_Sleeping = false; }
         }
 
-        public float angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set { m_AngularVelocity = value; m_Sleeping = false; }
-        }
-
         public float mass
         {
             get { return m_Mass; }
@@ -113,24 +101,6 @@ namespace UnityEngine
             set { m_GravityScale = value; }
         }
 
-        public RigidbodyType2D bodyType
-        {
-            get { return m_BodyType; }
-            set { m_BodyType = value; }
-        }
-
-        public bool isKinematic
-        {
-            get { return m_BodyType == RigidbodyType2D.Kinematic; }
-            set { m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
-
-        public RigidbodyConstraints2D constraints
-        {
-            get { return m_Constraints; }
-            set { m_Constraints = value; }
-        }
-
         public bool freezeRotation
         {
             get { return (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
@@ -148,18 +118,6 @@ namespace UnityEngine
             set { m_CollisionDetectionMode = value; }
         }
 
-        public bool simulated
-        {
-            get { return m_Simulated; }
-            set { m_Simulated = value; }
-        }
-
-        public PhysicsMaterial2D sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; }
-        }
-
         public Vector2 position
         {
             get { return transform.position; }
@@ -173,80 +131,6 @@ namespace UnityEngine
         {
             get { return transform.eulerAngles.z; }
             set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        }
-
-        public void AddForce(Vector2 force)
-        {
-            AddForce(force, ForceMode2D.Force);
-        }
-
-        /// <summary>
-        /// An impulse changes the velocity at once; a force waits for the next physics step.
-        /// </summary>
-        public void AddForce(Vector2 force, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse)
-            {
-                m_Velocity += force / m_Mass;
-            }
-            else
-            {
-                m_PendingForce += force;
-            }
-            m_Sleeping = false;
-        }
-
-        public void AddTorque(float torque)
-        {
-            AddTorque(torque, ForceMode2D.Force);
-        }
-
-        public void AddTorque(float torque, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse)
-            {
-                m_AngularVelocity += torque / m_Mass * Mathf.Rad2Deg;
-            }
-            else
-            {
-                m_PendingTorque += torque;
-            }
-            m_Sleeping = false;
-        }
-
-        /// <summary>
-        /// Taken by the next physics step.
-        /// </summary>
-        public void MovePosition(Vector2 position)
-        {
-            m_HasMovePosition = true;
-            m_MovePosition = position;
-        }
-
-        public void MoveRotation(float angle)
-        {
-            m_HasMoveRotation = true;
-            m_MoveRotation = angle;
-        }
-
-        public void Sleep()
-        {
-            m_Sleeping = true;
-        }
-
-        public void WakeUp()
-        {
-            m_Sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return m_Sleeping;
-        }
-
-        public bool IsAwake()
-        {
-            return !m_Sleeping;
         }
     }
 }

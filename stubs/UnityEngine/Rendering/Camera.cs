@@ -3,14 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
 
     /// <summary>
     /// Always orthographic: the view is 2 * orthographicSize units high (default 9.6, so one unit
@@ -24,19 +16,6 @@ namespace UnityEngine
         internal float m_OrthographicSize = 9.6f;
         [SerializeField]
         internal bool m_Orthographic = true;
-        [SerializeField]
-        internal float m_Depth;
-        [SerializeField]
-        internal int m_CullingMask = -1;
-        [SerializeField]
-        internal Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        [SerializeField]
-        internal float m_NearClipPlane = 0.3f;
-        [SerializeField]
-        internal float m_FarClipPlane = 1000f;
-        [SerializeField]
-        internal CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-        internal float m_Aspect = -1f;
 
         internal override void OnAddedInternal()
         {
@@ -77,16 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get { return s_Cameras.FindAll(c => c.IsUsable).ToArray(); }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
-        }
-
         public float orthographicSize
         {
             get { return m_OrthographicSize; }
@@ -97,65 +66,6 @@ namespace UnityEngine
         {
             get { return m_Orthographic; }
             set { m_Orthographic = value; }
-        }
-
-        public float aspect
-        {
-            get { return m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height; }
-            set { m_Aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
-        }
-
-        public float depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
-        public int cullingMask
-        {
-            get { return m_CullingMask; }
-            set { m_CullingMask = value; }
-        }
-
-        public Color backgroundColor
-        {
-            get { return m_BackgroundColor; }
-            set { m_BackgroundColor = value; }
-        }
-
-        public CameraClearFlags clearFlags
-        {
-            get { return m_ClearFlags; }
-            set { m_ClearFlags = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_FarClipPlane; }
-            set { m_FarClipPlane = value; }
-        }
-
-        public RenderTexture targetTexture { get; set; }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         private float UnitsPerPixel
@@ -180,26 +90,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
             float unit = UnitsPerPixel;
             return new Vector3(local.x / unit + Screen.width * 0.5f, local.y / unit + Screen.height * 0.5f, local.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(ViewportToScreenPoint(position));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
         }
     }
 }

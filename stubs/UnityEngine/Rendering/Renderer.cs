@@ -4,28 +4,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField]
-        internal bool m_RendererEnabled = true;
-        [SerializeField]
         internal int m_SortingOrder;
         [SerializeField]
         internal string m_SortingLayerName = "Default";
         [SerializeField]
         internal Material m_SharedMaterial;
         private Material m_Material;
-
-        public bool enabled
-        {
-            get { return m_RendererEnabled; }
-            set { m_RendererEnabled = value; }
-        }
-
-        /// <summary>
-        /// Visible when enabled on an active object.
-        /// </summary>
-        public bool isVisible
-        {
-            get { return m_RendererEnabled && IsAlive && m_GameObject.IsLiveActive; }
-        }
 
         public int sortingOrder
         {
@@ -38,8 +22,6 @@ namespace UnityEngine
             get { return m_SortingLayerName; }
             set { m_SortingLayerName = value ?? "Default"; }
         }
-
-        public int sortingLayerID { get; set; }
 
         /// <summary>
         /// This renderer's own copy of the shared material, made on first use as in Unity.
@@ -57,24 +39,6 @@ namespace UnityEngine
             }
             set { m_Material = value; }
         }
-
-        public Material sharedMaterial
-        {
-            get { return m_Material ?? m_SharedMaterial; }
-            set { m_SharedMaterial = value; m_Material = null; }
-        }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-    }
-
-    public enum SpriteDrawMode
-    {
-        Simple = 0,
-        Sliced = 1,
-        Tiled = 2
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -84,13 +48,7 @@ namespace UnityEngine
         [SerializeField]
         internal Color m_Color = Color.white;
         [SerializeField]
-        internal bool m_FlipX;
-        [SerializeField]
-        internal bool m_FlipY;
-        [SerializeField]
         internal Vector2 m_Size = Vector2.one;
-        [SerializeField]
-        internal SpriteDrawMode m_DrawMode;
 
         public Sprite sprite
         {
@@ -104,50 +62,10 @@ namespace UnityEngine
             set { m_Color = value; }
         }
 
-        public bool flipX
-        {
-            get { return m_FlipX; }
-            set { m_FlipX = value; }
-        }
-
-        public bool flipY
-        {
-            get { return m_FlipY; }
-            set { m_FlipY = value; }
-        }
-
-        public SpriteDrawMode drawMode
-        {
-            get { return m_DrawMode; }
-            set { m_DrawMode = value; }
-        }
-
         public Vector2 size
         {
             get { return m_Size; }
             set { m_Size = value; }
-        }
-
-        /// <summary>
-        /// The sprite's bounds placed by the transform (axis-aligned around its corners).
-        /// </summary>
-        public override Bounds bounds
-        {
-            get
-            {
-                if (m_Sprite == null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds local = m_Sprite.bounds;
-                Vector3 min = local.min;
-                Vector3 max = local.max;
-                Bounds world = new Bounds(transform.TransformPoint(min), Vector3.zero);
-                world.Encapsulate(transform.TransformPoint(new Vector3(min.x, max.y, 0f)));
-                world.Encapsulate(transform.TransformPoint(new Vector3(max.x, min.y, 0f)));
-                world.Encapsulate(transform.TransformPoint(max));
-                return world;
-            }
         }
 
         internal override void OnBlankCreated(string blankName)

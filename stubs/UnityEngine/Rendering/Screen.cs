@@ -28,28 +28,9 @@ namespace UnityEngine
             get { return s_Height; }
         }
 
-        public static float dpi
-        {
-            get { return 440f; }
-        }
-
-        public static Rect safeArea
-        {
-            get { return new Rect(0f, 0f, s_Width, s_Height); }
-        }
-
         public static bool fullScreen { get; set; } = true;
 
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-
-        public static int sleepTimeout { get; set; } = -2;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-            fullScreen = fullscreen;
-        }
 
         internal static void ResetScreen()
         {

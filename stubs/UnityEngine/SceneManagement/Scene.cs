@@ -44,58 +44,9 @@ namespace UnityEngine.SceneManagement
             get { return m_Data == null ? null : m_Data.Name; }
         }
 
-        public string path
-        {
-            get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.Name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return m_Data == null ? -1 : m_Data.BuildIndex; }
-        }
-
         public int handle
         {
             get { return m_Data == null ? 0 : m_Data.Handle; }
-        }
-
-        public bool isLoaded
-        {
-            get { return m_Data != null && m_Data.IsLoaded; }
-        }
-
-        public int rootCount
-        {
-            get { return m_Data == null ? 0 : Lifecycle.RootsOf(m_Data).Count; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return m_Data == null ? new GameObject[0] : Lifecycle.RootsOf(m_Data).ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_Data != null)
-            {
-                rootGameObjects.AddRange(Lifecycle.RootsOf(m_Data));
-            }
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Data == rhs.m_Data;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Data != rhs.m_Data;
         }
 
         public override bool Equals(object other)

@@ -36,10 +36,6 @@ namespace UnityEngine.SceneManagement
         private static SceneData s_Active;
         private static SceneData s_DontDestroy;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
         /// <summary>
         /// Host hook: build creates the scene's objects; it runs with that scene as the one new
         /// objects land in, and their Awake/OnEnable run after it returns (as after a scene load).
@@ -88,49 +84,15 @@ namespace UnityEngine.SceneManagement
             return s_Active;
         }
 
-        public static int sceneCount
-        {
-            get
-            {
-                EnsureActive();
-                return s_Loaded.Count;
-            }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_Registrations.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(EnsureActive());
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !scene.m_Data.IsLoaded || scene.m_Data == s_DontDestroy)
-            {
-                return false;
-            }
-            SetActive(scene.m_Data);
-            return true;
         }
 
         private static void SetActive(SceneData data)
         {
             SceneData previous = s_Active;
             s_Active = data;
-            if (previous != data && activeSceneChanged != null)
-            {
-                activeSceneChanged(new Scene(previous), new Scene(data));
-            }
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            EnsureActive();
-            return new Scene(s_Loaded[index]);
         }
 
         public static Scene GetSceneByName(string name)
@@ -138,18 +100,6 @@ namespace UnityEngine.SceneManagement
             foreach (SceneData data in s_Loaded)
             {
                 if (data.Name == name)
-                {
-                    return new Scene(data);
-                }
-            }
-            return new Scene(null);
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData data in s_Loaded)
-            {
-                if (data.BuildIndex == buildIndex)
                 {
                     return new Scene(data);
                 }
@@ -172,16 +122,6 @@ namespace UnityEngine.SceneManagement
             Queue(IndexOf(sceneName, sceneName), mode, true);
         }
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Queue(CheckIndex(sceneBuildIndex), mode, true);
-        }
-
         /// <summary>
         /// progress 0.9 on the next frame, loaded (isDone, completed raised) on the one after.
         /// </summary>
@@ -195,16 +135,6 @@ namespace UnityEngine.SceneManagement
             return Queue(IndexOf(sceneName, sceneName), mode, false);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return Queue(CheckIndex(sceneBuildIndex), mode, false);
-        }
-
         private static int IndexOf(string sceneName, string shown)
         {
             for (int i = 0; i < s_Registrations.Count; i++)
@@ -216,16 +146,6 @@ namespace UnityEngine.SceneManagement
             }
             Debug.LogError("Scene '" + shown + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             return -1;
-        }
-
-        private static int CheckIndex(int index)
-        {
-            if (index < 0 || index >= s_Registrations.Count)
-            {
-                Debug.LogError("Scene with build index: " + index + " couldn't be loaded because it has not been added to the build settings.");
-                return -1;
-            }
-            return index;
         }
 
         private static AsyncOperation Queue(int buildIndex, LoadSceneMode mode, bool immediate)
@@ -248,16 +168,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             return QueueUnload(GetSceneByName(sceneName).m_Data, sceneName);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            return QueueUnload(GetSceneByBuildIndex(sceneBuildIndex).m_Data, sceneBuildIndex.ToString());
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return QueueUnload(scene.m_Data, scene.name);
         }
 
         /// <summary>
@@ -372,17 +282,6 @@ namespace UnityEngine.SceneManagement
                 }
                 Lifecycle.Resume();
             }
-            if (sceneLoaded != null)
-            {
-                try
-                {
-                    sceneLoaded(new Scene(scene), mode);
-                }
-                catch (Exception e)
-                {
-                    EngineLoop.ReportException(e);
-                }
-            }
         }
 
         private static void ExecuteUnload(SceneData scene)
@@ -403,17 +302,6 @@ namespace UnityEngine.SceneManagement
             if (pickNewActive && s_Active == scene)
             {
                 SetActive(s_Loaded.Count > 0 ? s_Loaded[0] : null);
-            }
-            if (sceneUnloaded != null)
-            {
-                try
-                {
-                    sceneUnloaded(new Scene(scene));
-                }
-                catch (Exception e)
-                {
-                    EngineLoop.ReportException(e);
-                }
             }
         }
 

@@ -20,26 +20,5 @@ namespace UnityEngine.UI
             get { return m_OnClick; }
             set { m_OnClick = value; }
         }
-
-        /// <summary>
-        /// A click: ignored unless the button is active, enabled and interactable, as in Unity.
-        /// </summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
-        }
-
-        private void Press()
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            m_OnClick.Invoke();
-        }
     }
 }

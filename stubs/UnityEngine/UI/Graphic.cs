@@ -14,8 +14,6 @@ namespace UnityEngine.UI
         internal Color m_Color = Color.white;
         [SerializeField]
         internal bool m_RaycastTarget = true;
-        [SerializeField]
-        internal Material m_Material;
 
         public virtual Color color
         {
@@ -29,12 +27,6 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
-        public virtual Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
@@ -43,28 +35,9 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize()
         {
         }
-
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = m_Color;
-            c.a = alpha;
-            m_Color = c;
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        internal bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 }

@@ -23,8 +23,6 @@ namespace UnityEngine.UI
         [SerializeField]
         internal Text m_TextComponent;
         [SerializeField]
-        internal bool m_ReadOnly;
-        [SerializeField]
         internal OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField]
         internal SubmitEvent m_OnEndEdit = new SubmitEvent();
@@ -41,24 +39,6 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; }
-        }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = value; }
-        }
-
-        public bool readOnly
-        {
-            get { return m_ReadOnly; }
-            set { m_ReadOnly = value; }
-        }
-
         /// <summary>
         /// A changed value (cut to characterLimit when set) raises onValueChanged.
         /// </summary>
@@ -66,11 +46,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { Set(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            Set(input, false);
         }
 
         private void Set(string input, bool sendCallback)
@@ -93,14 +68,6 @@ namespace UnityEngine.UI
             {
                 m_OnValueChanged.Invoke(value);
             }
-        }
-
-        public void ActivateInputField()
-        {
-        }
-
-        public void DeactivateInputField()
-        {
         }
     }
 }

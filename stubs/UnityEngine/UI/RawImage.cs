@@ -14,11 +14,6 @@ namespace UnityEngine.UI
             set { m_Texture = value; }
         }
 
-        public Texture mainTexture
-        {
-            get { return m_Texture; }
-        }
-
         public Rect uvRect
         {
             get { return m_UVRect; }

@@ -28,34 +28,10 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
         public virtual void SetValueWithoutNotify(float input)

@@ -19,11 +19,6 @@ namespace UnityEngine.Video
         {
             get { return 150; }
         }
-
-        public double length
-        {
-            get { return frameCount / frameRate; }
-        }
     }
 
     /// <summary>
@@ -46,24 +41,6 @@ namespace UnityEngine.Video
         }
 
         public RenderTexture targetTexture { get; set; }
-
-        public bool isLooping
-        {
-            get { return m_IsLooping; }
-            set { m_IsLooping = value; }
-        }
-
-        public bool playOnAwake { get; set; }
-
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
-
-        public bool isPrepared
-        {
-            get { return m_Clip != null; }
-        }
 
         public long frame
         {
@@ -92,22 +69,6 @@ namespace UnityEngine.Video
                 m_Playing = true;
                 m_StartedAt = Time.s_UnscaledTime;
             }
-        }
-
-        public void Pause()
-        {
-            m_PausedFrame = frame;
-            m_Playing = false;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
-            m_PausedFrame = -1;
-        }
-
-        public void Prepare()
-        {
         }
     }
 }
