@@ -21,20 +21,25 @@ public class RewardLevelCtrl : SingletonInstance<RewardLevelCtrl>
         // -1 means no level is cooling down, in which case no countdown is started.
         currCDSec = RewardLevelModel.GetInstance().GetMinCDSec;
         goneCDSec = currCDSec;
+        // Any running countdown is stopped first so repeated updates never leave two timers
+        // firing OnCountDown, nor an old one once no level cools down.
+        if(ieCountDown != null)
+        {
+            SingletonMono<IEManager>.Instance.StopIE(ieCountDown);
+            ieCountDown = null;
+        }
         if (currCDSec > 0)
         {
-            // Any running countdown is stopped first so repeated updates never leave two timers
-            // firing OnCountDown.
-            if(ieCountDown != null)
-            {
-                SingletonMono<IEManager>.Instance.StopIE(ieCountDown);
-                ieCountDown = null;
-            }
             ieCountDown = SingletonMono<IEManager>.Instance.TimeDownSeconds(currCDSec, OnCountDown, () =>
             {
                 ieCountDown = null;
             });
             SingletonMono<IEManager>.Instance.StartIE(ieCountDown);
+        }
+        else
+        {
+            // A tick of 0 lets the map end the countdowns it still shows.
+            onCountDown?.Invoke(0);
         }
 
     }

@@ -178,6 +178,10 @@ public class RewardExtraLevelTests
         Assert.Contains("要等时间清零后才可以开始挑战", Commands.Screen());
         Assert.DoesNotContain("btnAdEnter", Commands.Screen());
         Assert.Null(UIManager.GetUI<PrepareGameWindow>());
+
+        // When the cooldown ends in the background, the map's countdown ends with it.
+        Commands.Run("away 3600");
+        Assert.DoesNotContain("tranTime", Commands.Screen());
     }
 
     [Fact]
