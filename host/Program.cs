@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using GlobalDefine;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -187,31 +188,75 @@ public static class Commands
     /// <summary>
     /// During a main-line level or an editor test play, the marbles on the field as the screen
     /// shows them: yours by their select_N slot, then the other side's, at their screen pixel.
+    /// During a mini game likewise: circle and wall the marbles of both sides, jump your marble,
+    /// each pad (by its jump index) and the exit once it is laid.
     /// </summary>
     static void Field(StringBuilder sb)
     {
         GamePlayModelBase model = GamePlayCenter.GetInstance().GamePlayModel;
-        if ((PVEPlaySceneCtrl.Instance == null && LevelEditorSceneCtrl.Instance == null) || model == null || model.componentPlayerInfo == null
-            || model.componentPlayerInfo.Count < 2 || Camera.main == null)
+        GamePlayType type = LittleGameSceneCtrl.Instance != null ? GamePlayCenter.GetInstance().CurrGamePlayType : GamePlayType.PVE;
+        if (Camera.main == null)
         {
             return;
         }
+        if ((type == GamePlayType.Circle || type == GamePlayType.CircleLevel) && CirclePlayModel.GetInstance().componentPlayerInfo != null)
+        {
+            Marbles(sb, CirclePlayModel.GetInstance().componentPlayerInfo, CirclePlayModel.GetInstance().componentLevelUnit);
+        }
+        else if ((type == GamePlayType.Wall || type == GamePlayType.WallLevel) && WallPlayModel.GetInstance().componentPlayerInfo != null)
+        {
+            Marbles(sb, WallPlayModel.GetInstance().componentPlayerInfo, WallPlayModel.GetInstance().componentLevelUnit);
+        }
+        else if ((type == GamePlayType.Jump || type == GamePlayType.JumpLevel) && JumpPlayModel.GetInstance().componentLevelUnit != null)
+        {
+            JumpPlayModel jump = JumpPlayModel.GetInstance();
+            int pad = JumpPlayCtrl.GetInstance().SafeMapId, exit = GamePlayCenter.GetInstance().JumpRegionLevel.exitMap;
+            sb.AppendLine("[field]");
+            sb.AppendLine("  me 1: " + (jump.PlayerMarble == null ? "out" : Pixel(jump.PlayerMarble.unitInfo.componentTransform.CurrPos)));
+            foreach (MapPartCtrl part in jump.componentLevelUnit.TotalGameUnitCtrl.Values.OfType<MapPartCtrl>()
+                .Where(p => p.unitInfo.staticId == pad || p.unitInfo.staticId == exit).OrderBy(p => p.unitInfo.JumpIndex))
+            {
+                sb.AppendLine("  " + (part.unitInfo.staticId == pad ? "pad " + part.unitInfo.JumpIndex : "exit") + ": " + Pixel(part.unitInfo.componentTransform.CurrPos));
+            }
+        }
+        else if ((PVEPlaySceneCtrl.Instance != null || LevelEditorSceneCtrl.Instance != null) && model != null && model.componentPlayerInfo != null
+            && model.componentPlayerInfo.Count >= 2)
+        {
+            Marbles(sb, new List<PlayComponent_PlayerInfo> { model.SelfPlayer, model.OtherPlayer }, model.componentLevelUnit);
+        }
+    }
+
+    /// <summary>
+    /// Each marble of the players (the first is yours), or out; a marble not yet on the field (a
+    /// mini game lays one at a time) is left out.
+    /// </summary>
+    static void Marbles(StringBuilder sb, List<PlayComponent_PlayerInfo> players, PlayComponent_LevelUnit units)
+    {
         sb.AppendLine("[field]");
-        foreach (PlayComponent_PlayerInfo player in new[] { model.SelfPlayer, model.OtherPlayer })
+        foreach (PlayComponent_PlayerInfo player in players)
         {
             for (int i = 0; i < player.TotalMarbles.Count; i++)
             {
                 MarbleInfo marble = player.TotalMarbles[i];
-                GameUnitInfo unit = model.componentLevelUnit.GetFromGameUnitInfoDic(marble.uniqueId);
+                GameUnitInfo unit = units.GetFromGameUnitInfoDic(marble.uniqueId);
                 string at = "out";
-                if (unit != null && marble.currState != MarbleState.Out && marble.currState != MarbleState.Die)
+                if (marble.currState != MarbleState.Out && marble.currState != MarbleState.Die)
                 {
-                    Vector3 point = Camera.main.WorldToScreenPoint(unit.componentTransform.CurrPos);
-                    at = Mathf.RoundToInt(point.x) + " " + Mathf.RoundToInt(point.y);
+                    if (unit == null)
+                    {
+                        continue;
+                    }
+                    at = Pixel(unit.componentTransform.CurrPos);
                 }
-                sb.AppendLine("  " + (player == model.SelfPlayer ? "me" : "other") + " " + (i + 1) + ": " + at);
+                sb.AppendLine("  " + (player == players[0] ? "me" : "other") + " " + (i + 1) + ": " + at);
             }
         }
+    }
+
+    static string Pixel(Vector3 world)
+    {
+        Vector3 point = Camera.main.WorldToScreenPoint(world);
+        return Mathf.RoundToInt(point.x) + " " + Mathf.RoundToInt(point.y);
     }
 
     /// <summary>

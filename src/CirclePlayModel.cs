@@ -307,7 +307,7 @@ public class CirclePlayModel : SingletonInstance<CirclePlayModel>
     {
         for (int i = 0; i < SelfPlayer.TotalMarbles.Count; i++)
         {
-            if (SelfPlayer.GetMarbleIsAliveByIndex(i))
+            if (SelfPlayer.GetMarbleIsAliveByIndex(i) && !SelfPlayer.TotalMarbles[i].isCurrRoundDone)
             {
                 return false;
             }

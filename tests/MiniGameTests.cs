@@ -209,7 +209,42 @@ public class MiniGameTests
         Assert.Equal(3, circle.CurrCtrlHP);
         Assert.Equal(new Vector3(0, -2.5f), circle.GetCurrPlayerMarble().transform.position);
 
-        // Each marble knocks the nearest NPC marble out and stays in the circle; the last one too.
+        // Each marble knocks the nearest NPC marble out and stays in the circle, the last one too:
+        // a finish that used every marble is a loss.
+        PlayCircle(circle, 0);
+        Assert.True(circle.OtherPlayer.IsPlayerOut);
+        Assert.False(circle.IsWin);
+
+        // A new run: a shot beside the nearest NPC marble rolls out of the circle, so the first
+        // marble wins and the second is left; btnNext plays level 2.
+        Assert.Equal("", Commands.Click("btnBack"));
+        GameWorld.RunUntil(() => UIManager.GetUI<LittleGameListWindow>() != null && SceneManager.GetActiveScene().name == "MainMenu", 20);
+        EngineLoop.Run(1);
+        Play(CircleRow);
+        PlayCircle(circle, 0.2f);
+        Assert.True(circle.IsWin);
+        Assert.Equal(1, Server(GamePlayType.Circle).passLevelIndex);
+        Assert.Contains("\"coin\":220", GameWorld.Saved("Currency"));
+        Assert.Equal(1, RankModel.GetInstance().GetRankDetail(GamePlayType.Circle).myPoint);
+        EngineLoop.Run(3);
+        Assert.Equal("", Commands.Click("btnClose"));
+        EngineLoop.Run(3);
+        Assert.Equal("", Commands.Click("btnSure2"));
+        EngineLoop.Run(1);
+        Assert.Equal("", Commands.Click("btnNext"));
+        // Level 2 shows its new obstacle first.
+        GameWorld.RunUntil(() => circle.CurrLevelIndex == 2 && UIManager.GetUI<LevelUnitFoundWindow>() != null, 20);
+        EngineLoop.Run(1);
+        Assert.Equal("", Commands.Click("btnClose"));
+        GameWorld.RunUntil(() => circle.IsPlayerCtrlStage, 10);
+    }
+
+    /// <summary>
+    /// Shoots at full force at the nearest NPC marble (aside: world units to its right) until the
+    /// result window opens.
+    /// </summary>
+    static void PlayCircle(CirclePlayModel circle, float aside)
+    {
         while (UIManager.GetUI<CircleGameOverWindow>() == null)
         {
             GameWorld.RunUntil(() => circle.IsPlayerCtrlStage || UIManager.GetUI<CircleGameOverWindow>() != null, 10);
@@ -221,15 +256,9 @@ public class MiniGameTests
             Vector3 marble = circle.GetCurrPlayerMarble().transform.position;
             Vector3 target = circle.OtherPlayer.GetAliveMarbles().Select(m => circle.componentLevelUnit.GetFromGameUnitCtrlDic(m.uniqueId).transform.position)
                 .OrderBy(p => (p - marble).magnitude).First();
-            Shoot(marble, target);
+            Shoot(marble, target + new Vector3(aside, 0));
             EngineLoop.Run(0.5f);
         }
-
-        Assert.True(circle.OtherPlayer.IsPlayerOut);
-        Assert.True(circle.IsWin);
-        Assert.Equal(1, Server(GamePlayType.Circle).passLevelIndex);
-        Assert.Contains("\"coin\":220", GameWorld.Saved("Currency"));
-        Assert.Equal(1, RankModel.GetInstance().GetRankDetail(GamePlayType.Circle).myPoint);
     }
 
     [Fact]
