@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The config loader over the shipped tables, and the save layer over a fresh save folder.
 /// </summary>
-public class ConfigAndSaveTests
+public class ConfigAndSaveTests : GameTest
 {
     [Fact]
     public void ShippedPathListsTablesThatLoadByRow()
@@ -34,6 +34,7 @@ public class ConfigAndSaveTests
         ConfigException e = Assert.Throws<ConfigException>(() => ConfigManager.LoadByPath("Config/path"));
         Assert.Contains("CFG_HelpInfo", e.Message);
         Assert.Contains("description", e.Message);
+        Directory.Delete(assets, true);
     }
 
     [Fact]

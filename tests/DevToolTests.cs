@@ -12,7 +12,7 @@ using Xunit;
 /// the level editor it leads to. Each test runs on a temporary copy of Assets (Application.dataPath),
 /// so the levels the editor saves never land in the repository, whatever the test's outcome.
 /// </summary>
-public class DevToolTests : IDisposable
+public class DevToolTests : GameTest
 {
     const int TestLevel = 901;
 
@@ -29,11 +29,12 @@ public class DevToolTests : IDisposable
         }
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Scenes.debugMod = false;
         Application.dataPath = repoAssets;
         Directory.Delete(tempProject, true);
+        base.Dispose();
     }
 
     /// <summary>

@@ -21,6 +21,7 @@ public static class GameWorld
 
     static Dictionary<FieldInfo, object> pristine;
     static string pristineDataPath;
+    static readonly List<string> folders = new List<string>();
 
     /// <summary>
     /// A fresh program on a new, empty save folder (or on the given one, to start it again).
@@ -33,10 +34,24 @@ public static class GameWorld
         }
         Restore();
         EngineLoop.Reset();
-        Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+        if (dataPath == null)
+        {
+            dataPath = Directory.CreateTempSubdirectory("game-test-").FullName;
+            folders.Add(dataPath);
+        }
+        Application.persistentDataPath = dataPath;
         Rebase(pristineDataPath, Application.persistentDataPath);
         Scenes.Register();
         return Application.persistentDataPath;
+    }
+
+    /// <summary>
+    /// Removes the save folders that the test made.
+    /// </summary>
+    public static void RemoveFolders()
+    {
+        folders.ForEach(folder => Directory.Delete(folder, true));
+        folders.Clear();
     }
 
     /// <summary>
@@ -194,5 +209,16 @@ public static class GameWorld
                 field.SetValue(null, to + path.Substring(from.Length));
             }
         }
+    }
+}
+
+/// <summary>
+/// A test class whose save folders are removed when each of its tests is done.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    public virtual void Dispose()
+    {
+        GameWorld.RemoveFolders();
     }
 }

@@ -9,7 +9,7 @@ using Xunit;
 /// The jobs reached from the navigation window: bag, tasks, energy, ads, settings. Each test drives
 /// the game's windows as the host does and reads the save files the game writes.
 /// </summary>
-public class HubTests
+public class HubTests : GameTest
 {
     const string Guides = "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303]}";
 
@@ -219,6 +219,16 @@ public class HubTests
         Assert.Equal(25, (int)Json("Currency")["energy"]);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(2, (int)Json("PlayerMonitor")["watchAdCount"]);
+
+        // An ad that the SDK reports unfinished pays nothing; the next one fills up to 30, no more.
+        AppCenter.GetInstance().fakeAd = false;
+        AdCtrl.GetInstance().WatchAdResult(false);
+        EngineLoop.Frame();
+        Assert.Equal(25, (int)Json("Currency")["energy"]);
+        GameWorld.WaitForAd();
+        AdCtrl.GetInstance().WatchAd(WatchAdType.Energy_AdRecovery);
+        GameWorld.RunUntil(() => (int)Json("PlayerMonitor")["watchAdCount"] == 3, 1);
+        Assert.Equal(30, (int)Json("Currency")["energy"]);
     }
 
     [Fact]

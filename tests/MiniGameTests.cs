@@ -13,7 +13,7 @@ using Xunit;
 /// games played with drags through their own controllers, the results the server records, the
 /// continue, back-round and next-level ads, a mini-game level of the world map and the rank boards.
 /// </summary>
-public class MiniGameTests
+public class MiniGameTests : GameTest
 {
     // Rows of the LittleGame tab (the list shows the wall, circle and jump games in this order).
     const int WallRow = 0;

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using FakeServer;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +11,7 @@ using Xunit;
 /// the navigation window as a player reaches them. The app clock is moved the way a device's is: the
 /// program spends time in the background and comes back to the front (host command "away").
 /// </summary>
-public class NpcStoryTests
+public class NpcStoryTests : GameTest
 {
     const string Skipped = "101,201,301,401,501,601";
 
@@ -132,9 +133,17 @@ public class NpcStoryTests
     [Fact]
     public void DailyRefreshAt0600GivesBackTheAdRefreshesAndBreakfastTheRounds()
     {
-        // On start: the ad refreshes used up on an earlier day are given back.
-        Start("10100,10101", hawker: Hawker(DateTime.Now.AddDays(-1), 2, DateTime.Now.AddDays(-1)));
+        // On start: the ad refreshes used up on an earlier day are given back, and the mini games'
+        // free tries used up before the last 06:00.
+        string folder = Start("10100,10101", hawker: Hawker(DateTime.Now.AddDays(-1), 2, DateTime.Now.AddDays(-1)));
         Assert.Equal(0, NPCHawkerModel.GetInstance().npcHawker.fruitGame.adToRefreshTimes);
+        PlayerData_LittleGame littleGame = JsonMapper.ToObject<PlayerData_LittleGame>(GameWorld.Saved("LittleGame"));
+        littleGame.checkTime = TimeTool.GetTimeToDayFresh(DateTime.Now, ConstData.DAILY_REFRESH_MIN).AddDays(-1).AddMinutes(-1);
+        littleGame.detail.ForEach(d => d.freeTimes = 3);
+        GameArchiveManager.GetInstance().SaveLocalData(littleGame, "LittleGame");
+        GameWorld.Fresh(folder);
+        GameWorld.ToNavigation();
+        Assert.All(LittleGameModel.GetInstance().LittleGame.detail, d => Assert.Equal(0, d.freeTimes));
 
         // Rounds and ad refreshes used up today, the pool last refreshed in the evening (after
         // dinner time): the stall waits, with no ad refresh offered ...

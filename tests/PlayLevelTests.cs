@@ -7,7 +7,7 @@ using Xunit;
 /// Playing a main-line level (jobs J4–J7): the team, the energy, shots through the 2D physics
 /// against the NPC's own AI, the result the server records, the settlement reward, quitting.
 /// </summary>
-public class PlayLevelTests
+public class PlayLevelTests : GameTest
 {
     const int Zone = 101;
     const int FirstLevel = 10100;

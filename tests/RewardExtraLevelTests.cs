@@ -12,7 +12,7 @@ using Xunit;
 /// are entered through the map and the prepare window as the player does; a level's end is the
 /// game-over message the battle sends.
 /// </summary>
-public class RewardExtraLevelTests
+public class RewardExtraLevelTests : GameTest
 {
     const int Zone = 101;
     const int Branch = 10109;

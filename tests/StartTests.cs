@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The start: from the first scene to the main menu through the host's scene table.
 /// </summary>
-public class StartTests
+public class StartTests : GameTest
 {
     [Fact]
     public void FirstSceneReachesMainMenuLoggedIn()
