@@ -12,6 +12,7 @@ public class NPCHawkerCtrl : SingletonInstance<NPCHawkerCtrl>
     {
         base.OnInstance();
         ApplicationManager.s_OnApplicationFocus += OnFocus;
+        OnFocus(true);
     }
 
     void OnFocus(bool value)
@@ -198,6 +199,7 @@ public class NPCHawkerCtrl : SingletonInstance<NPCHawkerCtrl>
     {
         SingletonInstance<NPCHawkerModel>.GetInstance().ChangeGiftCount(count);
         SingletonInstance<NPCHawkerModel>.GetInstance().SetBeginRefreshTime(time);
+        CheckGiftRefresh();
         if(onAddGift != null)
         {
             onAddGift();

@@ -40,6 +40,8 @@ public class NpcStoryTests
     public void FruitGameRoundChargesItsPriceAndPaysASlotNotWonBefore()
     {
         Start("10100,10101", 30);
+        // From the start, not yet away, the stall counts down to its next meal time (none after dinner).
+        Assert.Equal(AppTimeModel.GetInstance().CurrTime.TimeOfDay.TotalMinutes < NPCHawkerModel.GetInstance().CFGFruitGame.dinnerTime, NPCHawkerCtrl.GetInstance().FruitGameAutoRefresh_LeftSec > 0);
         Commands.Run("away 08:00");
         Commands.Click("btnFruitGame");
         PlayerData_NPCHawker_FruitGame game = S_NPCHawkerModel.GetInstance().LocalData.fruitGame;
@@ -86,6 +88,18 @@ public class NpcStoryTests
         Commands.Run("away " + (row.flashTime * 60 + 5));
         Assert.Equal(row.MaxNum - 1, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
         Commands.Run("away " + (row.flashTime * 60 * 5));
+        Assert.Equal(row.MaxNum, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
+
+        // Kept open two gifts short, each gift comes back after flashTime and the countdown starts
+        // again (two idle hours, run in whole-second frames).
+        GameWorld.WaitForAd();
+        Commands.Click("btnOpenGift");
+        GameWorld.WaitForAd();
+        Commands.Click("btnOpenGift");
+        EngineLoop.FrameTime = Time.fixedDeltaTime = 1;
+        Commands.Run("wait " + (row.flashTime * 60 + 5));
+        Assert.True(NPCHawkerCtrl.GetInstance().GiftLeftTime > 0);
+        Commands.Run("wait " + row.flashTime * 60);
         Assert.Equal(row.MaxNum, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
     }
 

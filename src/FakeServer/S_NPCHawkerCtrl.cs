@@ -328,6 +328,7 @@ namespace FakeServer
                         {
                             AddGift(true, 1, AppTimeModel.GetInstance().CurrTime);
                             ieGiftRefresh = null;
+                            CheckGiftRefresh(true);
                         });
                         IEManager.Instance.StartIE(ieGiftRefresh);
                     }
