@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): parameters and the last state played, no animation.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Animator (Unity engine): a component that holds nothing, no animation.
 namespace UnityEngine
 {
     public class Animator : Behaviour

@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-
         internal RenderTexture() : this(256, 256, 24)
         {
         }

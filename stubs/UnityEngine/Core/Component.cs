@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour (Unity engine): a part of a GameObject; Behaviour adds enabled.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.MonoBehaviour (Unity engine): script base with coroutines and Invoke, run by EngineLoop.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {

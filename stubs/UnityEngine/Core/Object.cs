@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object (Unity engine): identity, destroyed-means-null comparison, Destroy/Instantiate/Find.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -190,7 +190,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Sets QuitRequested, raises quitting and sends OnApplicationQuit to live scripts.
+        /// Sets QuitRequested and sends OnApplicationQuit to live scripts.
         /// </summary>
         public static void Quit(int exitCode)
         {

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// One Frame(): scene operations that are due and finished async operations; Start for new
-    /// scripts; fixed steps (FixedUpdate, physics, AfterFixedStep, WaitForFixedUpdate); Start again;
+    /// scripts; fixed steps (FixedUpdate, physics, WaitForFixedUpdate); Start again;
     /// Update; coroutines; LateUpdate; due Invoke calls; tweens; deferred Destroy; WaitForEndOfFrame;
     /// deferred Destroy again.
     /// </summary>

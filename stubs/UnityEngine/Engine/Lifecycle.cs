@@ -403,6 +403,8 @@ namespace UnityEngine
             return rect;
         }
 
+        // ---- activation ----
+
         /// <summary>
         /// While suspended (a scene being built, a clone being made) Awake/OnEnable wait; Resume runs
         /// them for everything touched, parents before children, as Unity does after loading.

@@ -69,7 +69,6 @@ namespace UnityEngine
 
     public class GUILayout
     {
-
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options)
         {
         }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public struct Quaternion : IEquatable<Quaternion>
     {
-
         public float x;
         public float y;
         public float z;

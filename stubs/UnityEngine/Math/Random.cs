@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random (Unity engine): System.Random inside, fixed seed until InitState.
+// Stand-in for UnityEngine.Random (Unity engine): System.Random inside, with a fixed seed.
 namespace UnityEngine
 {
     public static class Random

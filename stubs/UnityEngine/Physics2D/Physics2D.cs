@@ -25,8 +25,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// What OnCollisionEnter2D receives: collider is the other object's collider,
-    /// otherCollider this object's.
+    /// What OnCollisionEnter2D receives: the other object and the contacts.
     /// </summary>
     public class Collision2D
     {
@@ -67,7 +66,6 @@ namespace UnityEngine
 
     public class Physics2D
     {
-
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         public static bool queriesHitTriggers { get; set; } = true;

@@ -1,11 +1,10 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity engine): no Java VM here; calls return defaults.
+// Stand-in for UnityEngine.AndroidJavaObject (Unity engine): no Java VM here; calls return defaults.
 using System;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-
         internal AndroidJavaObject()
         {
         }

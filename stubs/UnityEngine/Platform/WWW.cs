@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine.WWW (Unity engine): the old web request; nothing connects, so it ends at once with an error.
+// Stand-in for UnityEngine.WWW (Unity engine): the old web request; nothing connects, and it never waits.
 namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction
     {
-
         public override bool keepWaiting
         {
             get { return false; }

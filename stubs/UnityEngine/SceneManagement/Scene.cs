@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.SceneManagement.Scene (Unity engine): a handle on a loaded scene.
-using System.Collections.Generic;
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic, ILayoutElement
     {
-
         [SerializeField]
         internal Sprite m_Sprite;
         [SerializeField]

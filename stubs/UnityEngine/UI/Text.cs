@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Text and Font (Unity engine): the string and its style held, not drawn.
+// Stand-in for UnityEngine.UI.Text (Unity engine): the string held, not drawn.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic, ILayoutElement
