@@ -13,8 +13,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
         internal Material()
         {
@@ -27,14 +25,6 @@ namespace UnityEngine
             foreach (KeyValuePair<string, float> pair in source.m_Floats)
             {
                 m_Floats[pair.Key] = pair.Value;
-            }
-            foreach (KeyValuePair<string, Color> pair in source.m_Colors)
-            {
-                m_Colors[pair.Key] = pair.Value;
-            }
-            foreach (KeyValuePair<string, Texture> pair in source.m_Textures)
-            {
-                m_Textures[pair.Key] = pair.Value;
             }
         }
 

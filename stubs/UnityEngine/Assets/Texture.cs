@@ -54,7 +54,6 @@ namespace UnityEngine
         private Rect m_Rect = new Rect(0f, 0f, 100f, 100f);
         private Vector2 m_Pivot = new Vector2(50f, 50f);
         private float m_PixelsPerUnit = 100f;
-        private Texture2D m_Texture;
 
         private Sprite()
         {
@@ -63,7 +62,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             Sprite sprite = new Sprite();
-            sprite.m_Texture = texture;
             sprite.m_Rect = rect;
             sprite.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             sprite.m_PixelsPerUnit = pixelsPerUnit;

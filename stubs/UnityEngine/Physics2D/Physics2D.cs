@@ -30,10 +30,7 @@ namespace UnityEngine
     public class Collision2D
     {
         internal Collider2D m_Collider;
-        internal Collider2D m_OtherCollider;
         internal Rigidbody2D m_Rigidbody;
-        internal Rigidbody2D m_OtherRigidbody;
-        internal Vector2 m_RelativeVelocity;
         internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
 
         public GameObject gameObject

@@ -7,7 +7,7 @@ namespace UnityEngine
     /// <summary>
     /// Holds every Rigidbody2D and Collider2D (scene objects and prefab assets alike: only those
     /// whose gameObject is live take part). EngineLoop calls Step after each FixedUpdate.
-    /// A step: forces, gravity and linear/angular drag change the velocities of dynamic bodies; then
+    /// A step: gravity and linear/angular drag change the velocities of dynamic bodies; then
     /// the bodies move in equal sub-steps short enough that a marble cannot pass through another;
     /// after each sub-step touching solid colliders are pushed apart and, when they approach, bounce
     /// (restitution = the larger bounciness of the two materials, as Unity combines them by default;
@@ -80,7 +80,7 @@ namespace UnityEngine
 
         private static bool IsLive(Rigidbody2D body)
         {
-            return body != null && body.IsAlive && body.m_Simulated && body.m_GameObject.IsLiveActive;
+            return body != null && body.IsAlive && body.m_GameObject.IsLiveActive;
         }
 
         private static bool IsLive(Collider2D collider)
@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 foreach (Rigidbody2D body in bodies)
                 {
-                    Move(body, h, s == 0);
+                    Move(body, h);
                 }
                 SolveContacts(live, bodyOf);
                 FindOverlaps(live, bodyOf);
@@ -176,8 +176,7 @@ namespace UnityEngine
         {
             if (body.m_BodyType == RigidbodyType2D.Dynamic)
             {
-                body.m_Velocity += (Physics2D.gravity * body.m_GravityScale + body.m_PendingForce / body.m_Mass) * dt;
-                body.m_AngularVelocity += body.m_PendingTorque / body.m_Mass * Mathf.Rad2Deg * dt;
+                body.m_Velocity += Physics2D.gravity * body.m_GravityScale * dt;
                 // Box2D's damping: v *= 1 / (1 + dt * drag).
                 body.m_Velocity *= 1f / (1f + dt * body.m_Drag);
                 body.m_AngularVelocity *= 1f / (1f + dt * body.m_AngularDrag);
@@ -199,27 +198,15 @@ namespace UnityEngine
             {
                 body.m_AngularVelocity = 0f;
             }
-            body.m_PendingForce = Vector2.zero;
-            body.m_PendingTorque = 0f;
         }
 
-        private static void Move(Rigidbody2D body, float h, bool first)
+        private static void Move(Rigidbody2D body, float h)
         {
-            if (first && body.m_HasMovePosition)
-            {
-                body.m_HasMovePosition = false;
-                body.position = body.m_MovePosition;
-            }
-            else if (body.m_BodyType != RigidbodyType2D.Static && body.m_Velocity != Vector2.zero)
+            if (body.m_BodyType != RigidbodyType2D.Static && body.m_Velocity != Vector2.zero)
             {
                 body.position = body.position + body.m_Velocity * h;
             }
-            if (first && body.m_HasMoveRotation)
-            {
-                body.m_HasMoveRotation = false;
-                body.rotation = body.m_MoveRotation;
-            }
-            else if (body.m_BodyType != RigidbodyType2D.Static && body.m_AngularVelocity != 0f)
+            if (body.m_BodyType != RigidbodyType2D.Static && body.m_AngularVelocity != 0f)
             {
                 body.rotation = body.rotation + body.m_AngularVelocity * h;
             }
@@ -235,13 +222,9 @@ namespace UnityEngine
             return body != null ? body.m_Velocity : Vector2.zero;
         }
 
-        private static float Bounciness(Collider2D c, Rigidbody2D body)
+        private static float Bounciness(Collider2D c)
         {
             PhysicsMaterial2D material = c.m_SharedMaterial;
-            if (material == null && body != null)
-            {
-                material = body.m_SharedMaterial;
-            }
             return material != null ? material.bounciness : 0f;
         }
 
@@ -290,7 +273,7 @@ namespace UnityEngine
                     float approach = Vector2.Dot(before, n);
                     if (approach < 0f)
                     {
-                        float e = Mathf.Max(Bounciness(a, ra), Bounciness(b, rb));
+                        float e = Mathf.Max(Bounciness(a), Bounciness(b));
                         Vector2 impulse = n * (-(1f + e) * approach / (ia + ib));
                         if (ia > 0f)
                         {
@@ -438,10 +421,7 @@ namespace UnityEngine
             contact.enabled = true;
             Collision2D collision = new Collision2D();
             collision.m_Collider = other;
-            collision.m_OtherCollider = self;
             collision.m_Rigidbody = otherBody;
-            collision.m_OtherRigidbody = selfBody;
-            collision.m_RelativeVelocity = relativeVelocity;
             collision.m_Contacts = new ContactPoint2D[] { contact };
             return collision;
         }

@@ -45,21 +45,6 @@ namespace UnityEngine
         internal RigidbodyConstraints2D m_Constraints;
         [SerializeField]
         internal CollisionDetectionMode2D m_CollisionDetectionMode;
-        [SerializeField]
-        internal bool m_Simulated = true;
-        [SerializeField]
-        internal PhysicsMaterial2D m_SharedMaterial;
-
-        /// <summary>
-        /// Forces and torque added since the last physics step (applied and cleared by it).
-        /// </summary>
-        internal Vector2 m_PendingForce;
-        internal float m_PendingTorque;
-        internal bool m_Sleeping;
-        internal bool m_HasMovePosition;
-        internal Vector2 m_MovePosition;
-        internal bool m_HasMoveRotation;
-        internal float m_MoveRotation;
 
         internal override void OnAddedInternal()
         {
@@ -74,7 +59,7 @@ namespace UnityEngine
         public Vector2 velocity
         {
             get { return m_Velocity; }
-            set { m_Velocity = value; m_Sleeping = false; }
+            set { m_Velocity = value; }
         }
 
         public float mass

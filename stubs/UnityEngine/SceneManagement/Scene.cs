@@ -15,15 +15,13 @@ namespace UnityEngine.SceneManagement
         private static int s_NextHandle;
 
         internal readonly string Name;
-        internal readonly int BuildIndex;
         internal readonly int Handle;
         internal bool IsLoaded;
         internal bool Unloading;
 
-        internal SceneData(string name, int buildIndex)
+        internal SceneData(string name)
         {
             Name = name;
-            BuildIndex = buildIndex;
             Handle = ++s_NextHandle;
         }
     }

@@ -77,7 +77,7 @@ namespace UnityEngine.SceneManagement
         {
             if (s_Active == null)
             {
-                s_Active = new SceneData("Untitled", -1);
+                s_Active = new SceneData("Untitled");
                 s_Active.IsLoaded = true;
                 s_Loaded.Add(s_Active);
             }
@@ -252,13 +252,12 @@ namespace UnityEngine.SceneManagement
                 }
                 s_Active = null;
             }
-            SceneData scene = new SceneData(registration.Name, buildIndex);
+            SceneData scene = new SceneData(registration.Name);
             scene.IsLoaded = true;
             s_Loaded.Add(scene);
             if (mode == LoadSceneMode.Single || s_Active == null)
             {
                 SetActive(scene);
-                Time.s_TimeSinceLevelLoadStart = Time.s_Time;
             }
             s_Building.Add(scene);
             Lifecycle.Suspend();
@@ -328,7 +327,7 @@ namespace UnityEngine.SceneManagement
             }
             if (s_DontDestroy == null)
             {
-                s_DontDestroy = new SceneData("DontDestroyOnLoad", -1);
+                s_DontDestroy = new SceneData("DontDestroyOnLoad");
                 s_DontDestroy.IsLoaded = true;
             }
             Lifecycle.SetSceneOfTree(go, s_DontDestroy);

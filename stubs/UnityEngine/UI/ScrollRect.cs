@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         internal RectTransform m_Content;
         [SerializeField]
         internal ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        private Vector2 m_Velocity;
 
         public RectTransform content
         {
@@ -33,7 +32,6 @@ namespace UnityEngine.UI
 
         public virtual void StopMovement()
         {
-            m_Velocity = Vector2.zero;
         }
 
         /// <summary>
