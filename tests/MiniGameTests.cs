@@ -22,11 +22,16 @@ public class MiniGameTests : GameTest
 
     /// <summary>
     /// A fresh program on a player past the first chapter (the tab is open), with the module and
-    /// mini-game guides and the stories done; more save files (name, JSON) may be given.
+    /// mini-game guides and the stories done; more save files (name, JSON) may be given. The gift
+    /// girl and the hawker were checked a moment ago, so the start draws no gift and no fruit pool
+    /// from the seeded Random: the layouts and rolls that follow are the same at every hour.
     /// </summary>
     static void SeedPlayer(params string[] files)
     {
         GameWorld.Fresh();
+        string now = Today();
+        GameWorld.Seed("NPCGiftGirl", "{\"currId\":1,\"markTime\":\"" + now + "\"}");
+        GameWorld.Seed("NPCHawker", "{\"lastCheckTime\":\"" + now + "\",\"fruitGame\":{\"refreshMarkTime\":\"" + now + "\"},\"gift\":{\"beginRefreshTime\":\"" + now + "\",\"giftCount\":3}}");
         GameWorld.Seed("Level", "{\"bigRewardPoint\":0,\"levelZones\":[{\"zoneId\":101,\"passLevel\":[10100,10101,10102,10103,10104]},{\"zoneId\":102,\"passLevel\":[]}]}");
         GameWorld.Seed("Guide", "{\"oneTimeGuide\":[101,102,103,201,202,203,301,302,303,401,501,502,601,602,20001,20002,20003,40001,40002,40003,40004,60001,60002,60003,60004]}");
         GameWorld.Seed("Story", "{\"readStory\":[1001,1002,1003,1101,1102,1201,1202,1203],\"doneEventStory\":[1003,1203]}");
@@ -209,8 +214,11 @@ public class MiniGameTests : GameTest
         Assert.Equal(3, circle.CurrCtrlHP);
         Assert.Equal(new Vector3(0, -2.5f), circle.GetCurrPlayerMarble().transform.position);
 
-        // Each marble knocks the nearest NPC marble out and stays in the circle, the last one too:
-        // a finish that used every marble is a loss.
+        // The first marble rolls gently into the circle, clear of the NPC marbles, and is used up;
+        // the second knocks both NPC marbles out and stays in the circle too: a finish that used
+        // every marble is a loss.
+        Shoot(new Vector3(0, -2.5f), new Vector3(1, 1.5f), 6.56f);
+        EngineLoop.Run(0.5f);
         PlayCircle(circle, 0);
         Assert.True(circle.OtherPlayer.IsPlayerOut);
         Assert.False(circle.IsWin);
