@@ -24,10 +24,26 @@ public static class GameWorld
     static readonly List<string> folders = new List<string>();
 
     /// <summary>
+    /// The minutes of the day at which the game's timers fire or its day turns: the 06:00 refresh,
+    /// the gift girl's shifts (CFG_GiftGirl), the hawker's meals (CFG_Trader_fruit) and midnight.
+    /// </summary>
+    static readonly int[] timerMinutes = { 360, 420, 480, 540, 690, 720, 810, 1050, 1080, 1230, 1440 };
+
+    /// <summary>
     /// A fresh program on a new, empty save folder (or on the given one, to start it again).
     /// </summary>
     public static string Fresh(string dataPath = null)
     {
+        // Such a timer due within the next minute is waited out, so that none fires in the middle of
+        // a test: a shift start draws from the same Random as a mini game's layout.
+        foreach (int minute in timerMinutes)
+        {
+            double seconds = (DateTime.Now.Date.AddMinutes(minute) - DateTime.Now).TotalSeconds;
+            if (seconds >= 0 && seconds < 60)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds + 1));
+            }
+        }
         if (pristine == null)
         {
             Snapshot();
