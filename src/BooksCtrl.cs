@@ -108,8 +108,8 @@ public class BooksCtrl : SingletonInstance<BooksCtrl>
 
     public void Send_UseGlove(int id)
     {
-        // currSetUseGlove must not be null. Choosing the glove already in use sends nothing.
-        if (BooksModel.GetInstance().IsUnlockGlove(id) && BooksModel.GetInstance().currSetUseGlove.id != id)
+        // currSetUseGlove may be null. Choosing the glove already in use sends nothing.
+        if (BooksModel.GetInstance().IsUnlockGlove(id) && (BooksModel.GetInstance().currSetUseGlove == null || BooksModel.GetInstance().currSetUseGlove.id != id))
         {
             C2SSetUseGlove msg = new C2SSetUseGlove();
             msg.gloveId = id;
