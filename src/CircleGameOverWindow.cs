@@ -225,7 +225,10 @@ public class CircleGameOverWindow : UIWindowBase
         {
             CFG_LittleGameCircle Next = SingletonInstance<GamePlayCenter>.GetInstance().GetNextRewardCircleLevel();
             if (Next == null)
+            {
+                ComponentAssertion.SetGameObjectActive(this.GetGameObject("tranBtns"), true);
                 return;
+            }
 
             int NextLevel = Next.id;
             rewardId = Next.reward;
@@ -285,6 +288,7 @@ public class CircleGameOverWindow : UIWindowBase
                 // position for 0.
                 this.GetRectTransform("tranRewardProgress").localPosition = new Vector3(0, -142.0f, 0);
                 ComponentAssertion.SetText(this.GetText("txtRewardProgress"), "本关无奖励");
+                ComponentAssertion.SetGameObjectActive(this.GetGameObject("tranBtns"), true);
                 return;
             }
         }
