@@ -142,6 +142,7 @@ public class CirclePlayCtrl : SingletonInstance<CirclePlayCtrl>
         SingletonInstance<GamePlayCenter>.GetInstance().isCircleReplay = false;
         SingletonInstance<GamePlayCenter>.GetInstance().isCircleQuit = false;
         LevelRewardUnit = new List<int>();
+        onNextRound = null;
         PlayerInputInit();
         InitRoundInfo();
     }

@@ -126,6 +126,7 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
         GamePlayCenter.Instance.isWallReplay = false;
         GamePlayCenter.Instance.isWallQuit = false;
         LevelRewardUnit = new List<int>();
+        onNextRound = null;
         PlayerInputInit();
         InitRoundInfo();
         //初始化加分球列表
