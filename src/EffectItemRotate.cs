@@ -43,11 +43,11 @@ public class EffectItemRotate : MonoBehaviour {
             // A full turn past the start wraps the angle and, unless endless, counts one turn.
             if (currEuler.z - orignEulerX >= 360 
                 || currEuler.z - orignEulerX <= -360) {
-                if (currEuler.z >= 360) {
+                if (currEuler.z - orignEulerX >= 360) {
                     currEuler.z -= 360;
                 }
 
-                if (currEuler.z <= -360) {
+                if (currEuler.z - orignEulerX <= -360) {
                     currEuler.z += 360;
                 }
 
