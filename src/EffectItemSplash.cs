@@ -47,6 +47,7 @@ public class EffectItemSplash : MonoBehaviour {
 
     void BeginImgEffect()
     {
+        onFixedUpdate -= ImgEffect;
         onFixedUpdate += ImgEffect;
     }
 
