@@ -118,6 +118,7 @@ namespace FakeServer
                 // be added.
                 if (canGetLevels.Count == 0)
                 {
+                    count = i;
                     break;
                 }
                 int id = canGetLevels[UnityEngine.Random.Range(0, canGetLevels.Count)];
