@@ -131,6 +131,14 @@ public class NpcStoryTests : GameTest
         GameWorld.RunUntil(() => !OhayooMgr.GetInstance().IsRewardAdLoaded, 1);
         EngineLoop.Frame();
         Assert.Equal(coin + paid, Coin);
+
+        // A shift that starts while the program stays in front also ends on time.
+        Commands.Run("away 11:29");
+        EngineLoop.FrameTime = Time.fixedDeltaTime = 1;
+        Commands.Run("wait 70");
+        Assert.True(NPCGiftGirlModel.GetInstance().GiftGirl.isWork);
+        Commands.Run("wait 7200");
+        Assert.False(NPCGiftGirlModel.GetInstance().GiftGirl.isWork);
     }
 
     /// <summary>

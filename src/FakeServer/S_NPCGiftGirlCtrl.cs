@@ -150,13 +150,13 @@ namespace FakeServer
                 }
                 if (workIndex == 0)
                 {
-                    // The callback clears the field so the next check does not stop a finished
-                    // coroutine.
-                    ieCountDown = IEManager.Instance.TimeDownSeconds(intervalSecond, null, () => { BeginWork(true); ieCountDown = null; });
+                    // The callback clears the field, then checks again so that the timer for the
+                    // next boundary (the shift's end, or the next start) is armed.
+                    ieCountDown = IEManager.Instance.TimeDownSeconds(intervalSecond, null, () => { BeginWork(true); ieCountDown = null; CheckGiftGirlState(false); });
                 }
                 else
                 {
-                    ieCountDown = IEManager.Instance.TimeDownSeconds(intervalSecond, null, () => { EndWork(true); ieCountDown = null; });
+                    ieCountDown = IEManager.Instance.TimeDownSeconds(intervalSecond, null, () => { EndWork(true); ieCountDown = null; CheckGiftGirlState(false); });
                 }
                 IEManager.Instance.StartIE(ieCountDown);
             }
