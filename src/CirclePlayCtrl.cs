@@ -1474,9 +1474,9 @@ public class CirclePlayCtrl : SingletonInstance<CirclePlayCtrl>
             Input.mousePosition.y > Screen.height - limitMouseCtrl)
             return false;
 
-        // The pointer-over-UI check reads touch 0, so it expects a touch to be active on the frame
-        // the press arrives; a press over any UI element never starts a drag.
-        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+        // The pointer-over-UI check uses touch 0 when a touch exists, otherwise the mouse pointer
+        // (-1); a press over any UI element never starts a drag.
+        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             return false;
 
         return true;

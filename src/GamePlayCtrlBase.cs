@@ -718,12 +718,7 @@ public class GamePlayCtrlBase
         ClearMouseInput();
 
         RemovePlayerCtrlStageInputEvent();
-        onDelayWait = true;
-        SingletonMono<IEManager>.Instance.DelayAction(LogicDelayTime, () =>
-        {
-            onDelayWait = false;
-            NextPlayerCtrl();
-        });
+        DelayToNextRound();
     }
     #endregion
 
@@ -1281,9 +1276,8 @@ public class GamePlayCtrlBase
 
         if (!inGuideIgnoreClickUI)
         {
-            // Uses touch 0's fingerId. Input.GetTouch(0) throws when there is no touch, for
-            // example with a plain mouse.
-            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // Uses touch 0's fingerId when a touch exists, otherwise the mouse pointer (-1).
+            if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 return false;
             }

@@ -1402,9 +1402,9 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
             return false;
         }
 
-        // This reads touch 0, so it assumes a touch is active when the mouse-down event fires;
-        // presses over a UI element do not start aiming.
-        if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+        // This uses touch 0 when a touch exists, otherwise the mouse pointer (-1); presses over a
+        // UI element do not start aiming.
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
         {
             return false;
         }
