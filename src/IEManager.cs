@@ -178,8 +178,7 @@ public class IEManager : SingletonMono<IEManager>
             currTime -= Time.deltaTime;
             yield return 0;
         }
-        currIntTime = 0;
-        if (onUpdate != null) onUpdate.Invoke(currIntTime);
+        if (onUpdate != null && currIntTime != 0) onUpdate.Invoke(0);
         if (onComplete != null) onComplete.Invoke();
     }
 
