@@ -222,8 +222,9 @@ public class JumpGameOverWindow : UIWindowBase
             CFG_LittleGameJump lab = SingletonInstance<GamePlayCenter>.GetInstance().GetNextRewardJumpLevel();
             if (lab == null)
             {
-                // When there is no next reward level, the method returns with tranBtns still
-                // hidden.
+                // When there is no next reward level, the buttons are shown and the method
+                // returns.
+                ComponentAssertion.SetGameObjectActive(GetGameObject("tranBtns"), true);
                 return;
             }
 
@@ -274,6 +275,7 @@ public class JumpGameOverWindow : UIWindowBase
                 ComponentAssertion.SetGameObjectActive(GetGameObject("tranRewardOpen"), false);
                 GetRectTransform("tranRewardProgress").localPosition = new Vector3(0, -142, 0);
                 ComponentAssertion.SetText(GetText("txtRewardProgress"), "本关无奖励");
+                ComponentAssertion.SetGameObjectActive(GetGameObject("tranBtns"), true);
                 return;
             }
         }
