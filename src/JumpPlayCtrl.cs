@@ -72,6 +72,7 @@ public class JumpPlayCtrl : SingletonInstance<JumpPlayCtrl>
         bgMapY = 0;
         obstacleY = 0;
         isCreateExitArea = false;
+        onNextRound = null;
 
         nextMarbleIndex = Random.Range(SingletonInstance<GamePlayCenter>.GetInstance().JumpRegionLevel.delIndex[0], SingletonInstance<GamePlayCenter>.GetInstance().JumpRegionLevel.delIndex[1]);
         nextObstacleIndex = Random.Range(2, 4);
