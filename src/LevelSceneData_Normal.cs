@@ -72,6 +72,7 @@ public class LevelSceneData_Normal : LevelSceneData_Base
     {
         LevelSceneData_Normal levelN = new LevelSceneData_Normal()
         {
+            levelId = level.levelId,
             decorate = level.decorate,
             decorateTran = level.decorateTran,
             mapPart = level.mapPart,
@@ -96,6 +97,7 @@ public class LevelSceneData_Normal : LevelSceneData_Base
     {
         LevelSceneData_Normal levelN = new LevelSceneData_Normal()
         {
+            levelId = level.levelId,
             decorate = level.decorate,
             decorateTran = level.decorateTran,
             mapPart = level.mapPart,
