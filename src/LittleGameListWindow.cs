@@ -204,8 +204,8 @@ public class LittleGameListWindow : UIWindowBase
 					nextPlayWay = 3;//用完
 				}
 			}
-			// The start button is disabled only once all tries are used.
-			item.btnStart.enabled = nextPlayWay != 3;
+			// The start button is disabled only once all tries are used, unless the game is locked.
+			item.btnStart.enabled = nextPlayWay != 3 || SingletonInstance<LockModuleModel>.GetInstance().IsModuleLocked(module);
 			bool isAd = (nextPlayWay == 2);
 			string leftTimes = "";
 			string btnStr = "";
