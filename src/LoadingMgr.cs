@@ -104,6 +104,7 @@ public class LoadingMgr : SingletonInstance<LoadingMgr>
 
     void BeginLoading_KeepScene(Action onComplete)
     {
+        onLoadingComplete = onComplete;
         UIData_Loading data = new UIData_Loading()
         {
             bg = loadingBg
