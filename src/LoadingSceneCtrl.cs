@@ -37,8 +37,7 @@ public class LoadingSceneCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Unused by Loading(), so isDoingWaitEvent stays false and the inner wait loop below exits at
-    /// once.
+    /// Used by Loading() to run the wait coroutine, keeping isDoingWaitEvent true until it finishes.
     /// </summary>
     IEnumerator DoWaitEvent(IEnumerator ie)
     {
@@ -58,9 +57,9 @@ public class LoadingSceneCtrl : MonoBehaviour
             if (isDoIE == false && SingletonInstance<LoadingMgr>.GetInstance().ieWaitEvent != null)
             {
                 isDoIE = true;
-                // Started without waiting, so the preload runs in parallel with the timed progress
-                // below.
-                StartCoroutine(SingletonInstance<LoadingMgr>.GetInstance().ieWaitEvent);
+                // Started through DoWaitEvent, so the loop below waits for the preload while
+                // showing timed progress.
+                StartCoroutine(DoWaitEvent(SingletonInstance<LoadingMgr>.GetInstance().ieWaitEvent));
                 while (isDoingWaitEvent)
                 {
                     yield return 0;
