@@ -183,8 +183,14 @@ public class ObstacleInfo : GameUnitInfo
 			else
 				currMapId = id;
 		}
-		// The friction part is always the current part; ignoreFictionMapId is not consulted here.
-		firctionMapId = currMapId;
+		// The friction part is the highest-layer part other than the ignored one.
+		foreach (var id in standMapPartDic.Keys)
+		{
+			if (id == ignoreFictionMapId)
+				continue;
+			if (!standMapPartDic.ContainsKey(firctionMapId) || standMapPartDic[id].mapInfo.staticData.layer > standMapPartDic[firctionMapId].mapInfo.staticData.layer)
+				firctionMapId = id;
+		}
 		if (standMapPartDic.ContainsKey(currMapId))
 			CurrMapPart = standMapPartDic[currMapId];
 		else
