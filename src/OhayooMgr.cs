@@ -243,6 +243,7 @@ public class OhayooMgr : SingletonInstance<OhayooMgr>
              isLoadingAd = false;
              LocalLog("OnRewardVideoAdLoad");
              this.mediationRewardVideoAd = rewardVideoAd;
+             RegisterRewardVideoAdInteractionListener();
          };
         AbsMediationAdService.Mediation_RewardVideoAd_OnRewardVideoAdCached = (AbsMediationRewardVideoAd rewardVideoAd) =>
          {
@@ -309,7 +310,7 @@ public class OhayooMgr : SingletonInstance<OhayooMgr>
     private void onRewardVerify(bool rewardVerify, float rewardAmount, string rewardName)
     {
         LocalLog("onFullVideoAdShow : rewardVerify = " + rewardVerify + "--rewardAmount = " + rewardAmount + "--rewardName = " + rewardName);
-        isGetReward = true;
+        isGetReward = rewardVerify;
         ReleaseAdObject();
     }
 
