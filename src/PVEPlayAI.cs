@@ -425,6 +425,7 @@ public class PVEPlayAI
             if (closestGuideDetail == null)
             {
                 closestGuideDetail = nextGuideDetail[i];
+                maxPriority = tarPriority;
             }
             else if (tarPriority == maxPriority)
             {
@@ -574,6 +575,7 @@ public class PVEPlayAI
             if (closestGuideDetail == null)
             {
                 closestGuideDetail = nextGuideDetail[i];
+                maxPriority = tarPriority;
             }
             else if (tarPriority == maxPriority)
             {
@@ -1246,6 +1248,7 @@ public class PVEPlayAI
             if (closetPreview == null)
             {
                 closetPreview = nextPreview[i];
+                maxPriority = tarPriority;
             }
             else if (tarPriority == maxPriority)
             {
@@ -1537,9 +1540,8 @@ public class PVEPlayAI
 
         for (int i = 0; i < totalShotDir.Count; ++i)
         {
-            // Each candidate direction is tested 16 units out from the marble, measured from the
-            // world origin rather than the marble, as passed to IsDangerousWay.
-            if (!IsDangerousWay(ctrlMarble, new Vector3(totalShotDir[i].x, totalShotDir[i].y) * (16f / totalShotDir[i].magnitude)))
+            // Each candidate direction is tested 16 units out from the marble.
+            if (!IsDangerousWay(ctrlMarble, ctrlMarble.componentTransform.CurrPos + new Vector3(totalShotDir[i].x, totalShotDir[i].y) * (16f / totalShotDir[i].magnitude)))
             {
                 //  安全方向
                 ShotPlanDetail item = new ShotPlanDetail();
