@@ -470,6 +470,9 @@ public class PVEPlayCtrl : GamePlayCtrlBase
         //继续玩游戏 重建数据
         playModel.ResetDataForContinueLevel();
 
+        //注册事件
+        RegisterEvent();
+
         //计数器重置
         SelfGetMarbleCount = 0;
         SelfLoseMarbleCount = 0;
@@ -735,12 +738,12 @@ public class PVEPlayCtrl : GamePlayCtrlBase
             }
 
             //选择奖励
-            List<int> list = MathTool.GetRandomList_NoRepeat(rewardUnitLib, targetIndex.Count);
+            List<int> list = rewardUnitLib.Count > 0 ? MathTool.GetRandomList_NoRepeat(rewardUnitLib, targetIndex.Count) : new List<int>();
 
             //在洞内生产弹珠
             for (int i = 0; i < targetIndex.Count; i++)
             {
-                int create_id = list[i];
+                int create_id = i < list.Count ? list[i] : 0;
 
                 //新手奖励弹珠
                 if (SingletonInstance<GuideModel>.GetInstance().CurrLevelGuideId == 1010300)
@@ -765,6 +768,11 @@ public class PVEPlayCtrl : GamePlayCtrlBase
                     {
                         create_id = 10205;
                     }
+                }
+
+                if (create_id == 0)
+                {
+                    continue;
                 }
 
                 CreateHoleRewardUnit(create_id, holeProps[targetIndex[i]]);

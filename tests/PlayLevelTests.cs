@@ -147,6 +147,8 @@ public class PlayLevelTests : GameTest
         GameWorld.RunUntil(() => UIManager.GetUI<PVPGamePlayWindow>() != null && Stage == GamePlayStage.SelfCtrl, 10);
         EngineLoop.Run(PVEPlayCtrl.GetInstance().BeforeCtrlWaitTime + 0.2f);
         Assert.Single(PVEPlayModel.GetInstance().SelfPlayer.GetAliveMarbles());
+        // The loss took the bonus marbles' and the NPC's chat handlers off; the continue puts them back.
+        Assert.NotNull(PVEPlayCtrl.GetInstance().onChatBehavior);
 
         // A second loss in the same play offers no continue: the result shows at once.
         Shoot(new Vector3(0, 300));
