@@ -128,13 +128,16 @@ public class PlayComponent_PlayerInfo : PlayComponent_Base
             ClearMarbleRoundDone();
         }
 
-        // Killer entries are replaced by 0..n-1 and keep only their count. For example, three
-        // killers become [0, 1, 2].
-        int killerCount = KillerMarbles.Count;
-        KillerMarbles.Clear();
-        for (int i = 0; i < killerCount; i++)
+        // For the self player, killer entries are replaced by 0..n-1 and keep only their count. For
+        // example, three killers become [0, 1, 2]. The other player keeps its unique ids.
+        if (IsSelfPlayer)
         {
-            KillerMarbles.Add(i);
+            int killerCount = KillerMarbles.Count;
+            KillerMarbles.Clear();
+            for (int i = 0; i < killerCount; i++)
+            {
+                KillerMarbles.Add(i);
+            }
         }
     }
 
@@ -260,7 +263,7 @@ public class PlayComponent_PlayerInfo : PlayComponent_Base
 
     public MarbleInfo GetMarbleByIndex(int index)
     {
-        if(TotalMarbles.Count > index)
+        if(index >= 0 && TotalMarbles.Count > index)
         {
             return TotalMarbles[index];
         }
