@@ -282,8 +282,11 @@ public class PlayerMarbleInfo : GameUnitInfo
         // restores the field's default value.
         componentMarbleMove.ChangeIsMove(false);
 
-        componentMarbleState.ChangeCurrState(beforeMoveState);
-        ownerPlayer.ChangeMarbleState(uniqueId, beforeMoveState);
+        if (!componentMarbleState.IsOutOrDie)
+        {
+            componentMarbleState.ChangeCurrState(beforeMoveState);
+            ownerPlayer.ChangeMarbleState(uniqueId, beforeMoveState);
+        }
 
         if (SingletonInstance<GamePlayCenter>.GetInstance().IsCurrNoramlGame)
         {
