@@ -658,7 +658,7 @@ public class PreviewPlayAI
             // The list is reused for every direction, so it must be cleared, or hits from earlier
             // directions would count again.
             blockUnits.Clear();
-            IsBlockInWay(ctrlMarble.componentTransform.CurrPos, totalShotDir[i] * 6f, ignoreUnits, blockUnits);
+            IsBlockInWay(ctrlMarble.componentTransform.CurrPos, ctrlMarble.componentTransform.CurrPos + totalShotDir[i] * 6f, ignoreUnits, blockUnits);
             // The four-argument IsBlockInLine records every unit it hits, including ignored ones,
             // so the shooter is removed here before the nearest unit is chosen.
             for (int j = 0; j < ignoreUnits.Count; j++)
