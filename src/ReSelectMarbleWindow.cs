@@ -64,13 +64,17 @@ public class ReSelectMarbleWindow : UIWindowBase
 
 
     /// <summary>
-    /// Only origin slots and list rows release models here; new slots are not cleared.
+    /// Origin slots, new slots and list rows release models here.
     /// </summary>
     private void ClearAllModelUse()
     {
         for (int i = 0; i < originMarble.Length; i++)
         {
             originMarble[i].ClearModelUse();
+        }
+        for (int i = 0; i < newMarble.Length; i++)
+        {
+            newMarble[i].ClearModelUse();
         }
         for (int i = 0; i < needClearModelItems.Count; i++)
         {
