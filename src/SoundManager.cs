@@ -231,6 +231,8 @@ public class SoundManager
 			return;
 		for (int i = soundList.Count - 1; i >= 0; i--)
         {
+            if (!soundList[i].thisAudioSource)
+                continue;
             if (soundList[i].soundId == soundID)
             {
                 //如果存在，且播放中，则停止播放
@@ -326,6 +328,8 @@ public class SoundManager
         int pos = -1;
         for (int i = 0; i < soundList.Count; i++)
         {
+            if (!soundList[i].thisAudioSource)
+                continue;
             if (soundList[i].soundId == soundID)
             {
                 pos = i;
