@@ -219,9 +219,8 @@ namespace SuperConfig
         /// <param name="jd"></param>
         private static void ParseFormJson(JsonData jd)
         {
-            // Rows without an id are numbered from the highest id seen so far in this file. For
-            // example, with rows {id 5}, {}, {} the last two get 5 and 6, so the first of them
-            // shares id 5.
+            // Rows without an id are numbered from one past the highest id seen so far in this
+            // file. For example, with rows {id 5}, {}, {} the last two get 6 and 7.
             var autoId = 0;
             var type = jd["type"].ToString();
             // Type.GetType needs a namespace-qualified name found in the calling assembly or
@@ -236,7 +235,7 @@ namespace SuperConfig
 
                 // A missing key defaults to the id's text, so row 3 gets the key "3".
                 if (!data.ContainsKey("id")) data["id"] = autoId++;
-                else autoId = Math.Max((int)data["id"], autoId);
+                else autoId = Math.Max((int)data["id"] + 1, autoId);
                 if (!data.ContainsKey("key")) data["key"] = data["id"].ToString();
 
                 #endregion
