@@ -83,6 +83,13 @@ public class UIItemPlayerHead : MonoBehaviour
         ComponentAssertion.SetText(txtCtrlTime, value);
     }
 
+    // Deactivating the head stops the hide countdown, so the flag is cleared and the next chat
+    // starts a new one.
+    void OnDisable()
+    {
+        showing = false;
+    }
+
     IEnumerator DelayHideChat()
     {
         showing = true;
