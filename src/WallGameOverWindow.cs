@@ -172,8 +172,9 @@ public class WallGameOverWindow : UIWindowBase {
 
         if (myUIData.playType == GamePlayType.Wall) {
             CFG_LittleGameWall nextLevelData = SingletonInstance<GamePlayCenter>.GetInstance().GetNextRewardWallLevel();
-            // With no later reward level the bar is not drawn and tranBtns is never shown again.
+            // With no later reward level the bar is not drawn and tranBtns is shown straight away.
             if (nextLevelData == null) {
+                ComponentAssertion.SetGameObjectActive(GetGameObject("tranBtns"), true);
                 return;
             }
 
@@ -212,6 +213,7 @@ public class WallGameOverWindow : UIWindowBase {
                 // The marker is hidden, but its position is still reset to the bar bottom.
                 GetRectTransform("tranRewardProgress").localPosition = new Vector3(0.0f, -142.0f, 0.0f);
                 ComponentAssertion.SetText(GetText("txtRewardProgress"), "本关无奖励");
+                ComponentAssertion.SetGameObjectActive(GetGameObject("tranBtns"), true);
                 return;
             } else {
                 beginRate = 0;
