@@ -944,11 +944,14 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitCtrlDic(marbleUniqueId);
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitInfoDic(marbleUniqueId);
         // 减去预先加上的分数
-        WallPlayModel.Instance.ChangePoint(-killMarble.unitInfo.WallPoint);
-        // Vector3.back is used as the effect position for this undo score change.
-        onGetPoint(Vector3.back, -killMarble.unitInfo.WallPoint);
-        killMarble.enabled = false;
-        GameObject.Destroy(killMarble.gameObject);
+        if (killMarble != null)
+        {
+            WallPlayModel.Instance.ChangePoint(-killMarble.unitInfo.WallPoint);
+            // Vector3.back is used as the effect position for this undo score change.
+            onGetPoint(Vector3.back, -killMarble.unitInfo.WallPoint);
+            killMarble.enabled = false;
+            GameObject.Destroy(killMarble.gameObject);
+        }
         // 销毁当前球
         PlayerMarbleCtrl ctrl = WallPlayModel.Instance.GetCurrPlayerMarble();
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitCtrlDic(ctrl.unitInfo.uniqueId);
