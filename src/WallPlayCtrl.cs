@@ -126,6 +126,7 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
         GamePlayCenter.Instance.isWallReplay = false;
         GamePlayCenter.Instance.isWallQuit = false;
         LevelRewardUnit = new List<int>();
+        onNextRound = null;
         PlayerInputInit();
         InitRoundInfo();
         //初始化加分球列表
@@ -943,11 +944,14 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitCtrlDic(marbleUniqueId);
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitInfoDic(marbleUniqueId);
         // 减去预先加上的分数
-        WallPlayModel.Instance.ChangePoint(-killMarble.unitInfo.WallPoint);
-        // Vector3.back is used as the effect position for this undo score change.
-        onGetPoint(Vector3.back, -killMarble.unitInfo.WallPoint);
-        killMarble.enabled = false;
-        GameObject.Destroy(killMarble.gameObject);
+        if (killMarble != null)
+        {
+            WallPlayModel.Instance.ChangePoint(-killMarble.unitInfo.WallPoint);
+            // Vector3.back is used as the effect position for this undo score change.
+            onGetPoint(Vector3.back, -killMarble.unitInfo.WallPoint);
+            killMarble.enabled = false;
+            GameObject.Destroy(killMarble.gameObject);
+        }
         // 销毁当前球
         PlayerMarbleCtrl ctrl = WallPlayModel.Instance.GetCurrPlayerMarble();
         WallPlayModel.Instance.componentLevelUnit.RemoveFromGameUnitCtrlDic(ctrl.unitInfo.uniqueId);
@@ -1401,9 +1405,9 @@ public class WallPlayCtrl : SingletonInstance<WallPlayCtrl>
             return false;
         }
 
-        // This reads touch 0, so it assumes a touch is active when the mouse-down event fires;
-        // presses over a UI element do not start aiming.
-        if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+        // This uses touch 0 when a touch exists, otherwise the mouse pointer (-1); presses over a
+        // UI element do not start aiming.
+        if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
         {
             return false;
         }
