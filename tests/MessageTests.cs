@@ -4,8 +4,7 @@ using FakeServer;
 using Xunit;
 
 /// <summary>
-/// The client and the in-process server through the messages the game sends (issue 5): the task
-/// rewards.
+/// The client and the in-process server through the messages the game sends: the task rewards.
 /// </summary>
 public class MessageTests : GameTest
 {
