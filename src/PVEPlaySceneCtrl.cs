@@ -18,28 +18,28 @@ public class PVEPlaySceneCtrl : MonoBehaviour
 	/// </summary>
 	private void SetCameraSize()
 	{
-		float num = 0.5625f;
-		float num2 = (float)Screen.width / (float)Screen.height;
-		float num3 = 17f * num;
-		if (num2 < 0.474f)
+		float refAspect = 0.5625f;
+		float aspect = (float)Screen.width / (float)Screen.height;
+		float orthoSize = 17f * refAspect;
+		if (aspect < 0.474f)
 		{
-			num2 = 0.474f;
+			aspect = 0.474f;
 		}
-		if (num > num2)
+		if (refAspect > aspect)
 		{
-			num3 = 17f * num * (num / num2);
+			orthoSize = 17f * refAspect * (refAspect / aspect);
 		}
-		else if (num2 > 0.75f)
+		else if (aspect > 0.75f)
 		{
-			if (num2 > 1f)
+			if (aspect > 1f)
 			{
-				num2 = 1f;
+				aspect = 1f;
 			}
-			num3 = 1460f / num2 / 1920f * 17f * num - 0.1f;
+			orthoSize = 1460f / aspect / 1920f * 17f * refAspect - 0.1f;
 		}
 		for (int i = 0; i < this.tranCamera.Count; i++)
 		{
-			this.tranCamera[i].GetComponent<Camera>().orthographicSize = num3;
+			this.tranCamera[i].GetComponent<Camera>().orthographicSize = orthoSize;
 		}
 	}
 
@@ -92,11 +92,11 @@ public class PVEPlaySceneCtrl : MonoBehaviour
 
 	private void LoadGamePlayEnvironment()
 	{
-		GameObject gameObject = global::UnityEngine.Object.Instantiate<GameObject>(ResourceManager.Load<GameObject>("GamePlayEnvironment"));
-		gameObject.transform.SetParent(base.transform);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
-		gameObject.transform.localScale = Vector3.one;
+		GameObject environment = global::UnityEngine.Object.Instantiate<GameObject>(ResourceManager.Load<GameObject>("GamePlayEnvironment"));
+		environment.transform.SetParent(base.transform);
+		environment.transform.localPosition = Vector3.zero;
+		environment.transform.localRotation = Quaternion.Euler(Vector3.zero);
+		environment.transform.localScale = Vector3.one;
 	}
 
 	public static PVEPlaySceneCtrl Instance;
