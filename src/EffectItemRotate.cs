@@ -31,7 +31,7 @@ public class EffectItemRotate : MonoBehaviour {
 
         Vector3 currEuler = tranThis.localEulerAngles;
 
-        float orignEulerX = currEuler.z;
+        float orignEulerZ = currEuler.z;
 
         while (currTimes < maxRotateTimes) {
             yield return 0;
@@ -41,13 +41,13 @@ public class EffectItemRotate : MonoBehaviour {
             tranThis.localEulerAngles = currEuler;
 
             // A full turn past the start wraps the angle and, unless endless, counts one turn.
-            if (currEuler.z - orignEulerX >= 360 
-                || currEuler.z - orignEulerX <= -360) {
-                if (currEuler.z - orignEulerX >= 360) {
+            if (currEuler.z - orignEulerZ >= 360 
+                || currEuler.z - orignEulerZ <= -360) {
+                if (currEuler.z - orignEulerZ >= 360) {
                     currEuler.z -= 360;
                 }
 
-                if (currEuler.z - orignEulerX <= -360) {
+                if (currEuler.z - orignEulerZ <= -360) {
                     currEuler.z += 360;
                 }
 
