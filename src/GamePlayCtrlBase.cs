@@ -1548,7 +1548,7 @@ public class GamePlayCtrlBase
             ctrlInfoItem.SetMarblePoint(realHitPos);
             // Line length is the hit distance less the contact depth and one diameter (2 × 0.102).
             // The ×100 converts to the units SetAimLine takes, with scale 1.
-            ctrlInfoItem.SetAimLine((hitResult.hit.distance - verticalValue - 0.102f * 2) * 100, 1);
+            ctrlInfoItem.SetAimLine((hitResult.hit.distance - verticalValue - ConstData.MARBLE_DIAMETER) * 100, 1);
             ctrlInfoItem.HideTarDir();
             ctrlInfoItem.HideSelfDir();
 

@@ -33,7 +33,7 @@ public class ConstData
     /// <summary>
     /// Evaluates to 0.102 * 2 = 0.204.
     /// </summary>
-    public const float MARBLE_RADIUS = 0.102f * 2;
+    public const float MARBLE_DIAMETER = 0.102f * 2;
 
     public const string GAME_PLAY_ENVIRONMENT_PREFAB = "GamePlayEnvironment";
 
