@@ -164,11 +164,11 @@ public class JumpGameOverWindow : UIWindowBase
 
         if (myUIData.isWin)
         {
-            SoundManager.GetInstance().PlaySound(10, 1);
+            SoundManager.GetInstance().PlaySound(GameSoundEnum.Effect_win, 1);
         }
         else
         {
-            SoundManager.GetInstance().PlaySound(9, 1);
+            SoundManager.GetInstance().PlaySound(GameSoundEnum.Effect_fail, 1);
         }
     }
 

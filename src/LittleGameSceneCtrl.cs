@@ -102,7 +102,7 @@ public class LittleGameSceneCtrl : MonoBehaviour
 	/// </summary>
 	private void LoadGamePlayEnvironment()
 	{
-		GameObject environment = global::UnityEngine.Object.Instantiate<GameObject>(ResourceManager.Load<GameObject>("GamePlayEnvironment"));
+		GameObject environment = global::UnityEngine.Object.Instantiate<GameObject>(ResourceManager.Load<GameObject>(ConstData.GAME_PLAY_ENVIRONMENT_PREFAB));
 		environment.transform.SetParent(base.transform);
 		environment.transform.localPosition = Vector3.zero;
 		environment.transform.localRotation = Quaternion.Euler(Vector3.zero);

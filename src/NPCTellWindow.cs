@@ -116,7 +116,7 @@ public class NPCTellWindow : UIWindowBase
             ComponentAssertion.SetGameObjectActive(GetRectTransform("tranChat"), true);
             ComponentAssertion.SetGameObjectActive(GetRectTransform("tranSpeak"), false);
             GetRectTransform("tranNPC").localPosition = new Vector3(-320, 100, 0);
-            CFG_NPC cfg = CFG_NPC.Get(9999);
+            CFG_NPC cfg = CFG_NPC.Get(ConstData.SELF_NPC_ID);
             ComponentAssertion.SetImg(GetImage("imgNPC"), cfg.bodyImg);
             ComponentAssertion.SetGameObjectActive(GetGameObject("imgNPC"), true);
             ComponentAssertion.SetText(GetText("txtNpcName"), cfg.name);

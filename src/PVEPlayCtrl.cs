@@ -677,7 +677,7 @@ public class PVEPlayCtrl : GamePlayCtrlBase
 
         // Outside reward levels, bonus spawning stops once five hole rewards have been collected.
         // Reward levels have no such cap.
-        if ((GetHoleRewardUnit.Count >= 5) && !SingletonInstance<GamePlayCenter>.GetInstance().IsRewardLevel)
+        if ((GetHoleRewardUnit.Count >= ConstData.MAX_REWARD_UNIT_COUNT) && !SingletonInstance<GamePlayCenter>.GetInstance().IsRewardLevel)
         {
             return;
         }
@@ -752,14 +752,14 @@ public class PVEPlayCtrl : GamePlayCtrlBase
                     // the random one only in the first hole.
                     if (targetIndex[i] == holeIndex[0])
                     {
-                        create_id = 10101;
+                        create_id = ConstData.LEVEL_GUIDE_COIN_ITEM;
                     }
                 }
                 else if (SingletonInstance<GuideModel>.GetInstance().CurrLevelGuideId == 1010301)
                 {
                     if (targetIndex[i] == holeIndex[0])
                     {
-                        create_id = 10103;
+                        create_id = ConstData.LEVEL_GUIDE_ENERGY_ITEM;
                     }
                 }
                 else if (SingletonInstance<GuideModel>.GetInstance().CurrLevelGuideId == 1010400)

@@ -527,8 +527,8 @@ public class PVPGamePlayWindow : UIWindowBase {
         }
 
 
-        selfPlayerHeadItem.SetHead(SuperConfig.ConfigDataBase<CFG_NPC>.Get(9999).bodyImg);
-        selfPlayerHeadItem.SetName(SuperConfig.ConfigDataBase<CFG_NPC>.Get(9999).name);
+        selfPlayerHeadItem.SetHead(SuperConfig.ConfigDataBase<CFG_NPC>.Get(ConstData.SELF_NPC_ID).bodyImg);
+        selfPlayerHeadItem.SetName(SuperConfig.ConfigDataBase<CFG_NPC>.Get(ConstData.SELF_NPC_ID).name);
         selfPlayerHeadItem.tranChat.SetGameObjectActive(false);
 
 

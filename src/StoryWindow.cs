@@ -103,7 +103,7 @@ public class StoryWindow : UIWindowBase {
                 GetGameObject("tranNPC").transform.localScale = Vector3.one;
                 GetGameObject("tranNpcName").transform.localScale = Vector3.one;
 
-                CFG_NPC npcData = SuperConfig.ConfigDataBase<CFG_NPC>.Get(9999);    //主角：9999
+                CFG_NPC npcData = SuperConfig.ConfigDataBase<CFG_NPC>.Get(ConstData.SELF_NPC_ID);    //主角：9999
                 ComponentAssertion.SetImg(GetImage("imgNPC"), npcData.bodyImg, true);
                 ComponentAssertion.SetText(GetText("txtNpcName"), npcData.name);
             }

@@ -122,9 +122,9 @@ public class WallGameOverWindow : UIWindowBase {
         ShowDetail();
 
         if (myUIData.isWin) {
-            SoundManager.GetInstance().PlaySound(10);
+            SoundManager.GetInstance().PlaySound(GameSoundEnum.Effect_win);
         } else {
-            SoundManager.GetInstance().PlaySound(9);
+            SoundManager.GetInstance().PlaySound(GameSoundEnum.Effect_fail);
         }
 
     }

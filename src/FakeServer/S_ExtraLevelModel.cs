@@ -95,13 +95,13 @@ namespace FakeServer
             {
                 return;
             }
-            if (zone.extraLevels.Count >= 5)
+            if (zone.extraLevels.Count >= ConstData.MAX_EXTRA_LEVEL_COUNT)
             {
                 return;
             }
-            if (zone.extraLevels.Count + count > 5)
+            if (zone.extraLevels.Count + count > ConstData.MAX_EXTRA_LEVEL_COUNT)
             {
-                count = 5 - zone.extraLevels.Count;
+                count = ConstData.MAX_EXTRA_LEVEL_COUNT - zone.extraLevels.Count;
             }
             CFG_ExtraMap setting = SuperConfig.ConfigDataBase<CFG_ExtraMap>.Get(zoneId);
             List<int> canGetLevels = new List<int>();
@@ -186,7 +186,7 @@ namespace FakeServer
             {
                 return;
             }
-            if (zone.extraRewardLevels.Count >= 2)
+            if (zone.extraRewardLevels.Count >= ConstData.MAX_EXTRA_REWARD_LEVEL_COUNT)
             {
                 return;
             }

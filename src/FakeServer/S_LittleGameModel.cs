@@ -24,7 +24,7 @@ namespace FakeServer
             }
             // Runs after the clock check. A new day by TimeTool.IsDayToFresh's rule resets the
             // day's counters.
-            if (TimeTool.IsDayToFresh(LocalData.checkTime, AppTimeModel.GetInstance().CurrTime, 360))
+            if (TimeTool.IsDayToFresh(LocalData.checkTime, AppTimeModel.GetInstance().CurrTime, ConstData.DAILY_REFRESH_MIN))
             {
                 ResetLittleGame();
             }

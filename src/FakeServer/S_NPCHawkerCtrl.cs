@@ -52,7 +52,7 @@ namespace FakeServer
 
             bool needRefresh = false;
             // 360 minutes puts the vendor's day boundary at 06:00 rather than midnight.
-            if (TimeTool.IsDayToFresh(lastTime, currTime, 360))
+            if (TimeTool.IsDayToFresh(lastTime, currTime, ConstData.DAILY_REFRESH_MIN))
             {
                 needRefresh = true;
             }
@@ -83,7 +83,7 @@ namespace FakeServer
                 ieCheckTimeToRefreshDay = null;
             }
             // Seconds until the next 06:00 boundary; only armed when it is at most two hours away.
-            double pastsecond = (TimeTool.GetTimeToDayFresh(currTime, 360) - currTime).TotalSeconds;
+            double pastsecond = (TimeTool.GetTimeToDayFresh(currTime, ConstData.DAILY_REFRESH_MIN) - currTime).TotalSeconds;
             if (pastsecond > 0 && pastsecond <= 60 * 120)
             {
                 ieCheckTimeToRefreshDay = IEManager.Instance.DelaySecondInvokeAction((float)pastsecond, () =>

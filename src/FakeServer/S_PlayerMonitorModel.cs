@@ -133,7 +133,7 @@ namespace FakeServer
         {
             // Day boundary with offset 360, so the stats reset at the same point the helper
             // defines for a "new day".
-            if (TimeTool.IsDayToFresh(LocalData.dailyData.checkTime,SingletonInstance<AppTimeModel>.GetInstance().CurrTime,360))
+            if (TimeTool.IsDayToFresh(LocalData.dailyData.checkTime,SingletonInstance<AppTimeModel>.GetInstance().CurrTime,ConstData.DAILY_REFRESH_MIN))
             {
                 LocalData.dailyData = new PlayerData_PlayerMonitor_Daily();
                 LocalData.dailyData.checkTime = SingletonInstance<AppTimeModel>.GetInstance().CurrTime;
