@@ -428,7 +428,7 @@ public class CircleGameOverWindow : UIWindowBase
         if (SingletonInstance<GamePlayCenter>.GetInstance().NextNeedAd_Circle())
         {
             C2SWatchAd.C2SWatchAd_Para pra = new C2SWatchAd.C2SWatchAd_Para();
-            pra.intParas.Add((int)4);//0:NoAd; 1:Interstitial；2:MoreGames；3:Reward; 4:continue
+            pra.intParas.Add(4);//0:NoAd; 1:Interstitial；2:MoreGames；3:Reward; 4:continue
             SingletonInstance<AdCtrl>.GetInstance().WatchAd(WatchAdType.LittleGame_NextLevel, pra);
         }
         else {
@@ -446,8 +446,8 @@ public class CircleGameOverWindow : UIWindowBase
         C2SWatchAd.C2SWatchAd_Para pra = new C2SWatchAd.C2SWatchAd_Para();
         // The ad request carries play type, zone and region in this order.
         pra.intParas.Add((int)myUIData.playType);
-        pra.intParas.Add((int)myUIData.zoneId);
-        pra.intParas.Add((int)myUIData.regionId);
+        pra.intParas.Add(myUIData.zoneId);
+        pra.intParas.Add(myUIData.regionId);
         SingletonInstance<AdCtrl>.GetInstance().WatchAd(WatchAdType.LittleGameContinue, pra);
     }
     #endregion

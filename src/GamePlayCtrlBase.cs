@@ -662,8 +662,7 @@ public class GamePlayCtrlBase
         yield return new WaitForSeconds(waitTime);
         onBeforeWait = false;
 
-        // The cast to int compares the enum values directly.
-        if ((int)SingletonInstance<GamePlayCenter>.GetInstance().CurrGamePlayType == (int)GamePlayType.Training)
+        if (SingletonInstance<GamePlayCenter>.GetInstance().CurrGamePlayType == GamePlayType.Training)
         {
             PVEPlayCtrl.GetInstance().CheckRoundBeginGuide();
         }
@@ -1477,7 +1476,7 @@ public class GamePlayCtrlBase
         {
             gloveId = SingletonInstance<BooksModel>.GetInstance().CurrEffectGlove.id;
         }
-        else if ((int)SingletonInstance<GamePlayCenter>.GetInstance().CurrGamePlayType == (int)GamePlayType.Training)
+        else if (SingletonInstance<GamePlayCenter>.GetInstance().CurrGamePlayType == GamePlayType.Training)
         {
             gloveId = SingletonInstance<GamePlayCenter>.GetInstance().NormalRegionLevel.NPCHand;
         }

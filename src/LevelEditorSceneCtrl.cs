@@ -42,7 +42,7 @@ public class LevelEditorSceneCtrl : MonoBehaviour
     private void LoadGamePlayEnvironment()
     {
         GameObject gamePlayEnvironment = ResourceManager.Load<GameObject>(ConstData.GAME_PLAY_ENVIRONMENT_PREFAB);
-        GameObject go = Instantiate(gamePlayEnvironment) as GameObject; 
+        GameObject go = Instantiate(gamePlayEnvironment);
         // Placed at the scene root with identity transform, so its local values are world values.
         go.transform.SetParent(null);
         go.transform.localPosition = Vector3.zero;

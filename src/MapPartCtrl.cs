@@ -27,21 +27,21 @@ public class MapPartCtrl : GameUnitCtrl
         {
             if (unitInfo.staticData.colliderType == 0)
             {
-                colliderThis = this.gameObject.AddComponent<BoxCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<BoxCollider2D>();
                 ColliderSizeTool.SetColliderSize(colliderThis as BoxCollider2D, spriteThis, unitInfo.staticData.colliderDelValue);
             }
             else if (unitInfo.staticData.colliderType == 1)
             {
-                colliderThis = this.gameObject.AddComponent<CircleCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<CircleCollider2D>();
                 ColliderSizeTool.SetColliderSize(colliderThis as CircleCollider2D, spriteThis, unitInfo.staticData.colliderDelValue);
             }
             else if (unitInfo.staticData.colliderType == 2)
             {
-                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>();
             }
             else
             {
-                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>();
             }
             // Map pieces never block movement; they only report enter and exit.
             colliderThis.isTrigger = true;

@@ -103,14 +103,14 @@ public class NPCGiftGirlWindow : UIWindowBase
         SingletonInstance<RedPointCtrl>.GetInstance().NoticeModule(RedPointModel.Module.GiftGirl);
         // Times are minutes after midnight; for example, 450 gives 450/60 = 7 and 450%60 = 30,
         // shown as "07:30". Index 0 is the start and index 1 is the end.
-        string begin1 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[0] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[0] % 60).ToString("00");
-        string end1 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[1] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[1] % 60).ToString("00");
+        string begin1 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[0] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[0] % 60).ToString("00");
+        string end1 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[1] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftBreakfastTime[1] % 60).ToString("00");
         ComponentAssertion.SetText(GetText("txtTime1"), begin1 + "~" + end1);
-        string begin2 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[0] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[0] % 60).ToString("00");
-        string end2 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[1] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[1] % 60).ToString("00");
+        string begin2 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[0] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[0] % 60).ToString("00");
+        string end2 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[1] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftLunchTime[1] % 60).ToString("00");
         ComponentAssertion.SetText(GetText("txtTime2"), begin2 + "~" + end2);
-        string begin3 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[0] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[0] % 60).ToString("00");
-        string end3 = ((int)(SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[1] / 60)).ToString("00") + ":" + ((int)SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[1] % 60).ToString("00");
+        string begin3 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[0] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[0] % 60).ToString("00");
+        string end3 = (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[1] / 60).ToString("00") + ":" + (SingletonInstance<NPCGiftGirlModel>.GetInstance().CFGGiftGirl.giftDinnerTime[1] % 60).ToString("00");
         ComponentAssertion.SetText(GetText("txtTime3"), begin3 + "~" + end3);
         InitGift();
 

@@ -57,7 +57,7 @@ public class ObstacleCtrl : GameUnitCtrl
         {
             if (unitInfo.staticData.colliderType == 0)
             {
-                colliderThis = this.gameObject.AddComponent<BoxCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<BoxCollider2D>();
                 // Sizing uses spriteTemp, which carries the same sprite as spriteThis but is not
                 // scaled by the hit pulse.
                 ColliderSizeTool.SetColliderSize(colliderThis as BoxCollider2D, spriteTemp, unitInfo.staticData.colliderDelValue);
@@ -67,20 +67,20 @@ public class ObstacleCtrl : GameUnitCtrl
             }
             else if (unitInfo.staticData.colliderType == 1)
             {
-                colliderThis = this.gameObject.AddComponent<CircleCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<CircleCollider2D>();
                 ColliderSizeTool.SetColliderSize(colliderThis as CircleCollider2D, spriteTemp, unitInfo.staticData.colliderDelValue);
                 unitInfo.componentTransform.SetMyRadius((colliderThis as CircleCollider2D).radius * spriteTemp.transform.localScale.x);
             }
             else if (unitInfo.staticData.colliderType == 2)
             {
-                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>();
                 // Takes 0.005 of the sprite width in pixels times scale as the radius, e.g. 200 px
                 // at scale 1 gives 1.
                 unitInfo.componentTransform.SetMyRadius(spriteTemp.sprite.rect.width * spriteTemp.transform.localScale.x * 0.005f);
             }
             else
             {
-                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>() as Collider2D;
+                colliderThis = this.gameObject.AddComponent<PolygonCollider2D>();
             }
             // Obstacles collide physically, unlike map pieces, which are triggers.
             colliderThis.isTrigger = false;

@@ -34,8 +34,8 @@ public class ObstacleInfo : GameUnitInfo
 	{
 		staticData = SuperConfig.ConfigDataBase<CFG_Obstacle>.Get(staticId);
 		// A maxHp of 99 marks an obstacle with no life, which cannot be attacked or die.
-		LifeAble = staticData.maxHp != 99 ? true : false;
-		MoveAble = staticData.weight > 0 ? true : false;
+		LifeAble = staticData.maxHp != 99;
+		MoveAble = staticData.weight > 0;
 	}
 	private void InitComponent()
 	{

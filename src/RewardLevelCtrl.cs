@@ -16,8 +16,6 @@ public class RewardLevelCtrl : SingletonInstance<RewardLevelCtrl>
     public int goneCDSec;
     private void CheckCDTime()
     {
-        System.DateTime nowSec = AppTimeModel.GetInstance().CurrTime;
-        System.DateTime markTime = RewardLevelModel.GetInstance().RewardLevel.markTime;
         // -1 means no level is cooling down, in which case no countdown is started.
         currCDSec = RewardLevelModel.GetInstance().GetMinCDSec;
         goneCDSec = currCDSec;
