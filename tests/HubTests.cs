@@ -61,14 +61,14 @@ public class HubTests : GameTest
     public void BagUnlocksAMarbleForItsPriceOnceItsLevelIsWon()
     {
         string folder = GameWorld.Fresh();
-        NavigationWindow hub = GameWorld.ToNavigation();
+        GameWorld.ToNavigation();
         Click("tranBtnBag/btnThis");
         Assert.Null(UIManager.GetUI<BagWindow>());
         AssertNotice("通关“热身赛”后开启弹珠背包");
 
         SeedProgress("10100", "{\"marbleId\":1002,\"count\":2},{\"marbleId\":2001,\"count\":3}", 230, 30);
         GameWorld.Fresh(folder);
-        hub = GameWorld.ToNavigation();
+        NavigationWindow hub = GameWorld.ToNavigation();
         Assert.True(hub.GetGameObject("redPoint_marble").activeSelf);
         Click("tranBtnBag/btnThis");
 

@@ -39,8 +39,7 @@ public static class ResourceManager
     /// </summary>
     public static bool GetResourceIsExist(string name)
     {
-        string path;
-        return TryGetPath(name, out path);
+        return TryGetPath(name, out _);
     }
 
     /// <summary>

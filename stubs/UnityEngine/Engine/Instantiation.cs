@@ -43,7 +43,7 @@ namespace UnityEngine
             ScriptableObject scriptable = original as ScriptableObject;
             if (scriptable != null)
             {
-                ScriptableObject copy = (ScriptableObject)ScriptableObject.CreateInstance(scriptable.GetType());
+                ScriptableObject copy = ScriptableObject.CreateInstance(scriptable.GetType());
                 SerializedData.CopyFields(scriptable, copy, null);
                 copy.name = scriptable.name + "(Clone)";
                 return copy;

@@ -91,7 +91,6 @@ namespace UnityEngine.SceneManagement
 
         private static void SetActive(SceneData data)
         {
-            SceneData previous = s_Active;
             s_Active = data;
         }
 
