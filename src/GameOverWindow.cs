@@ -588,8 +588,8 @@ public class GameOverWindow : UIWindowBase
 
             // Big reward progress is counted out of 10 points. Example: 4 points gives a fill of
             // 0.4 and the text "4/10".
-            GetImage("imgBigRewardProgress").fillAmount = SingletonInstance<LevelModel>.GetInstance().Level.bigRewardPoint / 10f;
-            ComponentAssertion.SetText(GetText("txtBigRewardProgress"), string.Format("幸运大奖 {0}/{1}", SingletonInstance<LevelModel>.GetInstance().Level.bigRewardPoint, 10));
+            GetImage("imgBigRewardProgress").fillAmount = SingletonInstance<LevelModel>.GetInstance().Level.bigRewardPoint / (float)ConstData.MAX_BIG_REWARD_POINT;
+            ComponentAssertion.SetText(GetText("txtBigRewardProgress"), string.Format("幸运大奖 {0}/{1}", SingletonInstance<LevelModel>.GetInstance().Level.bigRewardPoint, ConstData.MAX_BIG_REWARD_POINT));
         }
         else
         {

@@ -456,7 +456,7 @@ public class LevelModel : SingletonInstance<LevelModel>
     /// 10 is the same cap that UpdateBigRewardPoint clamps to, so the reward becomes available only
     /// at full points.
     /// </summary>
-    public bool CanGetBigReward => Level.bigRewardPoint >= 10;
+    public bool CanGetBigReward => Level.bigRewardPoint >= ConstData.MAX_BIG_REWARD_POINT;
 
     #endregion
 
@@ -510,9 +510,9 @@ public class LevelModel : SingletonInstance<LevelModel>
         {
             Level.bigRewardPoint = 0;
         }
-        if(Level.bigRewardPoint > 10)
+        if(Level.bigRewardPoint > ConstData.MAX_BIG_REWARD_POINT)
         {
-            Level.bigRewardPoint = 10;
+            Level.bigRewardPoint = ConstData.MAX_BIG_REWARD_POINT;
         }
     }
 }

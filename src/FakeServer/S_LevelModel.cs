@@ -182,7 +182,7 @@ namespace FakeServer
             {
                 // ChangeBigRewardPoint caps points at 10, so this is true only when the meter is
                 // full.
-                return LocalData.bigRewardPoint >= 10;
+                return LocalData.bigRewardPoint >= ConstData.MAX_BIG_REWARD_POINT;
             }
         }
 
@@ -306,9 +306,9 @@ namespace FakeServer
             {
                 LocalData.bigRewardPoint = 0;
             }
-            if (LocalData.bigRewardPoint > 10)
+            if (LocalData.bigRewardPoint > ConstData.MAX_BIG_REWARD_POINT)
             {
-                LocalData.bigRewardPoint = 10;
+                LocalData.bigRewardPoint = ConstData.MAX_BIG_REWARD_POINT;
             }
             SaveData();
         }
