@@ -594,8 +594,8 @@ public class GameOverWindow : UIWindowBase
         else
         {
             // On a loss, the normal reward is requested at once because the loss screen has no
-            // collect buttons. InitInfo runs again from GetResourceEffect, so this request repeats
-            // after each answer.
+            // collect buttons. InitInfo runs again from GetResourceEffect and asks again, but
+            // SettlementCtrl sends nothing once the reward was taken, so it is paid once.
             GetSettleReward_Normal();
         }
     }
