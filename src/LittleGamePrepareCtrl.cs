@@ -2,8 +2,6 @@ using SuperConfig;
 using System;
 
 
-using SuperConfig;
-
 public class LittleGamePrepareCtrl : SingletonInstance<LittleGamePrepareCtrl>
 {
     public Action<int> onMarbleSelectedChange;

@@ -47,7 +47,7 @@ public class PlayerMarbleInfo : GameUnitInfo
     public PlayerMarbleInfo(int uniqueId, int staticId, UnitComponent_Transform tran,PlayComponent_PlayerInfo playerId, GamePlay_MarbleDetail detail) : base(uniqueId, staticId, tran)
     {
         // Every marble starts at 0.85 scale regardless of its config.
-        tran.SetCurrScale(new Vector3(0.85f,0.85f,0.85f));
+        tran.SetCurrScale(new Vector3(ConstData.MARBLE_SCALE, ConstData.MARBLE_SCALE, ConstData.MARBLE_SCALE));
         this.willBlockWay = true; 
         this.marbleDetail = detail;
         this.ownerPlayer = playerId;
