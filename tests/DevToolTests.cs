@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The developer tools (jobs J31, J32): the cheat window of a program started in debug mode, and
+/// The developer tools: the cheat window of a program started in debug mode, and
 /// the level editor it leads to. Each test runs on a temporary copy of Assets (Application.dataPath),
 /// so the levels the editor saves never land in the repository, whatever the test's outcome.
 /// </summary>

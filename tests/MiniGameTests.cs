@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The mini games (jobs J10–J14): the LittleGame tab's free and ad tries, the jump, circle and wall
+/// The mini games: the LittleGame tab's free and ad tries, the jump, circle and wall
 /// games played with drags through their own controllers, the results the server records, the
 /// continue, back-round and next-level ads, a mini-game level of the world map and the rank boards.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Playing a main-line level (jobs J4–J7): the team, the energy, shots through the 2D physics
+/// Playing a main-line level: the team, the energy, shots through the 2D physics
 /// against the NPC's own AI, the result the server records, the settlement reward, quitting.
 /// </summary>
 public class PlayLevelTests : GameTest

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Reward (branch) levels on the world map and extra levels in the Match tab (jobs J8, J9): levels
+/// Reward (branch) levels on the world map and extra levels in the Match tab: levels
 /// are entered through the map and the prepare window as the player does; a level's end is the
 /// game-over message the battle sends.
 /// </summary>
