@@ -201,6 +201,27 @@ public class RewardExtraLevelTests : GameTest
     }
 
     [Fact]
+    public void TheServerPushesEachCooldownEndOnce()
+    {
+        // Two levels with 20 s and 80 s left (last counted 5 s ago): the first end schedules the
+        // countdown to the second.
+        (GameArchiveDataBase data, string file) = BranchSave(25, DateTime.Now.AddSeconds(-5));
+        ((PlayerData_RewardLevel)data).details.Add(new PlayerData_RewardLevel_Detail { levelId = 10110, currCDSec = 85, highestCDSec = 85 });
+        Start(new[] { 10100, 10101 }, (data, file));
+        int pushes = 0;
+        // Each push restarts the client's countdown, which starts with 0 seconds gone.
+        RewardLevelCtrl.GetInstance().onCountDown += gone => pushes += gone == 0 ? 1 : 0;
+        EngineLoop.Run(20);
+
+        // Coming back to the front replaces that countdown; the second end is pushed once.
+        Commands.Run("away 10");
+        pushes = 0;
+        EngineLoop.Run(80);
+        Assert.Equal(1, pushes);
+        Assert.Equal(-1, RewardLevelModel.GetInstance().GetMinCDSec);
+    }
+
+    [Fact]
     public void ExtraLevelsComeWithTheZonesLastMainLevelAndGoWhenWon()
     {
         Start(new[] { 10100, 10101, 10102, 10103 }, BranchSave(0, DateTime.Now));

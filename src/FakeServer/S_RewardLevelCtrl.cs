@@ -91,11 +91,10 @@ namespace FakeServer
                                 .Instance
                                 .TimeDownSeconds(minCDSec, null, () =>
                                 {
-                                    // When the countdown ends it rechecks and pushes, which may
-                                    // schedule the next countdown before the field is cleared
-                                    // here.
-                                    CheckCDTime(true);
+                                    // The field is cleared before the recheck, so the next
+                                    // countdown it may schedule stays held and can be stopped.
                                     ieCountDown = null;
+                                    CheckCDTime(true);
                                 });
                 SingletonMono<IEManager>.Instance.StartIE(ieCountDown);
             }
