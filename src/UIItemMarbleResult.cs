@@ -54,21 +54,21 @@ public class UIItemMarbleResult : MonoBehaviour
 
             //质量
             float maxW = center.config.maxMarbleWeight;
-            // Upgrade result: level - 2 gives the value before the upgrade; at level 3 with {10,
-            // 2} that is 12, shown with del 2 as the 14 it became.
-            float currW = data.weight[0] + (detail.level - 2) * data.weight[1];
+            // Upgrade result: the level is already raised, so level - 1 gives the value it
+            // became; at level 3 with {10, 2} that is 14, marked as raised since del 2 > 0.
+            float currW = data.weight[0] + (detail.level - 1) * data.weight[1];
             float delW = data.weight[1];
             marbleProptyItems[0].SetInfo_3("质量", maxW, currW, delW);
 
             //速度
             float maxV = center.config.maxShotVelocity;
-            float currV = data.maxShootSpeed[0] + (detail.level - 2) * data.maxShootSpeed[1];
+            float currV = data.maxShootSpeed[0] + (detail.level - 1) * data.maxShootSpeed[1];
             float delV = data.maxShootSpeed[1];
             marbleProptyItems[1].SetInfo_3("速度", maxV, currV, delV);
 
             //瞄准
             float maxAim = center.config.maxAimLength;
-            float currAim = data.aimLine[0] + (detail.level - 2) * data.aimLine[1];
+            float currAim = data.aimLine[0] + (detail.level - 1) * data.aimLine[1];
             float delAim = data.aimLine[1];
             marbleProptyItems[2].SetInfo_3("瞄准", maxAim, currAim, delAim);
         }

@@ -111,7 +111,9 @@ public class HubTests : GameTest
         Click("UIItemBagMarbleArray_0/marble_1/btnThis");
 
         // Level 3 to 4: 50 + 2 x 25 coins and 1 + 2 x 1 copies; level 4 to 5 would take 125 coins.
+        // The result shows the weight it became, 100 + 3 x 5.
         Click("btnUpgrade");
+        Assert.Equal("<color=#61E37C>115</color>", UIManager.GetUI<BagWindow>().GetRectTransform("tranMarbleResult").GetComponent<UIItemMarbleResult>().marbleProptyItems[0].txtValue.text);
         Click("btnCloseMarbleResult");
         Assert.Equal(4, (int)Json("Books")["marbleDetails"][0]["level"]);
         Assert.Equal(100, (int)Json("Currency")["coin"]);
