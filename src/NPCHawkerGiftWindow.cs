@@ -16,8 +16,6 @@ public class NPCHawkerGiftWindow : UIWindowBase
     private int eachLineCount = 3;
     public override void OnOpen()
     {
-        // Paired with the -1 in OnInit, not in OnHide, so the render-use count only drops when the
-        // window is initialised again.
         RenderImageItem.GetInstance().ChangeRenderUseCount(1);
         RegisteredEvent();
         InitData();
@@ -29,16 +27,14 @@ public class NPCHawkerGiftWindow : UIWindowBase
     {
         base.OnInit();
         InitUIField();
-        // Clears model use left over from row views filled during the previous open, then forgets
-        // them.
-        ClearAllModelUse();
-        RenderImageItem.GetInstance().ChangeRenderUseCount(-1);
     }
 
     public override void OnHide()
     {
         base.OnHide();
         UnregisteredEvent();
+        ClearAllModelUse();
+        RenderImageItem.GetInstance().ChangeRenderUseCount(-1);
     }
 
     public override IEnumerator EnterAnim(UIAnimCallBack animComplete, UICallBack callBack, params object[] objs)

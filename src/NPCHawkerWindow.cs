@@ -35,8 +35,7 @@ public class NPCHawkerWindow : UIWindowBase
         base.OnHide();
         UnregisteredEvent();
         ClearAllModelUse();
-        // Unlike the gift window, the render-use count is released on hide, matching the +1 in
-        // OnOpen.
+        // The render-use count is released on hide, matching the +1 in OnOpen.
         RenderImageItem.GetInstance().ChangeRenderUseCount(-1);
     }
 

@@ -102,6 +102,12 @@ public class NpcStoryTests : GameTest
         Assert.True(NPCHawkerCtrl.GetInstance().GiftLeftTime > 0);
         Commands.Run("wait " + row.flashTime * 60);
         Assert.Equal(row.MaxNum, NPCHawkerModel.GetInstance().npcHawker.gift.giftCount);
+
+        // Closed after the reward, the window gives back the model view it held: no model spins on.
+        Commands.Click("btnSure2");
+        Commands.Click("btnClose");
+        EngineLoop.Run(1);
+        Assert.DoesNotContain(ApplicationManager.s_OnApplicationUpdate.GetInvocationList(), d => d.Target is RenderImageItem);
     }
 
     [Fact]
