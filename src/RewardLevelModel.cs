@@ -58,7 +58,7 @@ public class RewardLevelModel : SingletonInstance<RewardLevelModel>
         }
         else
         {
-            return detail.currCDSec == 0;
+            return detail.currCDSec > 0;
         }
     }
 

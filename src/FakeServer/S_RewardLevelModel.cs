@@ -52,9 +52,8 @@ namespace FakeServer
         {
             var data = GetLevelDetail(levelId);
             if (data == null) return false;
-            // Returns true when the cooldown is zero, meaning the level is off cooldown; an
-            // unknown level returns false.
-            return data.currCDSec == 0;
+            // Returns true while the cooldown is above zero; an unknown level returns false.
+            return data.currCDSec > 0;
         }
         public bool NeedCD
         {
