@@ -242,8 +242,8 @@ namespace FakeServer
         public void PlayFruitGame(bool isAd)
         {
             // A paid play needs CanPlayFruitGame of at least 1 and costs FruitGamePrice coins; an
-            // ad play skips both.
-            if (!isAd && S_NPCHawkerModel.GetInstance().CanPlayFruitGame < 1)
+            // ad play needs only a round and a marble left (0 or more) and costs nothing.
+            if (S_NPCHawkerModel.GetInstance().CanPlayFruitGame < (isAd ? 0 : 1))
             {
                 return;
             }
