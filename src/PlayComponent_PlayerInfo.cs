@@ -162,6 +162,16 @@ public class PlayComponent_PlayerInfo : PlayComponent_Base
             if(TotalMarbles[i].uniqueId == uniqueId)
             {
                 TotalMarbles.RemoveAt(i);
+                // The selection keeps pointing at its marble: removed, it is cleared; below it,
+                // its index moves down with the list.
+                if (CurrSelectMarbleIndex == i)
+                {
+                    SelectNoMarble();
+                }
+                else if (CurrSelectMarbleIndex > i)
+                {
+                    CurrSelectMarbleIndex--;
+                }
                 break;
             }
         }
